@@ -32,6 +32,7 @@ namespace UsFilterLib
         public C_FilterPanel()
         {             
             InitializeComponent();
+            c_FilterBoxRowFirst.buttonAdd.Click += new EventHandler(buttonAdd_Click);
         }
 
         [Browsable(true)]
@@ -86,7 +87,7 @@ namespace UsFilterLib
                 Int32 ctrlPos = this.Controls.GetChildIndex((sender as Control).Parent.Parent);
                 if (ctrlPos >=0)
                 {
-                    this.Controls.SetChildIndex(c_BoxRow, ctrlPos + 1);
+                    this.Controls.SetChildIndex(c_BoxRow, ctrlPos);
                 }
             }
         }
