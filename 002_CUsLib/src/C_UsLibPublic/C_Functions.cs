@@ -6,7 +6,6 @@ using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Mail;
-using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -23,7 +22,7 @@ public class C_Functions
     #region user values
     public static string GetAppName()
     {
-        return Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location);
+        return Path.GetFileNameWithoutExtension(Application.ExecutablePath);
     }
 
     static string UserValuesKey
@@ -32,8 +31,7 @@ public class C_Functions
     }
 
     /// <summary>
-    /// Returns defaultValue when the key or the value is missing; an error is returned as the
-    /// value.
+    /// Returns defaultValue when the key or the value is missing or can't be read.
     /// </summary>
     public static object GetUserValue(string valueName, object defaultValue)
     {
@@ -52,9 +50,9 @@ public class C_Functions
                 }
             }
         }
-        catch (Exception ex)
+        catch
         {
-            ret = ex;
+            ret = defaultValue;
         }
         return ret;
     }
