@@ -30,10 +30,10 @@ namespace TalsaNix
             // FormConnecting
             // 
             this.BackColor = Color.White;
-            this.ClientSize = new Size(360, 80);
             this.ControlBox = false;
             this.Controls.Add(this.labelText);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.ClientSize = new Size(360, 80);
             this.Name = "FormConnecting";
             this.ShowIcon = false;
             this.ShowInTaskbar = false;

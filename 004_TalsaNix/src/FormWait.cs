@@ -27,15 +27,14 @@ namespace TalsaNix
             // labelText
             // 
             this.labelText.Font = new Font("Microsoft Sans Serif", 10F);
-            this.labelText.Location = new Point(16, 16);
+            this.labelText.Dock = DockStyle.Fill;
             this.labelText.Name = "labelText";
-            this.labelText.Size = new Size(348, 44);
             this.labelText.Text = "Please wait...";
             this.labelText.TextAlign = ContentAlignment.MiddleCenter;
             // 
             // progressBarWait
             // 
-            this.progressBarWait.Location = new Point(16, 68);
+            this.progressBarWait.Dock = DockStyle.Bottom;
             this.progressBarWait.Name = "progressBarWait";
             this.progressBarWait.Size = new Size(348, 16);
             this.progressBarWait.Style = ProgressBarStyle.Marquee;
@@ -44,12 +43,13 @@ namespace TalsaNix
             // FormWait
             // 
             this.BackColor = Color.White;
-            this.ClientSize = new Size(380, 100);
             this.ControlBox = false;
             this.Controls.Add(this.labelText);
             this.Controls.Add(this.progressBarWait);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.ClientSize = new Size(380, 100);
             this.Name = "FormWait";
+            this.Padding = new Padding(16, 8, 16, 12);
             this.ShowIcon = false;
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = Application.ProductName;
