@@ -261,6 +261,7 @@ namespace TalsaNix
             button.FlatStyle = FlatStyle.Flat;
             button.FlatAppearance.BorderSize = 0;
             button.BackColor = this._backColorButtons;
+            button.ForeColor = SystemColors.ControlText;
             button.Location = new Point(left, 2);
             button.Size = new Size(28, 24);
             button.Text = text;
@@ -283,6 +284,9 @@ namespace TalsaNix
             this.textBoxPage.Leave += new EventHandler(this.textBoxPage_Leave);
             this.labelPages = new Label();
             this.labelPages.AutoSize = false;
+            // The forms give the navigator light and white fore colours alike; its own parts keep
+            // the control text colour so that they stay readable on the light bar.
+            this.labelPages.ForeColor = SystemColors.ControlText;
             this.labelPages.Location = new Point(112, 2);
             this.labelPages.Size = new Size(110, 24);
             this.labelPages.TextAlign = ContentAlignment.MiddleLeft;
