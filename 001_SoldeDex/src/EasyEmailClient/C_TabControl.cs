@@ -77,17 +77,6 @@ namespace EasyEmailClient
             this.Invalidate();
         }
 
-        protected override void OnResize(EventArgs e)
-        {
-            base.OnResize(e);
-            RefreshLayout();
-        }
-
-        protected override void OnControlAdded(ControlEventArgs e)
-        {
-            base.OnControlAdded(e);
-            e.Control.Bounds = this.DisplayRectangle;
-        }
 
         protected override void OnSelecting(TabControlCancelEventArgs e)
         {
