@@ -77,7 +77,6 @@ namespace EasyEmailClient
             this.Invalidate();
         }
 
-
         protected override void OnSelecting(TabControlCancelEventArgs e)
         {
             if (_mouseDown && !_enableTabCaptions) { e.Cancel = true; }
@@ -86,14 +85,17 @@ namespace EasyEmailClient
 
         protected override void WndProc(ref Message m)
         {
-            _mouseDown = m.Msg == WM_LBUTTONDOWN;
+            // The page change of a click arrives while the click message is still handled
+            // (on Windows as a nested notify message), so the flag stays set until it returns.
+            bool mouseDown = _mouseDown;
+            if (m.Msg == WM_LBUTTONDOWN) { _mouseDown = true; }
             try
             {
                 base.WndProc(ref m);
             }
             finally
             {
-                _mouseDown = false;
+                _mouseDown = mouseDown;
             }
         }
     }
