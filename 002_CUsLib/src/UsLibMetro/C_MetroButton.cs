@@ -39,7 +39,7 @@ namespace UsLibMetro
         }
 
         #region properties
-        public static Color GetMetroColor(MetroColorNames name)
+        private static Color GetMetroColor(MetroColorNames name)
         {
             switch (name)
             {
@@ -60,9 +60,6 @@ namespace UsLibMetro
             {
                 _metroColor = value;
                 this.BackColor = GetMetroColor(value);
-                this.FlatAppearance.MouseOverBackColor = this.BackColor;
-                this.FlatAppearance.MouseDownBackColor = this.BackColor;
-                SetBorder();
             }
         }
 
