@@ -77,8 +77,7 @@ namespace TalsaNix
             }
         }
         //
-        [Browsable(false)]
-        public int PageCount
+        private int PageCount
         {
             get { return (this._recordTotalCount + this._recordViewOnPage - 1) / this._recordViewOnPage; }
         }
