@@ -142,7 +142,7 @@ namespace TalsaNix
 rdb$set_context('USER_TRANSACTION', 'row#', coalesce(cast(rdb$get_context('USER_TRANSACTION', 'row#') as integer), 0) + 1) AS pom,
 Table_log.* FROM Table_Log {0} Order By {1}";
 
-                        sql = string.Format(sql, GetLogSqlWhere(), sortColumnAndOrder, i_DBNavigator1.MaxRowNoOnCurrentPage,
+                        sql = string.Format(sql, GetLogSqlWhere(), sortColumnAndOrder, i_DBNavigator1.RecordViewOnPage,
                             i_DBNavigator1.StartRowNoOnCurrentPage - 1);
 
                         break;
