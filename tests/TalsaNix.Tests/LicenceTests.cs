@@ -5,10 +5,13 @@ using C_UsLibPublic;
 using Microsoft.Win32;
 using Xunit;
 
+// The windows of these tests and of the other test classes must not be made on two threads at once:
+// Mono's drawing libraries crash when they are.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TalsaNix.Tests
 {
     // No test here has a licence key: each runs as the trial, with the trial's start date set.
-    [Collection("Licence")]
     public class LicenceTests : IDisposable
     {
         private const string Codes = "SMT,SMP,SMW,SMN,SME,SMG";
