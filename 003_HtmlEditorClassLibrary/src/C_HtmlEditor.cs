@@ -1,4 +1,5 @@
 using mshtml;
+using C_FunctionsHtmlEditor = global::C_Functions;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
