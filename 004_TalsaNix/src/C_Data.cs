@@ -11,6 +11,8 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Threading;
 using TalsaNix;
+using QuavoNex;
+using C_AesEncryption = SoldeDex.C_AesEncryption;
 
 namespace TalsaNix
 {
@@ -1457,7 +1459,7 @@ namespace TalsaNix
                             // Searching and creating run only while startup is Ok.
                             // GetDefaultConnectionString sets BadConnection when no instance
                             // exists.
-                            if (Program.AfterStartStateActual == Program.AfterStartState.Ok)
+                            if (Program.AfterStartStateActual == Program.AfterStartState.OK)
                             {
                                 bool foundConnection = false;
                                 string bestConnectiontionStringMaster = null;
@@ -1778,7 +1780,7 @@ namespace TalsaNix
         /// <summary>
         /// Returns emtyValue for 0, otherwise the decimal text.
         /// </summary>
-        public static string GetLongStr(Int64 guid, string emtyValue)
+        public static string GetLongStr(Int64 guid, string emtyValue = null)
         {
             string guidStr = emtyValue;
             if (guid != 0)
@@ -2067,6 +2069,6 @@ namespace TalsaNix
         private static System.Globalization.CultureInfo _culture = System.Threading.Thread.CurrentThread.CurrentCulture;
         private static System.Globalization.CultureInfo _cultureUI = System.Threading.Thread.CurrentThread.CurrentUICulture;
 
-        public enum ApplicationTypeEnum { Trial, Free, Professional, ProfessionalWeb, Enterprise, EnterpriseWeb, NGO }
+        public enum ApplicationTypeEnum { Trial, Free, Professional, ProfessionalWeb, Enterprise, EnterpriseWeb, NGO, Prof, ProPlus, Pro, Business, Utility, Basic, Plus, Unlimited, Server, Desktop, Template, Sender, SenderXM, WithoutSim, SenderReseller, MassMailer, MassMailerNeverRun, MassMailerNotVerified, MassMailerNotExpired }
     }
 }

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 
+namespace TalsaNix {
 public class C_DataGridView : DataGridView
 {
     #region const
@@ -888,4 +889,5 @@ public class C_DataGridView : DataGridView
         this.ResumeLayout(false);
     }
     #endregion designer
+}
 }

@@ -16,6 +16,8 @@ using System.Globalization;
 using System.Threading;
 using System.Security.Cryptography;
 using System.Management.Instrumentation;
+using QuavoNex;
+using Data = QuavoNex;
 using System.ServiceModel;
 
 namespace TalsaNix

@@ -1,5 +1,6 @@
 namespace TalsaNix
 {
+    using C_UsLibPublic = TalsaNix;
     partial class FormAddress
     {
         /// <summary> 

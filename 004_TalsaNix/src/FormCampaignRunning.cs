@@ -55,7 +55,7 @@ namespace TalsaNix
 		public FormCampaignRunning()
 		{
 			InitializeComponent();
-			I_FormUtils.SetColorLineToButton(buttonCancel, dim: false);
+			I_FormUtils.SetColorLineToButton(buttonCancel, buttonIsAcceptable: false);
 		}
 
 		private void FormCampaignRunning_Load(object sender, EventArgs e)

@@ -109,7 +109,7 @@ namespace TalsaNix
 					return;
 				}
 				base.AcceptButton = null;
-				I_FormUtils.SetColorLineToButton(buttonStart, dim: false);
+				I_FormUtils.SetColorLineToButton(buttonStart, buttonIsAcceptable: false);
 			}
 		}
 

@@ -795,7 +795,7 @@ namespace TalsaNix
                 }
 
                 if (C_Data.DatabaseType == C_DataModul.DatabaseTypeEnum.MsSqlServer)
-                    Program.FormMain.DataModulSubscriber.DeleteOldTempTables(Program.DataModul.DbConnection);
+                    Program.FormMain.DataModulSubscriber.DeleteOldTempTables(Program.DataModul.DbConnection, 24);
 
                 try
                 {

@@ -1,5 +1,6 @@
 namespace TalsaNix
 {
+    using ZENDELOR_Projects = TalsaNix;
     partial class FormLog
     {
         private System.ComponentModel.IContainer components = null;

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using System.Data.Common;
-using ZENDELOR_Projects;
+using ZENDELOR_Projects = TalsaNix;
 using System.Drawing;
 using TalsaNix.Properties;
 

@@ -335,7 +335,7 @@ namespace TalsaNix
                             break;
                     }
                     // Authentication is switched on for any authentication type except None.
-                    checkBoxOutgoingAuthentication.Checked = (config.OutgoingServers[serverIndex].Authentication != C_EmailAutoconfig.C_EmailServer.TAuthenticationType.None);
+                    checkBoxOutgoingAuthentication.Checked = (config.OutgoingServers[serverIndex].Authentication != C_EmailAutoconfig.C_EmailServer.TAuthentication.none);
                 }
             }
             catch (Exception ex)

@@ -1,6 +1,7 @@
 using EasyEmailClient;
 namespace TalsaNix
 {
+    using EasyEmailClient = TalsaNix;
     partial class FormSetting
     {
         #region Windows Form Designer generated code
@@ -28,9 +29,9 @@ namespace TalsaNix
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle17 = new System.Windows.Forms.DataGridViewCellStyle();
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle18 = new System.Windows.Forms.DataGridViewCellStyle();
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle19 = new System.Windows.Forms.DataGridViewCellStyle();
-            this.c_NBTabControlSettings = new EasyEmailClient.C_TabControl(this.components);
+            this.c_NBTabControlSettings = new C_TabControl(this.components);
             this.tabPageSMTPSetting = new System.Windows.Forms.TabPage();
-            this.c_TabControlSmtp = new EasyEmailClient.C_TabControl(this.components);
+            this.c_TabControlSmtp = new C_TabControl(this.components);
             this.tabPageSmtp = new System.Windows.Forms.TabPage();
             this.panelSmtp = new System.Windows.Forms.Panel();
             this.linkLabelWarning465 = new System.Windows.Forms.LinkLabel();

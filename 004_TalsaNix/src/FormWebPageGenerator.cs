@@ -1,7 +1,7 @@
 namespace TalsaNix
 {
 	using EasyEmailClient;
-	using Ionic.Utils.Zip;
+	using Ionic.Zip;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -993,7 +993,7 @@ namespace TalsaNix
 				// UserState carries the temporary zip path passed to DownloadFileAsync.
 				using (ZipFile archive = ZipFile.Read(e.UserState.ToString()))
 				{
-					archive.ExtractAll(this._targetDir, true);
+					archive.ExtractAll(this._targetDir, ExtractExistingFileAction.OverwriteSilently);
 
 					if (e.UserState != null)
 					{

@@ -8,6 +8,7 @@ using System.IO;
 using System.Data.Common;
 using System.Text.RegularExpressions;
 using FirebirdSql.Data.FirebirdClient;
+using QuavoNex;
 
 namespace TalsaNix
 {

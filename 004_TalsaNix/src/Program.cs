@@ -5,6 +5,7 @@ using System.Threading;
 using System.Globalization;
 using System.Diagnostics;
 using System.Windows.Forms;
+using QuavoNex;
 
 
 namespace TalsaNix

@@ -423,7 +423,8 @@ namespace EasyEmailClassLibrary
             {
                 plain,
                 SSL,
-                STARTTLS
+                STARTTLS,
+                Plain = plain, TLS = STARTTLS
             }
 
             public enum TAuthentication

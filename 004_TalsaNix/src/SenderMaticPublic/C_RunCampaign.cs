@@ -7,6 +7,7 @@ using System.Data.Common;
 using System.IO;
 using System.Net.Mail;
 using System.Text;
+using C_AesEncryption = SoldeDex.C_AesEncryption;
 
 namespace SenderMaticPublic {
     public class C_RunCampaign {
