@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
+using FormTextEditor = TalsaNix.FormTextEditor;
 
 namespace HtmlEditorClassLibrary
 {
@@ -1134,14 +1135,14 @@ namespace HtmlEditorClassLibrary
             try
             {
                 FormTextEditor f = new FormTextEditor();
-                f.textBoxSource.ReadOnly = _readOnly;
-                f.textBoxSource.Text = this.webBrowserEditor.DocumentText;
+                f.textBoxEditor.ReadOnly = _readOnly;
+                f.textBoxEditor.Text = this.webBrowserEditor.DocumentText;
 
                 if (f.ShowDialog() == DialogResult.OK)
                 {
                     if (!_readOnly)
                     {
-                        _textHtml = f.textBoxSource.Text;
+                        _textHtml = f.textBoxEditor.Text;
                         this.webBrowserEditor.Document.OpenNew(false);
                         this.webBrowserEditor.Document.Write(_textHtml);
                     }
