@@ -10,6 +10,7 @@ using System.IO;
 using System.Net;
 using System.Security.Cryptography;
 using Microsoft.VisualBasic.FileIO;
+using C_WebClient = SoldeDex.C_WebClient;
 
 namespace TalsaNix
 {
