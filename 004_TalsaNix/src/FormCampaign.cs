@@ -5,6 +5,7 @@ using System.Data.Common;
 using System.Collections.Generic;
 using DataRowView = System.Data.DataRowView;
 using SenderMaticPublic;
+using UsFilterLib;
 using FirebirdSql.Data.FirebirdClient;
 
 namespace TalsaNix

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace TalsaNix
 {
     /// <summary>Overlay that I_FormUtils puts over the whole main window while a window loads.</summary>
-    public class FormLoadWait : Form
+    public class FormLoadWait : I_Form
     {
         private Label labelText;
 

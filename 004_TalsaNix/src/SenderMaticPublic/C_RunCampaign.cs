@@ -164,7 +164,7 @@ namespace SenderMaticPublic {
                                      " @SentM_Guin, @SentM_Serie_Guin, @SentM_Campaign_Guin, @SentM_Subscriber_Guin, @SentM_Email, @SentM_Time, @SentM_ComputerName, @SentM_SentType, @SentM_ErrorMessage " +
                                      ") ";
                         using (DbCommand command = TalsaNix.C_DataModul.CreateDbCommand(sql, connection)) {
-                            AddParameter(command, "SentM_Guin", TalsaNix.C_Functions.GetRandomId());
+                            AddParameter(command, "SentM_Guin", C_Functions.GetRandomId());
                             AddParameter(command, "SentM_Serie_Guin", sentMessage.SeriesGuin);
                             AddParameter(command, "SentM_Campaign_Guin", sentMessage.CampaignGuin);
                             AddParameter(command, "SentM_Subscriber_Guin", sentMessage.SubscriberGuin);
@@ -294,7 +294,7 @@ namespace SenderMaticPublic {
                                         // they compare with the normalized subscriber address
                                         // below. An entry that does not parse is logged and
                                         // skipped.
-                                        MailAddress mailAddress = TalsaNix.C_Functions.MailAddress(blockAddress, null, null, true);
+                                        MailAddress mailAddress = C_Functions.MailAddress(blockAddress, null, null, true);
                                         _blockedEmails.Add(mailAddress.Address);
                                     } catch (Exception ex) {
                                         try {
@@ -332,7 +332,7 @@ namespace SenderMaticPublic {
                 }
                 subscriberListGuins = subscriberListGuins.Remove(0, 1);
                 Encoding encoding = Encoding.UTF8;
-                _seriesGuin = TalsaNix.C_Functions.GetRandomId();
+                _seriesGuin = C_Functions.GetRandomId();
                 _sentType = TalsaNix.C_SentMessage.SentTypeEnum.Test;
                 // The run counts as a test whenever TestEmail is set, which is the default; only
                 // an empty TestEmail makes it a final send.
@@ -389,14 +389,14 @@ namespace SenderMaticPublic {
                     }
                     MailAddress emailFrom = null;
                     try {
-                        emailFrom = TalsaNix.C_Functions.MailAddress(Global_FunLib.GetFieldValueString(rowCampaign, "Camp_FromEmail"), Global_FunLib.GetFieldValueString(rowCampaign, "Camp_FromName"), encoding, true);
+                        emailFrom = C_Functions.MailAddress(Global_FunLib.GetFieldValueString(rowCampaign, "Camp_FromEmail"), Global_FunLib.GetFieldValueString(rowCampaign, "Camp_FromName"), encoding, true);
                     } catch {
-                        emailFrom = TalsaNix.C_Functions.MailAddress(Global_FunLib.GetFieldValueString(rowCampaign, "Camp_FromEmail"), null, null, true);
+                        emailFrom = C_Functions.MailAddress(Global_FunLib.GetFieldValueString(rowCampaign, "Camp_FromEmail"), null, null, true);
                     }
                     try {
                         MailAddress outgoingAddress = null;
                         try {
-                            outgoingAddress = TalsaNix.C_Functions.MailAddress(TalsaNix.Program.Options.SmtpOptions.EmailFrom, null, null, true);
+                            outgoingAddress = C_Functions.MailAddress(TalsaNix.Program.Options.SmtpOptions.EmailFrom, null, null, true);
                         } catch (Exception ex) {
                             _cancel = true;
                             C_Exception.ShowException(new Exception(TalsaNix.Properties.Resources.WrongOutgoingEmailAddress, ex), true);
@@ -557,7 +557,7 @@ namespace SenderMaticPublic {
                                                 if (subscriberEmail != null) {
                                                     subscriberEmail = subscriberEmail.ToLower();
                                                 }
-                                                MailAddress subscriberAddress = TalsaNix.C_Functions.MailAddress(subscriberEmail, null, null, true);
+                                                MailAddress subscriberAddress = C_Functions.MailAddress(subscriberEmail, null, null, true);
                                                 // A blocked address or domain lowers the send limit
                                                 // and counts as an error, but the row is not sent or
                                                 // recorded. The SQL filter normally leaves such rows
@@ -799,7 +799,7 @@ namespace SenderMaticPublic {
             string subject = null;
             // Sender, recipient and subject are taken from the message itself. The From value must
             // parse into a single address, or the call throws.
-            emailFrom = TalsaNix.C_Functions.MailAddress(mimeMessage.From.ToString(), null, null, true);
+            emailFrom = C_Functions.MailAddress(mimeMessage.From.ToString(), null, null, true);
             emailTo = mimeMessage.To.ToString();
             subject = mimeMessage.Subject;
             return CreateMessage(mimeMessage, emailFrom, emailTo, subject, encoding, plainTextOnly, messageId);
