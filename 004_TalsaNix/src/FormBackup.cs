@@ -33,7 +33,6 @@ namespace TalsaNix
                 numericUpDownBackupLimit.Value = Math.Max(numericUpDownBackupLimit.Minimum, Math.Min(numericUpDownBackupLimit.Maximum, Program.Options.AutoBackup.BackupLimit));
 
                 I_FormUtils.SetColorLineOnControl(this);
-                I_FormUtils.SetColorLineOnControl(this, groupBoxAutoBackup);
             }
             catch (Exception ex)
             {

@@ -23,7 +23,6 @@ namespace TalsaNix
             InitializeComponent();
             checkBoxServerSettings_CheckedChanged(checkBoxServerSettings, EventArgs.Empty);
             I_FormUtils.SetColorLineOnControl(this);
-            I_FormUtils.SetColorLineOnControl(this, groupBoxServer);
         }
 
         /// <summary>

@@ -22,7 +22,6 @@ namespace TalsaNix
 
         private void FormScheduler_ShowFormFirst_IForm(I_Form form)
         {
-            I_FormUtils.SetColorLineOnControl(this);
             I_FormUtils.SetColorLineOnControl(this, panelButtons);
             RefreshData();
         }

@@ -76,7 +76,7 @@ namespace TalsaNix
         /// <summary>
         /// The standard port of the chosen protocol and encryption: POP3 110/995, IMAP 143/993.
         /// </summary>
-        private void comboBoxServerType_SelectionChangeCommitted(object sender, EventArgs e)
+        private void comboBoxServerTypeOrEncryption_SelectionChangeCommitted(object sender, EventArgs e)
         {
             bool ssl = (string)comboBoxEncryption.SelectedItem == "SSL";
             if ((string)comboBoxServerType.SelectedItem == "IMAP")
@@ -209,10 +209,10 @@ namespace TalsaNix
             // 
             this.comboBoxServerType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.comboBoxServerType.Items.AddRange(new object[] { "POP3", "IMAP" });
-            this.comboBoxServerType.SelectionChangeCommitted += new System.EventHandler(this.comboBoxServerType_SelectionChangeCommitted);
+            this.comboBoxServerType.SelectionChangeCommitted += new System.EventHandler(this.comboBoxServerTypeOrEncryption_SelectionChangeCommitted);
             this.comboBoxEncryption.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.comboBoxEncryption.Items.AddRange(new object[] { "None", "SSL", "TLS" });
-            this.comboBoxEncryption.SelectionChangeCommitted += new System.EventHandler(this.comboBoxServerType_SelectionChangeCommitted);
+            this.comboBoxEncryption.SelectionChangeCommitted += new System.EventHandler(this.comboBoxServerTypeOrEncryption_SelectionChangeCommitted);
             this.numericUpDownPort.Maximum = new decimal(new int[] { 65535, 0, 0, 0 });
             this.numericUpDownPort.Value = new decimal(new int[] { 110, 0, 0, 0 });
             this.numericUpDownPort.Name = "numericUpDownPort";
