@@ -2121,7 +2121,7 @@ ALTER DATABASE [{0}] SET RECOVERY FULL;";
                 // statement is sent once a line ends with the current terminator. So a terminator
                 // in the middle of a line never ends a statement, and a statement spread over
                 // several lines is joined with single spaces.
-                string[] lines = sqlCreate.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                string[] lines = sqlCreate.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
                 char fin = ';';
                 char newTerm = ';';
                 foreach (var line in lines)
