@@ -154,7 +154,7 @@ namespace TalsaNix
             Fill(dbConnection, c_DataSetCampaign.Tables["Table_SubscriberListBind"],
                 "Select * From Table_SubscriberListBind Where SubsLB_Campaign_GUIN = @Camp_GUIN", guin);
             Fill(dbConnection, c_DataSetCampaign.Tables["Table_Campaign_SubscriberList"],
-                "Select B.SubsLB_Campaign_GUIN, B.SubsLB_SubscriberList_GUIN, L.SubsL_GUIN, L.SubsL_Name"
+                "Select B.*, L.SubsL_GUIN, L.SubsL_Name"
                 + " From Table_SubscriberListBind B Join Table_SubscriberList L On L.SubsL_GUIN = B.SubsLB_SubscriberList_GUIN"
                 + " Where B.SubsLB_Campaign_GUIN = @Camp_GUIN Order By L.SubsL_Name", guin);
         }

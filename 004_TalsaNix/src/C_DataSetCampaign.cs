@@ -20,6 +20,8 @@ namespace TalsaNix
 
         private global::System.Data.DataTable dataTableCampaignSubscriberList;
 
+        private global::System.Data.DataColumn dataColumnSubsLB_ID1;
+
         private global::System.Data.DataColumn dataColumnSubsLB_Campaign_GUIN1;
 
         private global::System.Data.DataColumn dataColumnSubsLB_SubscriberList_GUIN1;
@@ -113,6 +115,7 @@ namespace TalsaNix
             this.dataColumnSubsLB_Campaign_GUIN = new global::System.Data.DataColumn();
             this.dataColumnSubsLB_SubscriberList_GUIN = new global::System.Data.DataColumn();
             this.dataTableCampaignSubscriberList = new global::System.Data.DataTable();
+            this.dataColumnSubsLB_ID1 = new global::System.Data.DataColumn();
             this.dataColumnSubsLB_Campaign_GUIN1 = new global::System.Data.DataColumn();
             this.dataColumnSubsLB_SubscriberList_GUIN1 = new global::System.Data.DataColumn();
             this.dataColumnSubsL_GUIN1 = new global::System.Data.DataColumn();
@@ -154,11 +157,17 @@ namespace TalsaNix
             // Table_Campaign_SubscriberList
             // 
             this.dataTableCampaignSubscriberList.Columns.AddRange(new global::System.Data.DataColumn[] {
+            this.dataColumnSubsLB_ID1,
             this.dataColumnSubsLB_Campaign_GUIN1,
             this.dataColumnSubsLB_SubscriberList_GUIN1,
             this.dataColumnSubsL_GUIN1,
             this.dataColumnSubsL_Name1});
             this.dataTableCampaignSubscriberList.TableName = "Table_Campaign_SubscriberList";
+            // 
+            // Table_Campaign_SubscriberList_SubsLB_ID
+            // 
+            this.dataColumnSubsLB_ID1.ColumnName = "SubsLB_ID";
+            this.dataColumnSubsLB_ID1.DataType = typeof(int);
             // 
             // Table_Campaign_SubscriberList_SubsLB_Campaign_GUIN
             // 
