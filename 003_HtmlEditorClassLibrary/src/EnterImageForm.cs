@@ -131,8 +131,8 @@ namespace HtmlEditorClassLibrary
         private System.Windows.Forms.TextBox textBoxImageText;
         private System.Windows.Forms.Label labelImageAlign;
         private System.Windows.Forms.ComboBox comboBoxImageAlign;
-        public System.Windows.Forms.Button buttonClose;
-        public System.Windows.Forms.Button buttonCancel;
+        private System.Windows.Forms.Button buttonClose;
+        private System.Windows.Forms.Button buttonCancel;
 
         public EnterImageForm()
         {
