@@ -246,6 +246,7 @@ namespace EasyEmailClassLibrary
                 attachmentC.OnAttachmentClick += new C_Attachment.EventHandlerAttachmentClick(c_attachment_OnAttachmentClick);
                 attachmentC.ForegroundColor = ForegroundColor;
                 attachmentC.BackgroundColor = BackgroundColor;
+                ImageFromAttachment(attachmentC);
                 // Only tiles that already hold an image get their preview shown or hidden.
                 if (attachmentC.pictureBoxImage.Image != null)
                 {

@@ -94,7 +94,7 @@ namespace EasyEmailClient
         public void GetFolders()
         {
 
-            if (_account.ServerTypeIncoming == C_Emails.ServerType.POP3)
+            if (_account.ServerTypeIncoming == C_Email.AccountType.POP3)
                 GetFoldersPOP3();
             else
                 GetFoldersIMAP();
@@ -554,7 +554,7 @@ namespace EasyEmailClient
             _messagesUpdated = false;
             _flagsUpdated = false;
 
-            if (_account.ServerTypeIncoming == C_Emails.ServerType.POP3)
+            if (_account.ServerTypeIncoming == C_Email.AccountType.POP3)
                 GetFoldersInfoPOP3();
             else
                 GetFoldersInfoIMAP();
