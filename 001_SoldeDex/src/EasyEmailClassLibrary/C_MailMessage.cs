@@ -110,6 +110,7 @@ namespace EasyEmailClassLibrary
                 Type _smtpClient = typeof(SmtpClient);
 
                 Type _mailWriter = _smtpClient.Assembly.GetType("System.Net.Mail.MailWriter");
+                if (_mailWriter == null) return C_MimeMessage.ToMime(Message); // Mono has no MailWriter
 
                 using (MemoryStream _fileStream = new MemoryStream())
                 {

@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using EasyEmailClassLibrary;
+using EasyEmailClient;
+using MailKit;
+using MailKit.Net.Imap;
+using MimeKit;
+using SoldeDex;
+using Xunit;
+
+namespace TalsaNix.Tests
+{
+    /// <summary>
+    /// Reading mail from the dovecot on 127.0.0.1 that .ci/setup-dovecot.sh sets up (user talsatest),
+    /// as C_EmailReader and the settings window do, and parsing and building MIME messages.
+    /// </summary>
+    public class MailTests
+    {
+        const string Server = "127.0.0.1";
+        const string Login = "talsatest";
+        const string Password = "talsatest-pw";
+
+        static MimeMessage NewMessage(string subject, string text)
+        {
+            MimeMessage message = new MimeMessage();
+            message.From.Add(new MailboxAddress("Sender", "sender@example.com"));
+            message.To.Add(new MailboxAddress("Talsa", "talsatest@example.com"));
+            message.Subject = subject;
+            message.Body = new TextPart("plain") { Text = text };
+            return message;
+        }
+
+        // Empties the test inbox and puts the messages into it.
+        static void FillInbox(params MimeMessage[] messages)
+        {
+            using (ImapClient client = new ImapClient())
+            {
+                client.Connect(Server, 143, false);
+                client.Authenticate(Login, Password);
+                client.Inbox.Open(FolderAccess.ReadWrite);
+                if (client.Inbox.Count > 0)
+                {
+                    client.Inbox.Store(UniqueIdRange.All, new StoreFlagsRequest(StoreAction.Add, MessageFlags.Deleted) { Silent = true });
+                    client.Inbox.Expunge();
+                }
+                foreach (MimeMessage message in messages)
+                    client.Inbox.Append(message);
+                client.Disconnect(true);
+            }
+        }
+
+        static C_Account NewAccount(C_Email.AccountType type, string password)
+        {
+            return new C_Account(new BackgroundWorker())
+            {
+                ServerTypeIncoming = type,
+                ServerIncoming = Server,
+                PortIncoming = type == C_Email.AccountType.IMAP ? 143 : 110,
+                LoginName = Login,
+                Password = password
+            };
+        }
+
+        // Reads the inbox the way C_EmailReader does: one inbox folder per account, bodies only for
+        // the headers whose subject asks for one ("[#]").
+        static void ReadInbox(C_Account account, List<string> headers, List<C_EmailRead.C_ReadEmailArg> bodies, List<Exception> exceptions)
+        {
+            C_Folder folder = new C_Folder(account, null, 0, 0, "inbox", "inbox", '/', new string[] { });
+            C_EmailRead read = new C_EmailRead(true);
+            read.OnHeaderData += args =>
+            {
+                string subject = args.Args.Header["Subject"];
+                headers.Add(subject);
+                args.ProcessMessageBody = subject.Contains("[#]");
+            };
+            read.OnMessageData += args => bodies.Add(args);
+            read.OnException += ex => exceptions.Add(ex);
+            // No synchronization context, as on a thread without a message loop: the worker's
+            // completion (which ends IsBusy) then runs on the thread pool.
+            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            read.ReadEmailAccounts(new List<C_Folder> { folder });
+            SynchronizationContext.SetSynchronizationContext(context);
+            DateTime until = DateTime.Now.AddSeconds(60);
+            while (read.IsBusy && DateTime.Now < until)
+                Thread.Sleep(50);
+            Assert.False(read.IsBusy);
+        }
+
+        [Theory]
+        [InlineData(C_Email.AccountType.IMAP)]
+        [InlineData(C_Email.AccountType.POP3)]
+        public void ReadEmailAccounts_reads_headers_and_fetches_the_bodies_asked_for(C_Email.AccountType type)
+        {
+            FillInbox(NewMessage("Re: newsletter [#] unsubscribe", "Please remove me."), NewMessage("Hello", "Only a greeting."));
+            List<string> headers = new List<string>();
+            List<C_EmailRead.C_ReadEmailArg> bodies = new List<C_EmailRead.C_ReadEmailArg>();
+            List<Exception> exceptions = new List<Exception>();
+
+            ReadInbox(NewAccount(type, Password), headers, bodies, exceptions);
+
+            Assert.Empty(exceptions);
+            Assert.Equal(new[] { "Hello", "Re: newsletter [#] unsubscribe" }, headers.OrderBy(h => h));
+            C_EmailRead.C_ReadEmailArg body = Assert.Single(bodies);
+            Assert.Equal(C_Email.DataType.Message, body.Args.DataType);
+            Assert.Equal("Please remove me.", body.Args.Message.TextBody.Trim());
+        }
+
+        [Fact]
+        public void ReadEmailAccounts_reports_a_refused_login_through_OnException()
+        {
+            FillInbox(NewMessage("Hello", "Only a greeting."));
+            List<string> headers = new List<string>();
+            List<C_EmailRead.C_ReadEmailArg> bodies = new List<C_EmailRead.C_ReadEmailArg>();
+            List<Exception> exceptions = new List<Exception>();
+
+            ReadInbox(NewAccount(C_Email.AccountType.IMAP, "wrong-password"), headers, bodies, exceptions);
+
+            Assert.Empty(headers);
+            Assert.Empty(bodies);
+            Exception ex = Assert.Single(exceptions);
+            Assert.IsType<MailKit.Security.AuthenticationException>(ex.InnerException.InnerException);
+        }
+
+        // The settings window's server test, with MailKit's clients and with the IMAP_Client/POP3_Client ones.
+        [Theory]
+        [InlineData(C_Email.AccountType.IMAP, Password, C_EmailRead.TConnectionStatus.ConnectionOk)]
+        [InlineData(C_Email.AccountType.IMAP, "wrong-password", C_EmailRead.TConnectionStatus.NotAuthenticated)]
+        [InlineData(C_Email.AccountType.POP3, Password, C_EmailRead.TConnectionStatus.ConnectionOk)]
+        [InlineData(C_Email.AccountType.POP3, "wrong-password", C_EmailRead.TConnectionStatus.NotAuthenticated)]
+        public void TestConnection_tells_a_signed_in_account_from_a_refused_one(C_Email.AccountType type, string password, C_EmailRead.TConnectionStatus expected)
+        {
+            Assert.Equal(expected, C_EmailRead.TestConnection(NewAccount(type, password), false));
+            Assert.Equal(expected, C_EmailRead.TestConnectionLumiSoft(NewAccount(type, password), false));
+        }
+
+        [Fact]
+        public void Folders_of_an_IMAP_account_list_the_inbox_and_its_message_headers()
+        {
+            FillInbox(NewMessage("First", "1"), NewMessage("Second", "2"));
+            C_Account account = NewAccount(C_Email.AccountType.IMAP, Password);
+
+            account.Folders.GetFolders();
+            account.Folders.GetFoldersInfo();
+
+            C_Folder inbox = account.Folders.Values.Single(f => f.FullPath.ToLower() == "inbox");
+            Assert.Contains("\\inbox", inbox.AttributesStr.ToLower());
+            Assert.Equal(2, inbox.MessagesCountServer);
+            Assert.Equal(inbox.ServerMessages.Select(uid => uid.ToString()), inbox.ServerHeads.Keys);
+            account.Disconnect();
+        }
+
+        [Fact]
+        public void C_Mime_parses_the_parts_and_the_attachment_of_a_multipart_message()
+        {
+            BodyBuilder builder = new BodyBuilder { TextBody = "See the report.", HtmlBody = "<p>See the <b>report</b>.</p>" };
+            MimePart csv = (MimePart)builder.Attachments.Add("report.csv", Encoding.UTF8.GetBytes("email;name\r\na@example.com;Anna\r\n"), new ContentType("text", "csv"));
+            csv.ContentTransferEncoding = ContentEncoding.Base64;
+            MimeMessage message = NewMessage("Report", "");
+            message.Body = builder.ToMessageBody();
+            byte[] source;
+            using (MemoryStream stream = new MemoryStream())
+            {
+                FormatOptions crLf = FormatOptions.Default.Clone();
+                crLf.NewLineFormat = NewLineFormat.Dos; // as mail comes from a server
+                message.WriteTo(crLf, stream);
+                source = stream.ToArray();
+            }
+
+            using (C_Mime mime = new C_Mime(source, Encoding.UTF8))
+            {
+                Assert.Equal("Report", mime.GetMimeProperty("subject"));
+                Assert.Contains("See the report.", mime.BodyText);
+                Assert.Contains("<b>report</b>", mime.BodyHtml);
+                System.Net.Mail.Attachment attachment = Assert.Single(mime.Attachments);
+                Assert.Equal("report.csv", C_Attachment.GetAttachmentFileName(attachment));
+                attachment.ContentStream.Position = 0;
+                Assert.Equal("email;name\r\na@example.com;Anna\r\n", new StreamReader(attachment.ContentStream).ReadToEnd());
+            }
+        }
+
+        [Fact]
+        public void MimeFromHtml_builds_a_message_with_the_html_as_its_body()
+        {
+            string html = "<html><body><p>Dobr\u00fd den, \u017elu\u0165ou\u010dk\u00fd k\u016f\u0148</p></body></html>";
+
+            byte[] source = new C_MimeFromHtml().MimeFromHtml(html, new SortedList<string, string>());
+
+            MimeMessage message = MimeMessage.Load(new MemoryStream(source));
+            Assert.Equal(html, message.HtmlBody.Trim());
+            Assert.Equal("undefined@undefined.com", message.From.Mailboxes.Single().Address);
+        }
+    }
+}
