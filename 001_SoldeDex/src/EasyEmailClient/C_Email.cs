@@ -183,10 +183,7 @@ namespace EasyEmailClient
                     summary.Headers.WriteTo(stream);
                     header = stream.ToArray();
                 }
-                EmailMessageEventArgs args = new EmailMessageEventArgs(AccountType.IMAP, DataType.Header, summary.UniqueId.Id.ToString(), summary.Index + 1, header,
-                    summary.InternalDate.HasValue ? summary.InternalDate.Value.DateTime : DateTime.MinValue);
-                args.Flags = FlagsToStrings(summary);
-                if (OnHeaderData != null) OnHeaderData(args);
+                if (OnHeaderData != null) OnHeaderData(NewArgsIMAP(DataType.Header, summary, header));
             }
         }
 
@@ -212,10 +209,7 @@ namespace EasyEmailClient
                     message.CopyTo(stream);
                     data = stream.ToArray();
                 }
-                EmailMessageEventArgs args = new EmailMessageEventArgs(AccountType.IMAP, DataType.Message, summary.UniqueId.Id.ToString(), summary.Index + 1, data,
-                    summary.InternalDate.HasValue ? summary.InternalDate.Value.DateTime : DateTime.MinValue);
-                args.Flags = FlagsToStrings(summary);
-                if (OnMessageData != null) OnMessageData(args);
+                if (OnMessageData != null) OnMessageData(NewArgsIMAP(DataType.Message, summary, data));
             }
             if (OnReadEmailsDoneIMAP != null) OnReadEmailsDoneIMAP(this, EventArgs.Empty);
         }
@@ -324,6 +318,14 @@ namespace EasyEmailClient
         static IList<UniqueId> ParseUids(string messages)
         {
             return ParseNumbers(messages).Select(m => new UniqueId((uint)m)).ToList();
+        }
+
+        static EmailMessageEventArgs NewArgsIMAP(DataType dataType, IMessageSummary summary, byte[] data)
+        {
+            EmailMessageEventArgs args = new EmailMessageEventArgs(AccountType.IMAP, dataType, summary.UniqueId.Id.ToString(), summary.Index + 1, data,
+                summary.InternalDate.HasValue ? summary.InternalDate.Value.DateTime : DateTime.MinValue);
+            args.Flags = FlagsToStrings(summary);
+            return args;
         }
 
         static string[] FlagsToStrings(IMessageSummary summary)
