@@ -1,0 +1,487 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Windows.Forms;
+using TalsaNix.Properties;
+
+namespace TalsaNix
+{
+    /// <summary>
+    /// Edit dialog for the current campaign of the main form's campaign binding source: name,
+    /// sender, subject, address lists, the address filter (Camp_EmailFilter, the filter panel's
+    /// XML) and the HTML body. Saving also stores the message as MIME (Camp_Mime), which the
+    /// campaign run sends, and the embedded scripts the message uses (Camp_Scripts).
+    /// </summary>
+    public class FormCampaignEdit : I_Form
+    {
+        private System.ComponentModel.IContainer components = null;
+        private bool _defaultCampaign = false;
+        private bool _saved = false;
+
+        public FormCampaignEdit()
+        {
+            try
+            {
+                InitializeComponent();
+                I_FormUtils.SetColorLineOnControl(this, panelTop);
+                I_FormUtils.SetColorLineOnControl(this, panelBottom);
+
+                textBoxName.DataBindings.Add("Text", Program.FormMain.bindingSourceCampaign, "Camp_Name", false, DataSourceUpdateMode.OnPropertyChanged);
+                textBoxFromName.DataBindings.Add("Text", Program.FormMain.bindingSourceCampaign, "Camp_FromName", false, DataSourceUpdateMode.OnPropertyChanged);
+                textBoxFromEmail.DataBindings.Add("Text", Program.FormMain.bindingSourceCampaign, "Camp_FromEmail", false, DataSourceUpdateMode.OnPropertyChanged);
+                textBoxSubject.DataBindings.Add("Text", Program.FormMain.bindingSourceCampaign, "Camp_Subject", false, DataSourceUpdateMode.OnPropertyChanged);
+
+                listBoxSubscriberList.DisplayMember = "SubsL_Name";
+                listBoxSubscriberList.DataSource = Program.FormMain.bindingSourceCampaignSubscriberList;
+
+                // The filter works on the subscriber fields, offered without their "Subs_" prefix.
+                Dictionary<string, string> fields = new Dictionary<string, string>();
+                foreach (DataColumn column in C_DataModulSubscriber.CreateSubscriberDataTable(false).Columns)
+                {
+                    string name = column.ColumnName;
+                    if (name.StartsWith("Subs_", StringComparison.OrdinalIgnoreCase) && name != "Subs_ID" && name != "Subs_GUIN" && name != "Subs_GUID" && name != "Subs_Import_GUID")
+                    {
+                        fields.Add(name.Substring(5), name);
+                    }
+                }
+                c_FilterPanelEmail.AddFieldItems(fields);
+                if (C_Data.DatabaseType == C_DataModul.DatabaseTypeEnum.Firebird)
+                {
+                    c_FilterPanelEmail.SqlMode = UsFilterLib.C_FilterBoxRow.TSqlMode.Ansi;
+                }
+                else
+                {
+                    c_FilterPanelEmail.SqlMode = UsFilterLib.C_FilterBoxRow.TSqlMode.T_SQL;
+                }
+            }
+            catch (Exception ex)
+            {
+                C_Exception.ShowException(ex, true);
+            }
+        }
+
+        /// <summary>
+        /// Set for a new campaign that starts with the content of the first stored template.
+        /// </summary>
+        public bool DefaultCampaign
+        {
+            get { return _defaultCampaign; }
+            set { _defaultCampaign = value; }
+        }
+
+        private DataRowView CurrentCampaign
+        {
+            get { return Program.FormMain.bindingSourceCampaign.Current as DataRowView; }
+        }
+
+        private void FormCampaignEdit_ShowFormFirst_IForm(I_Form form)
+        {
+            try
+            {
+                DataRowView campaign = CurrentCampaign;
+                if (campaign == null)
+                    return;
+
+                if (DefaultCampaign)
+                {
+                    LoadDefaultContent(campaign);
+                }
+
+                checkBoxPlainTextOnly.Checked = campaign["Camp_PlainTextOnly"] != DBNull.Value && Convert.ToInt32(campaign["Camp_PlainTextOnly"]) != 0;
+
+                string filter = C_Functions.GetFieldValueString(campaign, "Camp_EmailFilter");
+                if (!string.IsNullOrEmpty(filter))
+                {
+                    c_FilterPanelEmail.XmlString = filter;
+                }
+
+                htmlEditor.TextHtml = C_Functions.GetFieldValueString(campaign, "Camp_BodyHtml");
+            }
+            catch (Exception ex)
+            {
+                C_Exception.ShowException(ex, true);
+            }
+            textBoxName.Focus();
+        }
+
+        /// <summary>
+        /// Takes subject and HTML body from the first template of Table_Template, if there is one.
+        /// </summary>
+        private void LoadDefaultContent(DataRowView campaign)
+        {
+            DataTable tableTemplate = new C_DataModulTemplates(Program.DataModul).Fill(new DataTable("Table_Template"));
+            if (tableTemplate.Rows.Count == 0 || tableTemplate.Rows[0]["Eml_Content"] == DBNull.Value)
+                return;
+
+            using (MemoryStream stream = new MemoryStream((byte[])tableTemplate.Rows[0]["Eml_Content"]))
+            {
+                MimeKit.MimeMessage template = MimeKit.MimeMessage.Load(stream);
+                campaign["Camp_Subject"] = template.Subject;
+                campaign["Camp_BodyHtml"] = template.HtmlBody;
+            }
+        }
+
+        private void buttonSubscriberList_Click(object sender, EventArgs e)
+        {
+            I_FormUtils.ShowForm(formTypeIndex.AddressList, formOpenState.Selecion, this);
+        }
+
+        private void buttonPreview_Click(object sender, EventArgs e)
+        {
+            I_FormUtils.ShowForm(formTypeIndex.CampaignAdrPrev, formOpenState.Browse, this);
+        }
+
+        private bool Save()
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(textBoxName.Text.Trim()))
+                {
+                    I_MessageBox.Show(Resources.CampaignNameIsEmpty, "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    return false;
+                }
+
+                DataRowView campaign = CurrentCampaign;
+                string html = htmlEditor.TextHtml;
+
+                campaign["Camp_BodyHtml"] = html;
+                campaign["Camp_Mime"] = new SoldeDex.C_MimeFromHtml().MimeFromHtml(html, new SortedList<string, string>());
+                campaign["Camp_EmailFilter"] = c_FilterPanelEmail.XmlString;
+                campaign["Camp_PlainTextOnly"] = checkBoxPlainTextOnly.Checked ? 1 : 0;
+                campaign["Camp_Scripts"] = I_EmbeddedScripts.SaveListOfEmbeddedScriptsToString(
+                    I_EmbeddedScripts.GetListOfEmbeddedScriptsInEmail(textBoxSubject.Text, null, html));
+                campaign["Camp_DateModified"] = DateTime.Now;
+
+                Program.FormMain.bindingSourceCampaign.EndEdit();
+                Program.FormMain.bindingSourceCampaignSubscriberList.EndEdit();
+                Program.FormMain.DataModulCampaign.Update(Program.DataModul.DbConnection, Program.FormMain.c_DataSetCampaign);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                C_Exception.ShowException(ex, true);
+                return false;
+            }
+        }
+
+        private void buttonSave_Click(object sender, EventArgs e)
+        {
+            if (!Program.Options.UserRights.CampaignEditEnabled)
+            {
+                FormUserRestriction.ShowFormDialog();
+                return;
+            }
+            if (Save())
+            {
+                _saved = true;
+                this.DialogResult = DialogResult.OK;
+                I_FormUtils.CloseForm(this);
+            }
+        }
+
+        private void buttonCancel_Click(object sender, EventArgs e)
+        {
+            this.DialogResult = DialogResult.Cancel;
+            I_FormUtils.CloseForm(this);
+        }
+
+        private void FormCampaignEdit_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            // Unsaved changes, a new campaign included, are dropped with its list binds before the
+            // campaign form reloads.
+            if (!_saved)
+            {
+                try
+                {
+                    Program.FormMain.bindingSourceCampaign.CancelEdit();
+                    Program.FormMain.c_DataSetCampaign.RejectChanges();
+                }
+                catch
+                {
+                }
+            }
+        }
+
+        private void FormCampaignEdit_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Escape)
+                I_FormUtils.CloseForm(this);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.panelTop = new System.Windows.Forms.Panel();
+            this.labelName = new System.Windows.Forms.Label();
+            this.textBoxName = new System.Windows.Forms.TextBox();
+            this.labelFromName = new System.Windows.Forms.Label();
+            this.textBoxFromName = new System.Windows.Forms.TextBox();
+            this.labelFromEmail = new System.Windows.Forms.Label();
+            this.textBoxFromEmail = new System.Windows.Forms.TextBox();
+            this.labelSubject = new System.Windows.Forms.Label();
+            this.textBoxSubject = new System.Windows.Forms.TextBox();
+            this.checkBoxPlainTextOnly = new System.Windows.Forms.CheckBox();
+            this.labelSubscriberList = new System.Windows.Forms.Label();
+            this.listBoxSubscriberList = new System.Windows.Forms.ListBox();
+            this.buttonSubscriberList = new System.Windows.Forms.Button();
+            this.buttonPreview = new System.Windows.Forms.Button();
+            this.labelFilter = new System.Windows.Forms.Label();
+            this.panelFilter = new System.Windows.Forms.Panel();
+            this.c_FilterPanelEmail = new UsFilterLib.C_FilterPanel();
+            this.htmlEditor = new HtmlEditorClassLibrary.C_HtmlEditor();
+            this.panelBottom = new System.Windows.Forms.Panel();
+            this.buttonSave = new System.Windows.Forms.Button();
+            this.buttonCancel = new System.Windows.Forms.Button();
+            this.panelTop.SuspendLayout();
+            this.panelFilter.SuspendLayout();
+            this.panelBottom.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // labelName
+            // 
+            this.labelName.AutoSize = true;
+            this.labelName.ForeColor = System.Drawing.Color.Black;
+            this.labelName.Location = new System.Drawing.Point(10, 13);
+            this.labelName.Name = "labelName";
+            this.labelName.Text = "Campaign:";
+            // 
+            // textBoxName
+            // 
+            this.textBoxName.Location = new System.Drawing.Point(110, 10);
+            this.textBoxName.MaxLength = 250;
+            this.textBoxName.Name = "textBoxName";
+            this.textBoxName.Size = new System.Drawing.Size(330, 20);
+            // 
+            // labelFromName
+            // 
+            this.labelFromName.AutoSize = true;
+            this.labelFromName.ForeColor = System.Drawing.Color.Black;
+            this.labelFromName.Location = new System.Drawing.Point(10, 39);
+            this.labelFromName.Name = "labelFromName";
+            this.labelFromName.Text = "From name:";
+            // 
+            // textBoxFromName
+            // 
+            this.textBoxFromName.Location = new System.Drawing.Point(110, 36);
+            this.textBoxFromName.MaxLength = 254;
+            this.textBoxFromName.Name = "textBoxFromName";
+            this.textBoxFromName.Size = new System.Drawing.Size(330, 20);
+            // 
+            // labelFromEmail
+            // 
+            this.labelFromEmail.AutoSize = true;
+            this.labelFromEmail.ForeColor = System.Drawing.Color.Black;
+            this.labelFromEmail.Location = new System.Drawing.Point(10, 65);
+            this.labelFromEmail.Name = "labelFromEmail";
+            this.labelFromEmail.Text = "From email:";
+            // 
+            // textBoxFromEmail
+            // 
+            this.textBoxFromEmail.Location = new System.Drawing.Point(110, 62);
+            this.textBoxFromEmail.MaxLength = 254;
+            this.textBoxFromEmail.Name = "textBoxFromEmail";
+            this.textBoxFromEmail.Size = new System.Drawing.Size(330, 20);
+            // 
+            // labelSubject
+            // 
+            this.labelSubject.AutoSize = true;
+            this.labelSubject.ForeColor = System.Drawing.Color.Black;
+            this.labelSubject.Location = new System.Drawing.Point(10, 91);
+            this.labelSubject.Name = "labelSubject";
+            this.labelSubject.Text = "Subject:";
+            // 
+            // textBoxSubject
+            // 
+            this.textBoxSubject.Location = new System.Drawing.Point(110, 88);
+            this.textBoxSubject.MaxLength = 998;
+            this.textBoxSubject.Name = "textBoxSubject";
+            this.textBoxSubject.Size = new System.Drawing.Size(330, 20);
+            // 
+            // checkBoxPlainTextOnly
+            // 
+            this.checkBoxPlainTextOnly.AutoSize = true;
+            this.checkBoxPlainTextOnly.ForeColor = System.Drawing.Color.Black;
+            this.checkBoxPlainTextOnly.Location = new System.Drawing.Point(110, 114);
+            this.checkBoxPlainTextOnly.Name = "checkBoxPlainTextOnly";
+            this.checkBoxPlainTextOnly.Text = "Send as plain text only";
+            // 
+            // labelSubscriberList
+            // 
+            this.labelSubscriberList.AutoSize = true;
+            this.labelSubscriberList.ForeColor = System.Drawing.Color.Black;
+            this.labelSubscriberList.Location = new System.Drawing.Point(460, 13);
+            this.labelSubscriberList.Name = "labelSubscriberList";
+            this.labelSubscriberList.Text = "Address lists:";
+            // 
+            // listBoxSubscriberList
+            // 
+            this.listBoxSubscriberList.Location = new System.Drawing.Point(550, 10);
+            this.listBoxSubscriberList.Name = "listBoxSubscriberList";
+            this.listBoxSubscriberList.SelectionMode = System.Windows.Forms.SelectionMode.None;
+            this.listBoxSubscriberList.Size = new System.Drawing.Size(220, 95);
+            // 
+            // buttonSubscriberList
+            // 
+            this.buttonSubscriberList.ForeColor = System.Drawing.Color.White;
+            this.buttonSubscriberList.Image = global::TalsaNix.Properties.Resources.PencilW20;
+            this.buttonSubscriberList.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.buttonSubscriberList.Location = new System.Drawing.Point(780, 10);
+            this.buttonSubscriberList.Name = "buttonSubscriberList";
+            this.buttonSubscriberList.Size = new System.Drawing.Size(110, 30);
+            this.buttonSubscriberList.Text = "Select";
+            this.buttonSubscriberList.UseVisualStyleBackColor = false;
+            this.buttonSubscriberList.Click += new System.EventHandler(this.buttonSubscriberList_Click);
+            // 
+            // buttonPreview
+            // 
+            this.buttonPreview.ForeColor = System.Drawing.Color.White;
+            this.buttonPreview.Image = global::TalsaNix.Properties.Resources.SubscriberW26;
+            this.buttonPreview.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.buttonPreview.Location = new System.Drawing.Point(780, 46);
+            this.buttonPreview.Name = "buttonPreview";
+            this.buttonPreview.Size = new System.Drawing.Size(110, 30);
+            this.buttonPreview.Text = "Recipients";
+            this.buttonPreview.UseVisualStyleBackColor = false;
+            this.buttonPreview.Click += new System.EventHandler(this.buttonPreview_Click);
+            // 
+            // labelFilter
+            // 
+            this.labelFilter.AutoSize = true;
+            this.labelFilter.ForeColor = System.Drawing.Color.Black;
+            this.labelFilter.Location = new System.Drawing.Point(10, 143);
+            this.labelFilter.Name = "labelFilter";
+            this.labelFilter.Text = "Send only to:";
+            // 
+            // c_FilterPanelEmail
+            // 
+            this.c_FilterPanelEmail.Dock = System.Windows.Forms.DockStyle.Top;
+            this.c_FilterPanelEmail.EmptyConditionName = TalsaNix.Properties.Resources.GenderUndefined;
+            this.c_FilterPanelEmail.FieldNamePrefix = "";
+            this.c_FilterPanelEmail.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.c_FilterPanelEmail.ImageMinus = global::TalsaNix.Properties.Resources.MinusB16;
+            this.c_FilterPanelEmail.ImagePlus = global::TalsaNix.Properties.Resources.PlusB16;
+            this.c_FilterPanelEmail.Name = "c_FilterPanelEmail";
+            // 
+            // panelFilter
+            // 
+            this.panelFilter.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.panelFilter.AutoScroll = true;
+            this.panelFilter.Controls.Add(this.c_FilterPanelEmail);
+            this.panelFilter.Location = new System.Drawing.Point(110, 140);
+            this.panelFilter.Name = "panelFilter";
+            this.panelFilter.Size = new System.Drawing.Size(780, 70);
+            // 
+            // panelTop
+            // 
+            this.panelTop.Controls.Add(this.labelName);
+            this.panelTop.Controls.Add(this.textBoxName);
+            this.panelTop.Controls.Add(this.labelFromName);
+            this.panelTop.Controls.Add(this.textBoxFromName);
+            this.panelTop.Controls.Add(this.labelFromEmail);
+            this.panelTop.Controls.Add(this.textBoxFromEmail);
+            this.panelTop.Controls.Add(this.labelSubject);
+            this.panelTop.Controls.Add(this.textBoxSubject);
+            this.panelTop.Controls.Add(this.checkBoxPlainTextOnly);
+            this.panelTop.Controls.Add(this.labelSubscriberList);
+            this.panelTop.Controls.Add(this.listBoxSubscriberList);
+            this.panelTop.Controls.Add(this.buttonSubscriberList);
+            this.panelTop.Controls.Add(this.buttonPreview);
+            this.panelTop.Controls.Add(this.labelFilter);
+            this.panelTop.Controls.Add(this.panelFilter);
+            this.panelTop.Dock = System.Windows.Forms.DockStyle.Top;
+            this.panelTop.Name = "panelTop";
+            this.panelTop.Size = new System.Drawing.Size(900, 218);
+            // 
+            // htmlEditor
+            // 
+            this.htmlEditor.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.htmlEditor.Name = "htmlEditor";
+            // 
+            // buttonSave
+            // 
+            this.buttonSave.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.buttonSave.ForeColor = System.Drawing.Color.Black;
+            this.buttonSave.Image = global::TalsaNix.Properties.Resources.OKW20;
+            this.buttonSave.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.buttonSave.Location = new System.Drawing.Point(670, 6);
+            this.buttonSave.Name = "buttonSave";
+            this.buttonSave.Size = new System.Drawing.Size(105, 30);
+            this.buttonSave.Text = "Save";
+            this.buttonSave.UseVisualStyleBackColor = false;
+            this.buttonSave.Click += new System.EventHandler(this.buttonSave_Click);
+            // 
+            // buttonCancel
+            // 
+            this.buttonCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.buttonCancel.ForeColor = System.Drawing.Color.Black;
+            this.buttonCancel.Image = global::TalsaNix.Properties.Resources.CancelW20;
+            this.buttonCancel.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.buttonCancel.Location = new System.Drawing.Point(785, 6);
+            this.buttonCancel.Name = "buttonCancel";
+            this.buttonCancel.Size = new System.Drawing.Size(105, 30);
+            this.buttonCancel.Text = "Cancel";
+            this.buttonCancel.UseVisualStyleBackColor = true;
+            this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
+            // 
+            // panelBottom
+            // 
+            this.panelBottom.Controls.Add(this.buttonSave);
+            this.panelBottom.Controls.Add(this.buttonCancel);
+            this.panelBottom.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.panelBottom.Name = "panelBottom";
+            this.panelBottom.Size = new System.Drawing.Size(900, 42);
+            // 
+            // FormCampaignEdit
+            // 
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.BackColor = System.Drawing.Color.WhiteSmoke;
+            this.ClientSize = new System.Drawing.Size(900, 600);
+            this.Controls.Add(this.htmlEditor);
+            this.Controls.Add(this.panelBottom);
+            this.Controls.Add(this.panelTop);
+            this.Name = "FormCampaignEdit";
+            this.Text = "Campaign";
+            this.ShowFormFirst_IForm += new TalsaNix.I_Form.ShowFormFirstFormHandler(this.FormCampaignEdit_ShowFormFirst_IForm);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormCampaignEdit_FormClosing);
+            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.FormCampaignEdit_KeyDown);
+            this.panelTop.ResumeLayout(false);
+            this.panelTop.PerformLayout();
+            this.panelFilter.ResumeLayout(false);
+            this.panelBottom.ResumeLayout(false);
+            this.ResumeLayout(false);
+        }
+
+        private Panel panelTop;
+        private Label labelName;
+        private TextBox textBoxName;
+        private Label labelFromName;
+        private TextBox textBoxFromName;
+        private Label labelFromEmail;
+        private TextBox textBoxFromEmail;
+        private Label labelSubject;
+        private TextBox textBoxSubject;
+        private CheckBox checkBoxPlainTextOnly;
+        private Label labelSubscriberList;
+        private ListBox listBoxSubscriberList;
+        private Button buttonSubscriberList;
+        private Button buttonPreview;
+        private Label labelFilter;
+        private Panel panelFilter;
+        public UsFilterLib.C_FilterPanel c_FilterPanelEmail;
+        private HtmlEditorClassLibrary.C_HtmlEditor htmlEditor;
+        private Panel panelBottom;
+        private Button buttonSave;
+        private Button buttonCancel;
+    }
+}
