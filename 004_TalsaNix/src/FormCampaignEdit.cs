@@ -24,6 +24,9 @@ namespace TalsaNix
             try
             {
                 InitializeComponent();
+                // I_FormUtils.ShowCreatedForm, which opens a default campaign, takes the agenda
+                // type from the form itself.
+                ThisFormTypeName = formTypeIndex.CampaignEdit;
                 I_FormUtils.SetColorLineOnControl(this, panelTop);
                 I_FormUtils.SetColorLineOnControl(this, panelBottom);
 
