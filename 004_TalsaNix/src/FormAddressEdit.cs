@@ -33,6 +33,7 @@ namespace TalsaNix
         private TextBox _textBoxEmail = null;
         private bool _saved = false;
         private bool _realoadSubscribers = false;
+        private long _listsOfSubscriberGuin = 0;
 
         public FormAddressEdit()
         {
@@ -131,6 +132,8 @@ namespace TalsaNix
             {
                 C_FieldMapping.Apply(Program.Options.FieldsMap, panelFields);
 
+                // A copy starts in the lists of the subscriber it copies.
+                _listsOfSubscriberGuin = C_Functions.GetFieldValueLong(BindingSourceSubscriber.Current as DataRowView, "Subs_GUIN");
                 if (FormOpenState == formOpenState.Insert || FormOpenState == formOpenState.Copy)
                 {
                     DataRowView source = BindingSourceSubscriber.Current as DataRowView;
@@ -146,6 +149,10 @@ namespace TalsaNix
                     }
                     row["Subs_GUID"] = Guid.NewGuid().ToString("N");
                     row["Subs_DateAdded"] = DateTime.Now;
+                    if (FormOpenState == formOpenState.Insert)
+                    {
+                        _listsOfSubscriberGuin = C_Functions.GetFieldValueLong(row, "Subs_GUIN");
+                    }
                 }
 
                 BindFields();
@@ -163,15 +170,12 @@ namespace TalsaNix
         }
 
         /// <summary>
-        /// Fills the lists grid; the ticked lists are those the subscriber is bound to. A new
-        /// subscriber starts in the list the address form shows.
+        /// Fills the lists grid; the ticked lists are those the subscriber (for a copy, the one
+        /// copied) is bound to. A new subscriber starts in the list the address form shows.
         /// </summary>
         private void LoadSubscriberLists()
         {
-            DataRowView current = BindingSourceSubscriber.Current as DataRowView;
-            long subscriberGuin = C_Functions.GetFieldValueLong(current, "Subs_GUIN");
-
-            Program.FormMain.DataModulSubscriber.FillSubscriberList(Program.FormMain.SelectedCampaignGroupId, subscriberGuin, 0, new C_DataSetSubscriberList(), out _tableSubscriberList);
+            Program.FormMain.DataModulSubscriber.FillSubscriberList(Program.FormMain.SelectedCampaignGroupId, _listsOfSubscriberGuin, 0, new C_DataSetSubscriberList(), out _tableSubscriberList);
 
             if (FormOpenState == formOpenState.Insert)
             {
