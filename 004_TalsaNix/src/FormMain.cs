@@ -1550,7 +1550,7 @@ SELECT COUNT(*) CNT FROM Table_Log
                     _dataModulScript = new C_DataModulScript(Program.Options.Settings);
                     _tableScript = _dataModulScript.GetScript();
                     bindingSourceScript.DataSource = _tableScript;
-                    bindingSourceScript.Sort = "Set_Name";
+                    _tableScript.DefaultView.Sort = "Set_Name";
                 }
             }
             catch (Exception ex)
@@ -1625,7 +1625,7 @@ SELECT COUNT(*) CNT FROM Table_Log
                     _dataModulEmbeddedScript = new C_DataModulEmbeddedScript(Program.Options.Settings);
                     _tableEmbeddedScript = _dataModulEmbeddedScript.GetScript();
                     bindingSourceEmbeddedScript.DataSource = _tableEmbeddedScript;
-                    bindingSourceEmbeddedScript.Sort = "Set_Name";
+                    _tableEmbeddedScript.DefaultView.Sort = "Set_Name";
                     // The unique constraint on Set_Name makes a duplicate embedded script name
                     // throw at edit time, before it reaches the database.
                     UniqueConstraint constraint = new UniqueConstraint(new DataColumn[] { _tableEmbeddedScript.Columns["Set_Name"] });
