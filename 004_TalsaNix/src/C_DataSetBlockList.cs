@@ -1,7 +1,8 @@
 namespace TalsaNix
 {
     /// <summary>
-    /// Blocked addresses and domains (Table_BlockList); the other columns come from the query that fills it.
+    /// Blocked addresses and domains (Table_BlockList); the columns the windows bind and read are declared here,
+    /// so a grid bound before the fill shows them; the other columns come from the query that fills it.
     /// </summary>
     public class C_DataSetBlockList : global::System.Data.DataSet
     {
@@ -10,6 +11,10 @@ namespace TalsaNix
         private global::System.Data.DataTable dataTableBlockList;
 
         private global::System.Data.DataColumn dataColumnBlock_GUIN;
+
+        private global::System.Data.DataColumn dataColumnBlock_Address;
+
+        private global::System.Data.DataColumn dataColumnBlock_Domain;
 
         public C_DataSetBlockList()
         {
@@ -92,13 +97,17 @@ namespace TalsaNix
         {
             this.dataTableBlockList = new global::System.Data.DataTable();
             this.dataColumnBlock_GUIN = new global::System.Data.DataColumn();
+            this.dataColumnBlock_Address = new global::System.Data.DataColumn();
+            this.dataColumnBlock_Domain = new global::System.Data.DataColumn();
             ((global::System.ComponentModel.ISupportInitialize)(this.dataTableBlockList)).BeginInit();
             ((global::System.ComponentModel.ISupportInitialize)(this)).BeginInit();
             // 
             // Table_BlockList
             // 
             this.dataTableBlockList.Columns.AddRange(new global::System.Data.DataColumn[] {
-            this.dataColumnBlock_GUIN});
+            this.dataColumnBlock_GUIN,
+            this.dataColumnBlock_Address,
+            this.dataColumnBlock_Domain});
             this.dataTableBlockList.TableName = "Table_BlockList";
             // 
             // Table_BlockList_Block_GUIN
@@ -106,6 +115,15 @@ namespace TalsaNix
             this.dataColumnBlock_GUIN.AllowDBNull = false;
             this.dataColumnBlock_GUIN.ColumnName = "Block_GUIN";
             this.dataColumnBlock_GUIN.DataType = typeof(long);
+            // 
+            // Table_BlockList_Block_Address
+            // 
+            this.dataColumnBlock_Address.ColumnName = "Block_Address";
+            // 
+            // Table_BlockList_Block_Domain
+            // 
+            this.dataColumnBlock_Domain.ColumnName = "Block_Domain";
+            this.dataColumnBlock_Domain.DataType = typeof(short);
             // 
             // C_DataSetBlockList
             // 

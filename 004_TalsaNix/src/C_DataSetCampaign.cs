@@ -12,6 +12,38 @@ namespace TalsaNix
 
         private global::System.Data.DataColumn dataColumnCamp_GUIN;
 
+        private global::System.Data.DataColumn dataColumnCamp_ID;
+
+        private global::System.Data.DataColumn dataColumnCamp_Name;
+
+        private global::System.Data.DataColumn dataColumnCamp_GroupId;
+
+        private global::System.Data.DataColumn dataColumnCamp_DateCreated;
+
+        private global::System.Data.DataColumn dataColumnCamp_DateModified;
+
+        private global::System.Data.DataColumn dataColumnCamp_DateLastRun;
+
+        private global::System.Data.DataColumn dataColumnCamp_DateSchedule;
+
+        private global::System.Data.DataColumn dataColumnCamp_Subject;
+
+        private global::System.Data.DataColumn dataColumnCamp_FromName;
+
+        private global::System.Data.DataColumn dataColumnCamp_FromEmail;
+
+        private global::System.Data.DataColumn dataColumnCamp_TestEmail;
+
+        private global::System.Data.DataColumn dataColumnCamp_BodyHtml;
+
+        private global::System.Data.DataColumn dataColumnCamp_Mime;
+
+        private global::System.Data.DataColumn dataColumnCamp_EmailFilter;
+
+        private global::System.Data.DataColumn dataColumnCamp_PlainTextOnly;
+
+        private global::System.Data.DataColumn dataColumnCamp_Scripts;
+
         private global::System.Data.DataTable dataTableSubscriberListBind;
 
         private global::System.Data.DataColumn dataColumnSubsLB_Campaign_GUIN;
@@ -111,6 +143,22 @@ namespace TalsaNix
         {
             this.dataTableCampaign = new global::System.Data.DataTable();
             this.dataColumnCamp_GUIN = new global::System.Data.DataColumn();
+            this.dataColumnCamp_ID = new global::System.Data.DataColumn();
+            this.dataColumnCamp_Name = new global::System.Data.DataColumn();
+            this.dataColumnCamp_GroupId = new global::System.Data.DataColumn();
+            this.dataColumnCamp_DateCreated = new global::System.Data.DataColumn();
+            this.dataColumnCamp_DateModified = new global::System.Data.DataColumn();
+            this.dataColumnCamp_DateLastRun = new global::System.Data.DataColumn();
+            this.dataColumnCamp_DateSchedule = new global::System.Data.DataColumn();
+            this.dataColumnCamp_Subject = new global::System.Data.DataColumn();
+            this.dataColumnCamp_FromName = new global::System.Data.DataColumn();
+            this.dataColumnCamp_FromEmail = new global::System.Data.DataColumn();
+            this.dataColumnCamp_TestEmail = new global::System.Data.DataColumn();
+            this.dataColumnCamp_BodyHtml = new global::System.Data.DataColumn();
+            this.dataColumnCamp_Mime = new global::System.Data.DataColumn();
+            this.dataColumnCamp_EmailFilter = new global::System.Data.DataColumn();
+            this.dataColumnCamp_PlainTextOnly = new global::System.Data.DataColumn();
+            this.dataColumnCamp_Scripts = new global::System.Data.DataColumn();
             this.dataTableSubscriberListBind = new global::System.Data.DataTable();
             this.dataColumnSubsLB_Campaign_GUIN = new global::System.Data.DataColumn();
             this.dataColumnSubsLB_SubscriberList_GUIN = new global::System.Data.DataColumn();
@@ -128,7 +176,23 @@ namespace TalsaNix
             // Table_Campaign
             // 
             this.dataTableCampaign.Columns.AddRange(new global::System.Data.DataColumn[] {
-            this.dataColumnCamp_GUIN});
+            this.dataColumnCamp_GUIN,
+            this.dataColumnCamp_ID,
+            this.dataColumnCamp_Name,
+            this.dataColumnCamp_GroupId,
+            this.dataColumnCamp_DateCreated,
+            this.dataColumnCamp_DateModified,
+            this.dataColumnCamp_DateLastRun,
+            this.dataColumnCamp_DateSchedule,
+            this.dataColumnCamp_Subject,
+            this.dataColumnCamp_FromName,
+            this.dataColumnCamp_FromEmail,
+            this.dataColumnCamp_TestEmail,
+            this.dataColumnCamp_BodyHtml,
+            this.dataColumnCamp_Mime,
+            this.dataColumnCamp_EmailFilter,
+            this.dataColumnCamp_PlainTextOnly,
+            this.dataColumnCamp_Scripts});
             this.dataTableCampaign.TableName = "Table_Campaign";
             // 
             // Table_Campaign_Camp_GUIN
@@ -136,6 +200,78 @@ namespace TalsaNix
             this.dataColumnCamp_GUIN.AllowDBNull = false;
             this.dataColumnCamp_GUIN.ColumnName = "Camp_GUIN";
             this.dataColumnCamp_GUIN.DataType = typeof(long);
+            // 
+            // Table_Campaign_Camp_ID
+            // 
+            this.dataColumnCamp_ID.ColumnName = "Camp_ID";
+            this.dataColumnCamp_ID.DataType = typeof(int);
+            // 
+            // Table_Campaign_Camp_Name
+            // 
+            this.dataColumnCamp_Name.ColumnName = "Camp_Name";
+            // 
+            // Table_Campaign_Camp_GroupId
+            // 
+            this.dataColumnCamp_GroupId.ColumnName = "Camp_GroupId";
+            this.dataColumnCamp_GroupId.DataType = typeof(int);
+            // 
+            // Table_Campaign_Camp_DateCreated
+            // 
+            this.dataColumnCamp_DateCreated.ColumnName = "Camp_DateCreated";
+            this.dataColumnCamp_DateCreated.DataType = typeof(global::System.DateTime);
+            // 
+            // Table_Campaign_Camp_DateModified
+            // 
+            this.dataColumnCamp_DateModified.ColumnName = "Camp_DateModified";
+            this.dataColumnCamp_DateModified.DataType = typeof(global::System.DateTime);
+            // 
+            // Table_Campaign_Camp_DateLastRun
+            // 
+            this.dataColumnCamp_DateLastRun.ColumnName = "Camp_DateLastRun";
+            this.dataColumnCamp_DateLastRun.DataType = typeof(global::System.DateTime);
+            // 
+            // Table_Campaign_Camp_DateSchedule
+            // 
+            this.dataColumnCamp_DateSchedule.ColumnName = "Camp_DateSchedule";
+            this.dataColumnCamp_DateSchedule.DataType = typeof(global::System.DateTime);
+            // 
+            // Table_Campaign_Camp_Subject
+            // 
+            this.dataColumnCamp_Subject.ColumnName = "Camp_Subject";
+            // 
+            // Table_Campaign_Camp_FromName
+            // 
+            this.dataColumnCamp_FromName.ColumnName = "Camp_FromName";
+            // 
+            // Table_Campaign_Camp_FromEmail
+            // 
+            this.dataColumnCamp_FromEmail.ColumnName = "Camp_FromEmail";
+            // 
+            // Table_Campaign_Camp_TestEmail
+            // 
+            this.dataColumnCamp_TestEmail.ColumnName = "Camp_TestEmail";
+            // 
+            // Table_Campaign_Camp_BodyHtml
+            // 
+            this.dataColumnCamp_BodyHtml.ColumnName = "Camp_BodyHtml";
+            // 
+            // Table_Campaign_Camp_Mime
+            // 
+            this.dataColumnCamp_Mime.ColumnName = "Camp_Mime";
+            this.dataColumnCamp_Mime.DataType = typeof(byte[]);
+            // 
+            // Table_Campaign_Camp_EmailFilter
+            // 
+            this.dataColumnCamp_EmailFilter.ColumnName = "Camp_EmailFilter";
+            // 
+            // Table_Campaign_Camp_PlainTextOnly
+            // 
+            this.dataColumnCamp_PlainTextOnly.ColumnName = "Camp_PlainTextOnly";
+            this.dataColumnCamp_PlainTextOnly.DataType = typeof(short);
+            // 
+            // Table_Campaign_Camp_Scripts
+            // 
+            this.dataColumnCamp_Scripts.ColumnName = "Camp_Scripts";
             // 
             // Table_SubscriberListBind
             // 

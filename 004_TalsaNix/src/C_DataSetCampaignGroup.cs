@@ -1,7 +1,8 @@
 namespace TalsaNix
 {
     /// <summary>
-    /// Campaign groups (Table_CampaignGroup); the other columns come from the query that fills it.
+    /// Campaign groups (Table_CampaignGroup); the columns the windows bind and read are declared here,
+    /// so a grid bound before the fill shows them; the other columns come from the query that fills it.
     /// </summary>
     public class C_DataSetCampaignGroup : global::System.Data.DataSet
     {
@@ -10,6 +11,12 @@ namespace TalsaNix
         private global::System.Data.DataTable dataTableCampaignGroup;
 
         private global::System.Data.DataColumn dataColumnCampG_GUIN;
+
+        private global::System.Data.DataColumn dataColumnCampG_ID;
+
+        private global::System.Data.DataColumn dataColumnCampG_Name;
+
+        private global::System.Data.DataColumn dataColumnCampG_Smtp;
 
         public C_DataSetCampaignGroup()
         {
@@ -92,13 +99,19 @@ namespace TalsaNix
         {
             this.dataTableCampaignGroup = new global::System.Data.DataTable();
             this.dataColumnCampG_GUIN = new global::System.Data.DataColumn();
+            this.dataColumnCampG_ID = new global::System.Data.DataColumn();
+            this.dataColumnCampG_Name = new global::System.Data.DataColumn();
+            this.dataColumnCampG_Smtp = new global::System.Data.DataColumn();
             ((global::System.ComponentModel.ISupportInitialize)(this.dataTableCampaignGroup)).BeginInit();
             ((global::System.ComponentModel.ISupportInitialize)(this)).BeginInit();
             // 
             // Table_CampaignGroup
             // 
             this.dataTableCampaignGroup.Columns.AddRange(new global::System.Data.DataColumn[] {
-            this.dataColumnCampG_GUIN});
+            this.dataColumnCampG_GUIN,
+            this.dataColumnCampG_ID,
+            this.dataColumnCampG_Name,
+            this.dataColumnCampG_Smtp});
             this.dataTableCampaignGroup.TableName = "Table_CampaignGroup";
             // 
             // Table_CampaignGroup_CampG_GUIN
@@ -106,6 +119,19 @@ namespace TalsaNix
             this.dataColumnCampG_GUIN.AllowDBNull = false;
             this.dataColumnCampG_GUIN.ColumnName = "CampG_GUIN";
             this.dataColumnCampG_GUIN.DataType = typeof(long);
+            // 
+            // Table_CampaignGroup_CampG_ID
+            // 
+            this.dataColumnCampG_ID.ColumnName = "CampG_ID";
+            this.dataColumnCampG_ID.DataType = typeof(int);
+            // 
+            // Table_CampaignGroup_CampG_Name
+            // 
+            this.dataColumnCampG_Name.ColumnName = "CampG_Name";
+            // 
+            // Table_CampaignGroup_CampG_Smtp
+            // 
+            this.dataColumnCampG_Smtp.ColumnName = "CampG_Smtp";
             // 
             // C_DataSetCampaignGroup
             // 

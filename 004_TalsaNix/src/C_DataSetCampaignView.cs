@@ -9,6 +9,16 @@ namespace TalsaNix {
         private global::System.ComponentModel.IContainer components;
         private global::System.Data.DataTable dataTableCampaign;
         private global::System.Data.DataColumn dataColumn1;
+        private global::System.Data.DataColumn dataColumn2;
+        private global::System.Data.DataColumn dataColumn3;
+        private global::System.Data.DataColumn dataColumn4;
+        private global::System.Data.DataColumn dataColumn5;
+        private global::System.Data.DataColumn dataColumn6;
+        private global::System.Data.DataColumn dataColumn7;
+        private global::System.Data.DataColumn dataColumn8;
+        private global::System.Data.DataColumn dataColumn9;
+        private global::System.Data.DataColumn dataColumn10;
+        private global::System.Data.DataColumn dataColumn11;
 
         #region Constructors
 
@@ -114,19 +124,95 @@ namespace TalsaNix {
         private void InitializeComponent() {
             this.dataTableCampaign = new global::System.Data.DataTable();
             this.dataColumn1 = new global::System.Data.DataColumn();
+            this.dataColumn2 = new global::System.Data.DataColumn();
+            this.dataColumn3 = new global::System.Data.DataColumn();
+            this.dataColumn4 = new global::System.Data.DataColumn();
+            this.dataColumn5 = new global::System.Data.DataColumn();
+            this.dataColumn6 = new global::System.Data.DataColumn();
+            this.dataColumn7 = new global::System.Data.DataColumn();
+            this.dataColumn8 = new global::System.Data.DataColumn();
+            this.dataColumn9 = new global::System.Data.DataColumn();
+            this.dataColumn10 = new global::System.Data.DataColumn();
+            this.dataColumn11 = new global::System.Data.DataColumn();
             ((global::System.ComponentModel.ISupportInitialize)(this.dataTableCampaign)).BeginInit();
             ((global::System.ComponentModel.ISupportInitialize)(this)).BeginInit();
             // 
             // dataTableCampaign
             // 
             this.dataTableCampaign.Columns.AddRange(new global::System.Data.DataColumn[] {
-            this.dataColumn1});
+            this.dataColumn1,
+            this.dataColumn2,
+            this.dataColumn3,
+            this.dataColumn4,
+            this.dataColumn5,
+            this.dataColumn6,
+            this.dataColumn7,
+            this.dataColumn8,
+            this.dataColumn9,
+            this.dataColumn10,
+            this.dataColumn11});
             this.dataTableCampaign.TableName = "Table_Campaign";
             // 
             // dataColumn1
             // 
             this.dataColumn1.Caption = "Camp_GUIN";
             this.dataColumn1.ColumnName = "Camp_GUIN";
+            // 
+            // dataColumn2
+            // 
+            this.dataColumn2.Caption = "Camp_ID";
+            this.dataColumn2.ColumnName = "Camp_ID";
+            this.dataColumn2.DataType = typeof(int);
+            // 
+            // dataColumn3
+            // 
+            this.dataColumn3.Caption = "Camp_Name";
+            this.dataColumn3.ColumnName = "Camp_Name";
+            // 
+            // dataColumn4
+            // 
+            this.dataColumn4.Caption = "Camp_Number";
+            this.dataColumn4.ColumnName = "Camp_Number";
+            this.dataColumn4.DataType = typeof(int);
+            // 
+            // dataColumn5
+            // 
+            this.dataColumn5.Caption = "Camp_DateCreated";
+            this.dataColumn5.ColumnName = "Camp_DateCreated";
+            this.dataColumn5.DataType = typeof(global::System.DateTime);
+            // 
+            // dataColumn6
+            // 
+            this.dataColumn6.Caption = "Camp_DateModified";
+            this.dataColumn6.ColumnName = "Camp_DateModified";
+            this.dataColumn6.DataType = typeof(global::System.DateTime);
+            // 
+            // dataColumn7
+            // 
+            this.dataColumn7.Caption = "Camp_DateLastRun";
+            this.dataColumn7.ColumnName = "Camp_DateLastRun";
+            this.dataColumn7.DataType = typeof(global::System.DateTime);
+            // 
+            // dataColumn8
+            // 
+            this.dataColumn8.Caption = "Camp_DateSchedule";
+            this.dataColumn8.ColumnName = "Camp_DateSchedule";
+            this.dataColumn8.DataType = typeof(global::System.DateTime);
+            // 
+            // dataColumn9
+            // 
+            this.dataColumn9.Caption = "Camp_FromName";
+            this.dataColumn9.ColumnName = "Camp_FromName";
+            // 
+            // dataColumn10
+            // 
+            this.dataColumn10.Caption = "Camp_FromEmail";
+            this.dataColumn10.ColumnName = "Camp_FromEmail";
+            // 
+            // dataColumn11
+            // 
+            this.dataColumn11.Caption = "Address_List";
+            this.dataColumn11.ColumnName = "Address_List";
             // 
             // C_DataSetCampaignView
             // 

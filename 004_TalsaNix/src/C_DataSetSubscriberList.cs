@@ -2,7 +2,8 @@ namespace TalsaNix
 {
     /// <summary>
     /// Subscriber lists (Table_SubscriberList) with SubsL_Select, the tick that marks a list chosen for a
-    /// campaign or subscriber; the other columns come from the query that fills it.
+    /// campaign or subscriber; the columns the windows bind and read are declared here,
+    /// so a grid bound before the fill shows them; the other columns come from the query that fills it.
     /// </summary>
     public class C_DataSetSubscriberList : global::System.Data.DataSet
     {
@@ -13,6 +14,10 @@ namespace TalsaNix
         private global::System.Data.DataColumn dataColumnSubsL_GUIN;
 
         private global::System.Data.DataColumn dataColumnSubsL_Select;
+
+        private global::System.Data.DataColumn dataColumnSubsL_ID;
+
+        private global::System.Data.DataColumn dataColumnSubsL_Name;
 
         public C_DataSetSubscriberList()
         {
@@ -96,6 +101,8 @@ namespace TalsaNix
             this.dataTableSubscriberList = new global::System.Data.DataTable();
             this.dataColumnSubsL_GUIN = new global::System.Data.DataColumn();
             this.dataColumnSubsL_Select = new global::System.Data.DataColumn();
+            this.dataColumnSubsL_ID = new global::System.Data.DataColumn();
+            this.dataColumnSubsL_Name = new global::System.Data.DataColumn();
             ((global::System.ComponentModel.ISupportInitialize)(this.dataTableSubscriberList)).BeginInit();
             ((global::System.ComponentModel.ISupportInitialize)(this)).BeginInit();
             // 
@@ -103,7 +110,9 @@ namespace TalsaNix
             // 
             this.dataTableSubscriberList.Columns.AddRange(new global::System.Data.DataColumn[] {
             this.dataColumnSubsL_GUIN,
-            this.dataColumnSubsL_Select});
+            this.dataColumnSubsL_Select,
+            this.dataColumnSubsL_ID,
+            this.dataColumnSubsL_Name});
             this.dataTableSubscriberList.TableName = "Table_SubscriberList";
             // 
             // Table_SubscriberList_SubsL_GUIN
@@ -116,6 +125,15 @@ namespace TalsaNix
             // 
             this.dataColumnSubsL_Select.ColumnName = "SubsL_Select";
             this.dataColumnSubsL_Select.DataType = typeof(bool);
+            // 
+            // Table_SubscriberList_SubsL_ID
+            // 
+            this.dataColumnSubsL_ID.ColumnName = "SubsL_ID";
+            this.dataColumnSubsL_ID.DataType = typeof(int);
+            // 
+            // Table_SubscriberList_SubsL_Name
+            // 
+            this.dataColumnSubsL_Name.ColumnName = "SubsL_Name";
             // 
             // C_DataSetSubscriberList
             // 

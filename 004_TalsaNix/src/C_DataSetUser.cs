@@ -1,7 +1,8 @@
 namespace TalsaNix
 {
     /// <summary>
-    /// Program users (Table_User); the other columns come from the query that fills it.
+    /// Program users (Table_User); the columns the windows bind and read are declared here,
+    /// so a grid bound before the fill shows them; the other columns come from the query that fills it.
     /// </summary>
     public class C_DataSetUser : global::System.Data.DataSet
     {
@@ -10,6 +11,18 @@ namespace TalsaNix
         private global::System.Data.DataTable dataTableUser;
 
         private global::System.Data.DataColumn dataColumnUser_GUIN;
+
+        private global::System.Data.DataColumn dataColumnUser_Login;
+
+        private global::System.Data.DataColumn dataColumnUser_Name;
+
+        private global::System.Data.DataColumn dataColumnUser_Password;
+
+        private global::System.Data.DataColumn dataColumnUser_Active;
+
+        private global::System.Data.DataColumn dataColumnUser_Admin;
+
+        private global::System.Data.DataColumn dataColumnUser_Rights;
 
         public C_DataSetUser()
         {
@@ -92,13 +105,25 @@ namespace TalsaNix
         {
             this.dataTableUser = new global::System.Data.DataTable();
             this.dataColumnUser_GUIN = new global::System.Data.DataColumn();
+            this.dataColumnUser_Login = new global::System.Data.DataColumn();
+            this.dataColumnUser_Name = new global::System.Data.DataColumn();
+            this.dataColumnUser_Password = new global::System.Data.DataColumn();
+            this.dataColumnUser_Active = new global::System.Data.DataColumn();
+            this.dataColumnUser_Admin = new global::System.Data.DataColumn();
+            this.dataColumnUser_Rights = new global::System.Data.DataColumn();
             ((global::System.ComponentModel.ISupportInitialize)(this.dataTableUser)).BeginInit();
             ((global::System.ComponentModel.ISupportInitialize)(this)).BeginInit();
             // 
             // Table_User
             // 
             this.dataTableUser.Columns.AddRange(new global::System.Data.DataColumn[] {
-            this.dataColumnUser_GUIN});
+            this.dataColumnUser_GUIN,
+            this.dataColumnUser_Login,
+            this.dataColumnUser_Name,
+            this.dataColumnUser_Password,
+            this.dataColumnUser_Active,
+            this.dataColumnUser_Admin,
+            this.dataColumnUser_Rights});
             this.dataTableUser.TableName = "Table_User";
             // 
             // Table_User_User_GUIN
@@ -106,6 +131,32 @@ namespace TalsaNix
             this.dataColumnUser_GUIN.AllowDBNull = false;
             this.dataColumnUser_GUIN.ColumnName = "User_GUIN";
             this.dataColumnUser_GUIN.DataType = typeof(long);
+            // 
+            // Table_User_User_Login
+            // 
+            this.dataColumnUser_Login.ColumnName = "User_Login";
+            // 
+            // Table_User_User_Name
+            // 
+            this.dataColumnUser_Name.ColumnName = "User_Name";
+            // 
+            // Table_User_User_Password
+            // 
+            this.dataColumnUser_Password.ColumnName = "User_Password";
+            // 
+            // Table_User_User_Active
+            // 
+            this.dataColumnUser_Active.ColumnName = "User_Active";
+            this.dataColumnUser_Active.DataType = typeof(short);
+            // 
+            // Table_User_User_Admin
+            // 
+            this.dataColumnUser_Admin.ColumnName = "User_Admin";
+            this.dataColumnUser_Admin.DataType = typeof(short);
+            // 
+            // Table_User_User_Rights
+            // 
+            this.dataColumnUser_Rights.ColumnName = "User_Rights";
             // 
             // C_DataSetUser
             // 
