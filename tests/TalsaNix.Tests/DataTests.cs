@@ -1,0 +1,90 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using FirebirdSql.Data.FirebirdClient;
+using Xunit;
+
+namespace TalsaNix.Tests
+{
+    /// <summary>
+    /// The data layer on an embedded Firebird database made from QuavoNex.C_Database's script, with the
+    /// program's own connection string (C_Data) and its client library link beside the output folder.
+    /// </summary>
+    public class DataTests
+    {
+        [Fact]
+        public void BlockListAndCampaign_SavedAsTheWindowsDo_ReadBackThroughTypedDatasets()
+        {
+            FbConnectionStringBuilder connectionString = new FbConnectionStringBuilder(C_Data.GetDefaultConnectionStringLocal());
+            // C_Data names the client library Application.StartupPath + "\fb4.0\fbclient.dll"; under dotnet test the
+            // start-up folder is the SDK's test host, so the same name is taken beside this test's output folder,
+            // where the build links it as it does beside the program's (LinkFirebirdClientForTests).
+            connectionString.ClientLibrary = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + "\\fb4.0\\fbclient.dll";
+            // Without the pool, Close detaches the file (FbConnection.ClearAllPools deadlocks under Mono).
+            connectionString.Pooling = false;
+            connectionString.Database = Path.Combine(Path.GetTempPath(), "talsanix-data-" + Guid.NewGuid().ToString("N") + ".fdb");
+            try
+            {
+                using (FbConnection connection = new FbConnection(connectionString.ConnectionString))
+                {
+                    Assert.True(C_DataModul.CreateDatabase(connection, null, "utf-8", "CI_AI"));
+                }
+                Program.DataModul = new C_DataModul(connectionString.ConnectionString);
+                Program.DataModul.Open();
+                var dbConnection = Program.DataModul.DbConnection;
+
+                // FormBlockList loads the page, FormMain gives the new row its key, FormBlockListEdit saves it.
+                C_DataSetBlockList blockList = new C_DataSetBlockList();
+                DataTable tableBlockList = blockList.Tables["Table_BlockList"];
+                Program.DataModul.Fill(tableBlockList, "Select B.* From Table_BlockList B Order By Block_Address");
+                DataRow blockNew = tableBlockList.NewRow();
+                blockNew["Block_GUIN"] = C_Functions.GetRandomId();
+                blockNew["Block_Address"] = "example.org";
+                blockNew["Block_Domain"] = 1;
+                tableBlockList.Rows.Add(blockNew);
+                Program.DataModul.Update(tableBlockList);
+
+                // FormCampaign's New: an empty campaign, the one address list bound, saved by FormCampaignEdit.
+                C_DataSetSubscriberList lists = new C_DataSetSubscriberList();
+                new C_DataModulSubscriber(dbConnection).FillSubscriberList("*", lists);
+                DataRow list = lists.Tables["Table_SubscriberList"].Rows[0];
+                C_DataModulCampaign dataModulCampaign = new C_DataModulCampaign(dbConnection);
+                C_DataSetCampaign campaign = new C_DataSetCampaign();
+                dataModulCampaign.FillCampaign(dbConnection, campaign, "");
+                DataRow campaignRow = campaign.Tables["Table_Campaign"].NewRow();
+                campaignRow["Camp_GUIN"] = C_Functions.GetRandomId();
+                campaignRow["Camp_DateCreated"] = campaignRow["Camp_DateModified"] = DateTime.Now;
+                campaignRow["Camp_Name"] = "Spring news";
+                campaignRow["Camp_FromEmail"] = "ann@example.com";
+                campaignRow["Camp_GroupId"] = -1;
+                campaign.Tables["Table_Campaign"].Rows.Add(campaignRow);
+                DataRow bind = campaign.Tables["Table_Campaign_SubscriberList"].NewRow();
+                bind["SubsL_GUIN"] = bind["SubsLB_SubscriberList_GUIN"] = list["SubsL_GUIN"];
+                bind["SubsLB_Campaign_GUIN"] = campaignRow["Camp_GUIN"];
+                campaign.Tables["Table_Campaign_SubscriberList"].Rows.Add(bind);
+                dataModulCampaign.Update(dbConnection, campaign);
+
+                C_DataSetBlockList blockListRead = new C_DataSetBlockList();
+                Program.DataModul.Fill(blockListRead.Tables["Table_BlockList"], "Select B.* From Table_BlockList B");
+                DataRow blockRow = Assert.Single(blockListRead.Tables["Table_BlockList"].Rows.Cast<DataRow>());
+                Assert.Equal("example.org", blockRow["Block_Address"]);
+                Assert.Equal((short)1, blockRow["Block_Domain"]);
+
+                C_DataSetCampaignView view = new C_DataSetCampaignView();
+                dataModulCampaign.FillCampaignView(dbConnection, view, "*", 0, 50, null, null);
+                DataRow viewRow = Assert.Single(view.Tables["Table_Campaign"].Rows.Cast<DataRow>());
+                Assert.Equal("Spring news", viewRow["Camp_Name"]);
+                Assert.Equal(list["SubsL_Name"], viewRow["Address_List"]);
+                dataModulCampaign.FillCampaign(dbConnection, campaign, viewRow["Camp_GUIN"].ToString());
+                Assert.Equal("ann@example.com", campaign.Tables["Table_Campaign"].Rows[0]["Camp_FromEmail"]);
+            }
+            finally
+            {
+                Program.DataModul?.Close();
+                Program.DataModul = null;
+                File.Delete(connectionString.Database);
+            }
+        }
+    }
+}
