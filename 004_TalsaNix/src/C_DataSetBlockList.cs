@@ -123,7 +123,7 @@ namespace TalsaNix
             // Table_BlockList_Block_Domain
             // 
             this.dataColumnBlock_Domain.ColumnName = "Block_Domain";
-            this.dataColumnBlock_Domain.DataType = typeof(short);
+            this.dataColumnBlock_Domain.DataType = typeof(bool);
             // 
             // C_DataSetBlockList
             // 

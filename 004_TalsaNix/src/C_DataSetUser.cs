@@ -147,12 +147,12 @@ namespace TalsaNix
             // Table_User_User_Active
             // 
             this.dataColumnUser_Active.ColumnName = "User_Active";
-            this.dataColumnUser_Active.DataType = typeof(short);
+            this.dataColumnUser_Active.DataType = typeof(bool);
             // 
             // Table_User_User_Admin
             // 
             this.dataColumnUser_Admin.ColumnName = "User_Admin";
-            this.dataColumnUser_Admin.DataType = typeof(short);
+            this.dataColumnUser_Admin.DataType = typeof(bool);
             // 
             // Table_User_User_Rights
             // 

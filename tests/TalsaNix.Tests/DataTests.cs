@@ -69,7 +69,7 @@ namespace TalsaNix.Tests
                 Program.DataModul.Fill(blockListRead.Tables["Table_BlockList"], "Select B.* From Table_BlockList B");
                 DataRow blockRow = Assert.Single(blockListRead.Tables["Table_BlockList"].Rows.Cast<DataRow>());
                 Assert.Equal("example.org", blockRow["Block_Address"]);
-                Assert.Equal((short)1, blockRow["Block_Domain"]);
+                Assert.Equal(true, blockRow["Block_Domain"]);
 
                 C_DataSetCampaignView view = new C_DataSetCampaignView();
                 dataModulCampaign.FillCampaignView(dbConnection, view, "*", 0, 50, null, null);
