@@ -590,9 +590,9 @@ namespace TalsaNix
 
                 _bindingSourceSubscriberList = new BindingSource(tabSubscriberList, null);
                 _bindingSourceSubscriberList.AddingNew += bindingSourceSubscriberList_AddingNew;
-                // Adds one blank row as its own entry in the list drop-down; AddingNew is hooked
-                // first so that handler can fill the new row.
-                _bindingSourceSubscriberList.AddNew(); // pro @
+                // Adds one blank row as its own entry in the list drop-down. The handler adds and fills
+                // the row itself: through AddNew the list would be handed that row again and refuse it.
+                bindingSourceSubscriberList_AddingNew(_bindingSourceSubscriberList, new System.ComponentModel.AddingNewEventArgs()); // pro @
                 // Commits the blank row so it stays in the table and is not cancelled by a later
                 // edit.
                 _bindingSourceSubscriberList.EndEdit();
@@ -750,7 +750,10 @@ namespace TalsaNix
                 {
                     // With no current row the bindings are refreshed so the grid redraws its empty
                     // state before the buttons are disabled.
+                    // Under Mono the refresh raises PositionChanged again, so this handler is off meanwhile.
+                    Program.FormMain.bindingSourceAccount.PositionChanged -= bindingSourceAccount_PositionChanged;
                     Program.FormMain.bindingSourceAccount.ResetBindings(false);
+                    Program.FormMain.bindingSourceAccount.PositionChanged += bindingSourceAccount_PositionChanged;
                     buttonIncServerDelete.Enabled = false;
                     buttonIncServerEdit.Enabled = false;
                     buttonIncServerTest.Enabled = false;
