@@ -74,7 +74,7 @@ namespace TalsaNix
         public int ThreadsCount { get; set; } = 1;
 
         /// <summary>Messages sent before a GroupInterval pause (milliseconds).</summary>
-        public int GroupSize { get; set; }
+        public int GroupSize { get; set; } = 1;
 
         public int GroupInterval { get; set; }
 

@@ -145,7 +145,10 @@ namespace TalsaNix
 					_selectedWordRowView = null;
 					// With no current row the bindings are refreshed so the bound controls stop
 					// showing the last selected word.
+					// Under Mono the refresh raises PositionChanged again, so this handler is off meanwhile.
+					_bindingSourceWord.PositionChanged -= _bindingSourceWord_PositionChanged;
 					_bindingSourceWord.ResetBindings(false);
+					_bindingSourceWord.PositionChanged += _bindingSourceWord_PositionChanged;
 				}
 				bool enabled = true;
 
