@@ -73,7 +73,7 @@ namespace TalsaNix
 
         public int ThreadsCount { get; set; } = 1;
 
-        /// <summary>Messages sent before a GroupInterval pause (milliseconds).</summary>
+        /// <summary>Messages sent before a GroupInterval pause.</summary>
         public int GroupSize { get; set; } = 1;
 
         public int GroupInterval { get; set; }
