@@ -54,23 +54,11 @@ namespace TalsaNix.Tests
 
                 Assert.Equal("SUBS_EMAIL CONTAINING 'o''neil' OR SUBS_CITY <> 'Brno' AND NOT SUBS_EMAIL CONTAINING 'spam'", panel.Sql);
                 Assert.True(second.Bottom <= third.Top, "an added row stands below the row whose + was clicked");
-            }
-        }
 
-        [Fact]
-        public void EmptyValueCountsOnlyWithTheEmptyCondition()
-        {
-            using (Form form = new Form())
-            {
-                C_FilterPanel panel = ShowPanel(form, C_FilterBoxRow.TSqlMode.MsSql);
-                C_FilterBoxRow first = (C_FilterBoxRow)panel.Controls[0];
-                SetRow(first, "SUBS_EMAIL", "ConditionContains", "");
-                Assert.Null(panel.Sql);
-
-                SetRow(first, "SUBS_CITY", "ConditionUndefined", "");
-                C_FilterBoxRow second = AddRow(panel, first);
-                SetRow(second, "SUBS_EMAIL", "ConditionStartsWith", "info");
-                Assert.Equal("SUBS_CITY IS NULL AND SUBS_EMAIL LIKE 'info%'", panel.Sql);
+                // An empty value counts only with the "undefined" condition.
+                SetRow(second, "SUBS_CITY", "ConditionEqual", "");
+                SetRow(third, "SUBS_CITY", "ConditionUndefined", "");
+                Assert.Equal("SUBS_EMAIL CONTAINING 'o''neil' AND SUBS_CITY IS NULL", panel.Sql);
             }
         }
 

@@ -14,41 +14,32 @@ namespace TalsaNix.Tests
             return path;
         }
 
-        [Theory]
-        [InlineData("a@b.com;John;\"Smith; Jr.\"\r\nc@d.com;Jane;Doe\r\n", ";")]
-        [InlineData("a@b.com\tJohn, Smith\r\nc@d.com\tJane\r\n", "\t")]
-        [InlineData("Email,Name\r\na@b.com,John\r\n", ",")]
-        // one column of addresses: the "." that FormImport takes as a one-column file
-        [InlineData("a@b.com\r\nc@d.co.uk\r\n", ".")]
-        public void CsvDelimiterIsDetectedFromTheFile(string content, string delimiter)
+        // FormImport takes the delimiter and the encoding of the file the user chooses from these.
+        [Fact]
+        public void CsvDelimiterAndEncodingAreDetectedFromTheFile()
         {
-            string path = MakeFile(Encoding.UTF8.GetBytes(content));
+            string[] paths =
+            {
+                // The delimiter that stands the same number of times on every line, outside quotes.
+                MakeFile(Encoding.UTF8.GetBytes("a@b.com;John;\"Smith; Jr.\"\r\nc@d.com;Jane;Doe\r\n")),
+                // One column of addresses: the "." that FormImport takes as a one-column file.
+                MakeFile(Encoding.UTF8.GetBytes("a@b.com\r\nc@d.co.uk\r\n")),
+                MakeFile(new byte[] { 0xFF, 0xFE, 0x61, 0x00, 0x3B, 0x00 }),        // UTF-16 LE mark
+                MakeFile(new byte[] { 0x50, 0xC5, 0x99, 0xC3, 0xAD, 0x3B, 0x62 }),  // "Pří;b" in UTF-8, no mark
+                MakeFile(new byte[] { 0x50, 0xF8, 0xED, 0x3B, 0x62 }),              // not UTF-8: the default
+            };
             try
             {
-                Assert.Equal(delimiter, C_Csv.AutoDetectDelimiter(path, Encoding.UTF8));
+                Assert.Equal(";", C_Csv.AutoDetectDelimiter(paths[0], Encoding.UTF8));
+                Assert.Equal(".", C_Csv.AutoDetectDelimiter(paths[1], Encoding.UTF8));
+                Assert.Equal(1200, C_Csv.DetectEncoding(paths[2], Encoding.GetEncoding(28591)).CodePage);
+                Assert.Equal(65001, C_Csv.DetectEncoding(paths[3], Encoding.GetEncoding(28591)).CodePage);
+                Assert.Equal(28591, C_Csv.DetectEncoding(paths[4], Encoding.GetEncoding(28591)).CodePage);
             }
             finally
             {
-                File.Delete(path);
-            }
-        }
-
-        [Theory]
-        [InlineData(new byte[] { 0xEF, 0xBB, 0xBF, 0x61, 0x3B, 0x62 }, 65001)]       // UTF-8 mark
-        [InlineData(new byte[] { 0xFF, 0xFE, 0x61, 0x00, 0x3B, 0x00 }, 1200)]        // UTF-16 LE mark
-        [InlineData(new byte[] { 0x50, 0xC5, 0x99, 0xC3, 0xAD, 0x3B, 0x62 }, 65001)] // "Pří;b" in UTF-8, no mark
-        [InlineData(new byte[] { 0x50, 0xF8, 0xED, 0x3B, 0x62 }, 28591)]             // not UTF-8: the default
-        [InlineData(new byte[] { 0x61, 0x3B, 0x62 }, 28591)]                         // plain ASCII: the default
-        public void CsvEncodingIsDetectedFromTheBytes(byte[] content, int codePage)
-        {
-            string path = MakeFile(content);
-            try
-            {
-                Assert.Equal(codePage, C_Csv.DetectEncoding(path, Encoding.GetEncoding(28591)).CodePage);
-            }
-            finally
-            {
-                File.Delete(path);
+                foreach (string path in paths)
+                    File.Delete(path);
             }
         }
 

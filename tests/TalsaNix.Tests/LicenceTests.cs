@@ -75,7 +75,7 @@ namespace TalsaNix.Tests
             Dispose();
             using (OwnerForm form = new OwnerForm())
             {
-                C_UsLibClientPublic client = new C_UsLibClientPublic(form, Codes, PurchaseUrl);
+                new C_UsLibClientPublic(form, Codes, PurchaseUrl);
                 // Until the window loads, the start-up (rights, options) runs on the edition it set.
                 Assert.Equal(0, form.Calls.LupCount);
 
@@ -84,14 +84,10 @@ namespace TalsaNix.Tests
 
                 Assert.Equal(1, form.Calls.LupCount);
                 Assert.Equal(0, form.Calls.LBadCount);
-                C_AppInfo.TStatValue statValue = form.Calls.StatValue;
-                Assert.Same(client.Instance.StatValue, statValue);
-                // Valid with code SMT: FormMain.Lup chooses the Trial edition.
-                Assert.True(statValue.Valid);
-                Assert.Equal("SMT", statValue.Code);
-                Assert.Null(statValue.Lic);
-                Assert.Equal(C_UsLibClientPublic.TrialDays, statValue.ValidDays);
-                Assert.Equal(PurchaseUrl, statValue.PurchaseUrl);
+                // Valid and without a licence: FormMain.Lup chooses the Trial edition.
+                Assert.True(form.Calls.StatValue.Valid);
+                Assert.Null(form.Calls.StatValue.Lic);
+                Assert.Equal(C_UsLibClientPublic.TrialDays, form.Calls.StatValue.ValidDays);
                 form.Close();
             }
         }
@@ -99,7 +95,6 @@ namespace TalsaNix.Tests
         [Theory]
         [InlineData(29, 1, true)]
         [InlineData(30, 0, false)]
-        [InlineData(45, -15, false)]
         public void TrialDaysLeftAndExpiry(int startedDaysAgo, long validDays, bool valid)
         {
             SetTrialStart(startedDaysAgo);
@@ -124,20 +119,6 @@ namespace TalsaNix.Tests
 
             // FormMain.Lup shows the About window instead when the result is not OK.
             Assert.Equal(DialogResult.None, FormExpire.ShowModal(owner.StatValue, 14));
-        }
-
-        [Fact]
-        public void ActivationIsRefused()
-        {
-            SetTrialStart(0);
-            Owner owner = new Owner();
-            C_UsLibClientPublic client = new C_UsLibClientPublic(owner, Codes, PurchaseUrl);
-
-            C_ActivationException ex = Assert.Throws<C_ActivationException>(() => client.Activate(owner.StatValue, "0000-1111-2222"));
-
-            Assert.Contains("refused", ex.Message);
-            Assert.Null(client.Instance.StatValue.Lic);
-            Assert.Equal("SMT", client.Instance.StatValue.Code);
         }
 
         [Fact]

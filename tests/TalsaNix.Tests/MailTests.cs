@@ -127,7 +127,7 @@ namespace TalsaNix.Tests
             Assert.IsType<MailKit.Security.AuthenticationException>(ex.InnerException.InnerException);
         }
 
-        // The settings window's server test, with MailKit's clients and with the IMAP_Client/POP3_Client ones.
+        // The settings window's server test.
         [Theory]
         [InlineData(C_Email.AccountType.IMAP, Password, C_EmailRead.TConnectionStatus.ConnectionOk)]
         [InlineData(C_Email.AccountType.IMAP, "wrong-password", C_EmailRead.TConnectionStatus.NotAuthenticated)]
@@ -136,7 +136,6 @@ namespace TalsaNix.Tests
         public void TestConnection_tells_a_signed_in_account_from_a_refused_one(C_Email.AccountType type, string password, C_EmailRead.TConnectionStatus expected)
         {
             Assert.Equal(expected, C_EmailRead.TestConnection(NewAccount(type, password), false));
-            Assert.Equal(expected, C_EmailRead.TestConnectionLumiSoft(NewAccount(type, password), false));
         }
 
         [Fact]

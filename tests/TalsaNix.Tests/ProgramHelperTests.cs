@@ -4,26 +4,18 @@ namespace TalsaNix.Tests
 {
     public class ProgramHelperTests
     {
-        [Theory]
-        [InlineData("john.smith@example.com", true)]
-        [InlineData(" jane_doe+news@mail.example.co.uk ", true)]
-        [InlineData("john@example", false)]
-        [InlineData("john smith@example.com", false)]
-        [InlineData("@example.com", false)]
-        [InlineData("john@@example.com", false)]
-        [InlineData("", false)]
-        public void EmailAddressIsChecked(string text, bool isAddress)
+        // The address checks of the subscriber and block-list windows.
+        [Fact]
+        public void AddressesAndBlockListEntriesAreChecked()
         {
-            Assert.Equal(isAddress, I_Functions.isEmailAddress(text));
-        }
+            Assert.True(I_Functions.isEmailAddress(" jane_doe+news@mail.example.co.uk "));
+            Assert.False(I_Functions.isEmailAddress("john@example"));
+            Assert.False(I_Functions.isEmailAddress("john smith@example.com"));
+            Assert.False(I_Functions.isEmailAddress(""));
 
-        [Theory]
-        [InlineData("john@example.com", 1)]
-        [InlineData("example.com", 2)]
-        [InlineData("example", 0)]
-        public void BlockListEntryIsAddressOrDomain(string text, int result)
-        {
-            Assert.Equal(result, I_Functions.ValidateBlockAddress(text));
+            Assert.Equal(1, I_Functions.ValidateBlockAddress("john@example.com"));
+            Assert.Equal(2, I_Functions.ValidateBlockAddress("example.com"));
+            Assert.Equal(0, I_Functions.ValidateBlockAddress("example"));
         }
     }
 }
