@@ -68,9 +68,9 @@ namespace TalsaNix.Tests
 
         // Reads the inbox the way C_EmailReader does: one inbox folder per account, bodies only for
         // the headers whose subject asks for one ("[#]").
-        static void ReadInbox(C_Account account, List<string> headers, List<C_EmailRead.C_ReadEmailArg> bodies, List<Exception> exceptions)
+        static void ReadInbox(C_Account account, List<string> headers, List<C_EmailRead.C_ReadEmailArg> bodies, List<Exception> exceptions, string path = "inbox")
         {
-            C_Folder folder = new C_Folder(account, null, 0, 0, "inbox", "inbox", '/', new string[] { });
+            C_Folder folder = new C_Folder(account, null, 0, 0, path, path, '/', new string[] { });
             C_EmailRead read = new C_EmailRead(true);
             read.OnHeaderData += args =>
             {
@@ -112,6 +112,28 @@ namespace TalsaNix.Tests
         }
 
         [Fact]
+        public void ReadEmailAccounts_reads_the_folder_the_account_names()
+        {
+            FillInbox(NewMessage("In the inbox", "1"));
+            using (ImapClient client = new ImapClient())
+            {
+                client.Connect(Server, 143, false);
+                client.Authenticate(Login, Password);
+                IMailFolder replies = client.GetFolder(client.PersonalNamespaces[0]).Create("Replies" + Guid.NewGuid().ToString("N"), true);
+                replies.Append(NewMessage("In the second folder", "2"));
+                List<string> headers = new List<string>();
+                List<Exception> exceptions = new List<Exception>();
+
+                ReadInbox(NewAccount(C_Email.AccountType.IMAP, Password), headers, new List<C_EmailRead.C_ReadEmailArg>(), exceptions, replies.FullName);
+
+                replies.Delete();
+                client.Disconnect(true);
+                Assert.Empty(exceptions);
+                Assert.Equal(new[] { "In the second folder" }, headers);
+            }
+        }
+
+        [Fact]
         public void ReadEmailAccounts_reports_a_refused_login_through_OnException()
         {
             FillInbox(NewMessage("Hello", "Only a greeting."));
@@ -144,10 +166,12 @@ namespace TalsaNix.Tests
         {
             FillInbox(NewMessage("First", "1"), NewMessage("Second", "2"));
             C_Account account = NewAccount(C_Email.AccountType.IMAP, Password);
+            account.BackgroundWorker.WorkerReportsProgress = true;
 
             account.Folders.GetFolders();
             account.Folders.GetFoldersInfo();
 
+            Assert.Empty(account.Folders.Exceptions);
             C_Folder inbox = account.Folders.Values.Single(f => f.FullPath.ToLower() == "inbox");
             Assert.Contains("\\inbox", inbox.AttributesStr.ToLower());
             Assert.Equal(2, inbox.MessagesCountServer);
@@ -182,6 +206,15 @@ namespace TalsaNix.Tests
                 attachment.ContentStream.Position = 0;
                 Assert.Equal("email;name\r\na@example.com;Anna\r\n", new StreamReader(attachment.ContentStream).ReadToEnd());
             }
+        }
+
+        [Fact]
+        public void C_Mime_decodes_the_underscores_of_a_Q_encoded_subject_as_spaces()
+        {
+            byte[] source = Encoding.ASCII.GetBytes("Subject: =?utf-8?Q?Faktura_=C4=8D=2E_7?=\r\nFrom: sender@example.com\r\n\r\nText\r\n");
+
+            using (C_Mime mime = new C_Mime(source, Encoding.UTF8))
+                Assert.Equal("Faktura \u010d. 7", mime.GetMimeProperty("subject"));
         }
 
         [Fact]

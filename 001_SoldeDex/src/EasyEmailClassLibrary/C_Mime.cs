@@ -999,7 +999,7 @@ namespace EasyEmailClassLibrary
                                 // Quoted-printable
                                 if(valueParts[1].ToUpper() == "Q")
                                 {
-                                    realValue = C_QuotedPrintable.DecodeQuotedPrintable(valueParts[2], propertyEncoding);
+                                    realValue = C_QuotedPrintable.DecodeQuotedPrintable(valueParts[2].Replace('_', ' '), propertyEncoding);
                                 }
                                 // base64
                                 if(valueParts[1].ToUpper() == "B")

@@ -518,10 +518,11 @@ namespace SoldeDex
                                     C_MailKit.ImapAuthenticate(client,acc.ServerIncoming, acc.PortIncoming, acc.UseSslIncoming, acc.LoginName, acc.Password, option, acc.DomainIncoming);
 
                                     // Read-only, so reading does not change the mailbox.
-                                    client.Inbox.Open(FolderAccess.ReadOnly);
-                                    foreach (var uid in client.Inbox.Search(SearchQuery.All))
+                                    var mailFolder = client.GetFolder(folder.FullPath);
+                                    mailFolder.Open(FolderAccess.ReadOnly);
+                                    foreach (var uid in mailFolder.Search(SearchQuery.All))
                                     {
-                                        MimeKit.HeaderList head = client.Inbox.GetHeaders(uid);
+                                        MimeKit.HeaderList head = mailFolder.GetHeaders(uid);
                                         C_MessageExistsArgs messageExists = new C_MessageExistsArgs(C_Email.AccountType.IMAP, acc.ServerIncoming, acc.LoginName, 0, uid.ToString());
                                         // Asked before any event about the message, so known
                                         // messages produce no events at all.
@@ -538,7 +539,7 @@ namespace SoldeDex
                                             {
                                                 // The full message is downloaded only on request, to
                                                 // keep a header scan cheap.
-                                                MimeKit.MimeMessage messageBody = client.Inbox.GetMessage(uid);
+                                                MimeKit.MimeMessage messageBody = mailFolder.GetMessage(uid);
                                                 readArgs = new EmailMessageEventArgs(C_Email.AccountType.IMAP, uid.ToString(), messageBody);
                                                 // Only the handler's ProcessMessageBody choice is
                                                 // carried into the message event. The other flags
