@@ -929,10 +929,11 @@ namespace HtmlEditorClassLibrary
         public string TextHtml
         {
             // In editing mode the live browser text is returned, so user edits are included. In
-            // read-only mode the stored text is returned, never null.
+            // read-only mode, or where the browser has no document (Mono), the stored text is
+            // returned, never null.
             get
             {
-                if (!_readOnly)
+                if (!_readOnly && this.webBrowserEditor.Document != null)
                 {
                     return this.webBrowserEditor.DocumentText;
                 }
@@ -1137,7 +1138,7 @@ namespace HtmlEditorClassLibrary
             {
                 FormTextEditor f = new FormTextEditor();
                 f.textBoxEditor.ReadOnly = _readOnly;
-                f.textBoxEditor.Text = this.webBrowserEditor.DocumentText;
+                f.textBoxEditor.Text = this.webBrowserEditor.Document != null ? this.webBrowserEditor.DocumentText : _textHtml;
 
                 if (f.ShowDialog() == DialogResult.OK)
                 {

@@ -75,7 +75,7 @@ namespace TalsaNix
                 if (first.Length > 0)
                 {
                     adapter.SelectCommand.Parameters.Add(C_DataModul.CreateDbParameter(dbConnection, "@MaxRecords", maxRecords));
-                    adapter.SelectCommand.Parameters.Add(C_DataModul.CreateDbParameter(dbConnection, "@StartRecord", startRecord));
+                    adapter.SelectCommand.Parameters.Add(C_DataModul.CreateDbParameter(dbConnection, "@StartRecord", startRecord - 1));
                 }
                 adapter.Fill(tableCampaign);
             }

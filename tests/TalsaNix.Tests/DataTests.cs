@@ -72,7 +72,7 @@ namespace TalsaNix.Tests
                 Assert.Equal(true, blockRow["Block_Domain"]);
 
                 C_DataSetCampaignView view = new C_DataSetCampaignView();
-                dataModulCampaign.FillCampaignView(dbConnection, view, "*", 0, 50, null, null);
+                dataModulCampaign.FillCampaignView(dbConnection, view, "*", 1, 50, null, null);
                 DataRow viewRow = Assert.Single(view.Tables["Table_Campaign"].Rows.Cast<DataRow>());
                 Assert.Equal("Spring news", viewRow["Camp_Name"]);
                 Assert.Equal(list["SubsL_Name"], viewRow["Address_List"]);

@@ -110,7 +110,14 @@ namespace EasyEmailClassLibrary
                 Type _smtpClient = typeof(SmtpClient);
 
                 Type _mailWriter = _smtpClient.Assembly.GetType("System.Net.Mail.MailWriter");
-                if (_mailWriter == null) return C_MimeMessage.ToMime(Message); // Mono has no MailWriter
+                if (_mailWriter == null) // Mono has no MailWriter
+                {
+                    using (MemoryStream stream = new MemoryStream())
+                    {
+                        MimeKit.MimeMessage.CreateFromMailMessage(Message).WriteTo(stream);
+                        return stream.ToArray();
+                    }
+                }
 
                 using (MemoryStream _fileStream = new MemoryStream())
                 {

@@ -539,6 +539,10 @@ namespace SoldeDex
 								resource.ContentType.Parameters.Add("name", C_Mime.FileNameEncoded(System.IO.Path.GetFileName(uri.LocalPath)));
 								resource.ContentType.Parameters.Add("filename*", C_Mime.FileNameEncoded(System.IO.Path.GetFileName(uri.LocalPath)));
 								resource.ContentType.Parameters.Add("Content-Disposition", "inline");
+								if (String.IsNullOrEmpty(resource.ContentId))
+								{
+									resource.ContentId = Guid.NewGuid().ToString(); // Mono gives none
+								}
 								contentID = resource.ContentId;
 								_textHtmlAlternateView.LinkedResources.Add(resource);
 							}
