@@ -37,6 +37,8 @@ namespace TalsaNix
 
                 listBoxSubscriberList.DisplayMember = "SubsL_Name";
                 listBoxSubscriberList.DataSource = Program.FormMain.bindingSourceCampaignSubscriberList;
+                // After the DataSource: Mono selects the current item when the list is bound.
+                listBoxSubscriberList.SelectionMode = SelectionMode.None;
 
                 // The filter works on the subscriber fields, offered without their "Subs_" prefix.
                 Dictionary<string, string> fields = new Dictionary<string, string>();
@@ -329,7 +331,6 @@ namespace TalsaNix
             // 
             this.listBoxSubscriberList.Location = new System.Drawing.Point(550, 10);
             this.listBoxSubscriberList.Name = "listBoxSubscriberList";
-            this.listBoxSubscriberList.SelectionMode = System.Windows.Forms.SelectionMode.None;
             this.listBoxSubscriberList.Size = new System.Drawing.Size(220, 95);
             // 
             // buttonSubscriberList

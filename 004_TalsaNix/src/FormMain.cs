@@ -1175,6 +1175,10 @@ SELECT COUNT(*) CNT FROM Table_Log
 
         private void bindingSourceCampaign_CurrentChanged(object sender, EventArgs e)
         {
+            // Mono's chained BindingSource keeps the list it took first (stale once the campaign
+            // table is filled again or a row is added); setting its DataMember takes it anew.
+            bindingSourceCampaignSubscriberList.DataMember = "";
+            bindingSourceCampaignSubscriberList.DataMember = "RelationCampaign_SubscriberList";
         }
 
         private void FormMain_ResizeEnd(object sender, EventArgs e)
