@@ -10,14 +10,16 @@ namespace TalsaNix
     /// <summary>
     /// Edit dialog for the current campaign of the main form's campaign binding source: name,
     /// sender, subject, address lists, the address filter (Camp_EmailFilter, the filter panel's
-    /// XML) and the HTML body. Saving also stores the message as MIME (Camp_Mime), which the
-    /// campaign run sends, and the embedded scripts the message uses (Camp_Scripts).
+    /// XML), the HTML body with its unsubscribe link, the attachments and the schedule time
+    /// (Camp_DateSchedule). Saving also stores the message as MIME (Camp_Mime), which the campaign
+    /// run sends with its attachments, and the embedded scripts the message uses (Camp_Scripts).
     /// </summary>
     public class FormCampaignEdit : I_Form
     {
         private System.ComponentModel.IContainer components = null;
         private bool _defaultCampaign = false;
         private bool _saved = false;
+        private List<System.Net.Mail.Attachment> _attachments = new List<System.Net.Mail.Attachment>();
 
         public FormCampaignEdit()
         {
@@ -91,6 +93,7 @@ namespace TalsaNix
                 if (DefaultCampaign)
                 {
                     LoadDefaultContent(campaign);
+                    textBoxSubject.DataBindings[0].ReadValue(); // Mono's binding misses a value set on the row
                 }
 
                 checkBoxPlainTextOnly.Checked = campaign["Camp_PlainTextOnly"] != DBNull.Value && Convert.ToInt32(campaign["Camp_PlainTextOnly"]) != 0;
@@ -102,6 +105,24 @@ namespace TalsaNix
                 }
 
                 htmlEditor.TextHtml = C_Functions.GetFieldValueString(campaign, "Camp_BodyHtml");
+
+                if (campaign["Camp_DateSchedule"] != DBNull.Value)
+                {
+                    dateTimePickerSchedule.Value = Convert.ToDateTime(campaign["Camp_DateSchedule"]);
+                }
+                dateTimePickerSchedule.Checked = campaign["Camp_DateSchedule"] != DBNull.Value;
+
+                // The attachments are kept in the stored message only.
+                if (campaign["Camp_Mime"] != DBNull.Value)
+                {
+                    foreach (MimeKit.MimePart part in MimeKit.MimeMessage.Load(new MemoryStream((byte[])campaign["Camp_Mime"])).Attachments)
+                    {
+                        MemoryStream content = new MemoryStream();
+                        part.Content.DecodeTo(content);
+                        content.Position = 0;
+                        AddAttachment(new System.Net.Mail.Attachment(content, part.FileName, part.ContentType.MimeType));
+                    }
+                }
             }
             catch (Exception ex)
             {
@@ -137,6 +158,37 @@ namespace TalsaNix
             I_FormUtils.ShowForm(formTypeIndex.CampaignAdrPrev, formOpenState.Browse, this);
         }
 
+        private void AddAttachment(System.Net.Mail.Attachment attachment)
+        {
+            _attachments.Add(attachment);
+            listBoxAttachment.Items.Add(attachment.Name);
+        }
+
+        private void buttonAttach_Click(object sender, EventArgs e)
+        {
+            using (OpenFileDialog dialog = new OpenFileDialog())
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    AddAttachment(new System.Net.Mail.Attachment(dialog.FileName));
+                }
+            }
+        }
+
+        private void buttonUnsubscribe_Click(object sender, EventArgs e)
+        {
+            using (FormUnsubscribe form = new FormUnsubscribe())
+            {
+                if (form.ShowDialog(this) == DialogResult.OK)
+                {
+                    string link = form.BuildUnsubscribeLink();
+                    string html = htmlEditor.TextHtml;
+                    int end = html.LastIndexOf("</body>", StringComparison.OrdinalIgnoreCase);
+                    htmlEditor.TextHtml = end < 0 ? html + link : html.Insert(end, link);
+                }
+            }
+        }
+
         private bool Save()
         {
             try
@@ -151,7 +203,10 @@ namespace TalsaNix
                 string html = htmlEditor.TextHtml;
 
                 campaign["Camp_BodyHtml"] = html;
-                campaign["Camp_Mime"] = new SoldeDex.C_MimeFromHtml().MimeFromHtml(html, new SortedList<string, string>());
+                SoldeDex.C_MimeFromHtml mimeFromHtml = new SoldeDex.C_MimeFromHtml();
+                mimeFromHtml.Attachments = _attachments;
+                campaign["Camp_Mime"] = mimeFromHtml.MimeFromHtml(html, new SortedList<string, string>());
+                campaign["Camp_DateSchedule"] = dateTimePickerSchedule.Checked ? (object)dateTimePickerSchedule.Value : DBNull.Value;
                 campaign["Camp_EmailFilter"] = c_FilterPanelEmail.XmlString;
                 campaign["Camp_PlainTextOnly"] = checkBoxPlainTextOnly.Checked ? 1 : 0;
                 campaign["Camp_Scripts"] = I_EmbeddedScripts.SaveListOfEmbeddedScriptsToString(
@@ -239,6 +294,12 @@ namespace TalsaNix
             this.listBoxSubscriberList = new System.Windows.Forms.ListBox();
             this.buttonSubscriberList = new System.Windows.Forms.Button();
             this.buttonPreview = new System.Windows.Forms.Button();
+            this.buttonUnsubscribe = new System.Windows.Forms.Button();
+            this.labelSchedule = new System.Windows.Forms.Label();
+            this.dateTimePickerSchedule = new System.Windows.Forms.DateTimePicker();
+            this.labelAttachment = new System.Windows.Forms.Label();
+            this.listBoxAttachment = new System.Windows.Forms.ListBox();
+            this.buttonAttach = new System.Windows.Forms.Button();
             this.labelFilter = new System.Windows.Forms.Label();
             this.panelFilter = new System.Windows.Forms.Panel();
             this.c_FilterPanelEmail = new UsFilterLib.C_FilterPanel();
@@ -357,6 +418,61 @@ namespace TalsaNix
             this.buttonPreview.UseVisualStyleBackColor = false;
             this.buttonPreview.Click += new System.EventHandler(this.buttonPreview_Click);
             // 
+            // buttonUnsubscribe
+            // 
+            this.buttonUnsubscribe.ForeColor = System.Drawing.Color.White;
+            this.buttonUnsubscribe.Image = global::TalsaNix.Properties.Resources.PencilW20;
+            this.buttonUnsubscribe.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.buttonUnsubscribe.Location = new System.Drawing.Point(780, 82);
+            this.buttonUnsubscribe.Name = "buttonUnsubscribe";
+            this.buttonUnsubscribe.Size = new System.Drawing.Size(110, 30);
+            this.buttonUnsubscribe.Text = "Unsubscribe";
+            this.buttonUnsubscribe.UseVisualStyleBackColor = false;
+            this.buttonUnsubscribe.Click += new System.EventHandler(this.buttonUnsubscribe_Click);
+            // 
+            // labelSchedule
+            // 
+            this.labelSchedule.AutoSize = true;
+            this.labelSchedule.ForeColor = System.Drawing.Color.Black;
+            this.labelSchedule.Location = new System.Drawing.Point(460, 117);
+            this.labelSchedule.Name = "labelSchedule";
+            this.labelSchedule.Text = "Send at:";
+            // 
+            // dateTimePickerSchedule
+            // 
+            this.dateTimePickerSchedule.CustomFormat = "yyyy-MM-dd HH:mm";
+            this.dateTimePickerSchedule.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
+            this.dateTimePickerSchedule.Location = new System.Drawing.Point(550, 114);
+            this.dateTimePickerSchedule.Name = "dateTimePickerSchedule";
+            this.dateTimePickerSchedule.ShowCheckBox = true;
+            this.dateTimePickerSchedule.Size = new System.Drawing.Size(220, 20);
+            // 
+            // labelAttachment
+            // 
+            this.labelAttachment.AutoSize = true;
+            this.labelAttachment.ForeColor = System.Drawing.Color.Black;
+            this.labelAttachment.Location = new System.Drawing.Point(10, 221);
+            this.labelAttachment.Name = "labelAttachment";
+            this.labelAttachment.Text = "Attachments:";
+            // 
+            // listBoxAttachment
+            // 
+            this.listBoxAttachment.Location = new System.Drawing.Point(110, 218);
+            this.listBoxAttachment.Name = "listBoxAttachment";
+            this.listBoxAttachment.Size = new System.Drawing.Size(660, 43);
+            // 
+            // buttonAttach
+            // 
+            this.buttonAttach.ForeColor = System.Drawing.Color.White;
+            this.buttonAttach.Image = global::TalsaNix.Properties.Resources.NewDocumentW20;
+            this.buttonAttach.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.buttonAttach.Location = new System.Drawing.Point(780, 218);
+            this.buttonAttach.Name = "buttonAttach";
+            this.buttonAttach.Size = new System.Drawing.Size(110, 30);
+            this.buttonAttach.Text = "Attach";
+            this.buttonAttach.UseVisualStyleBackColor = false;
+            this.buttonAttach.Click += new System.EventHandler(this.buttonAttach_Click);
+            // 
             // labelFilter
             // 
             this.labelFilter.AutoSize = true;
@@ -402,9 +518,15 @@ namespace TalsaNix
             this.panelTop.Controls.Add(this.buttonPreview);
             this.panelTop.Controls.Add(this.labelFilter);
             this.panelTop.Controls.Add(this.panelFilter);
+            this.panelTop.Controls.Add(this.buttonUnsubscribe);
+            this.panelTop.Controls.Add(this.labelSchedule);
+            this.panelTop.Controls.Add(this.dateTimePickerSchedule);
+            this.panelTop.Controls.Add(this.labelAttachment);
+            this.panelTop.Controls.Add(this.listBoxAttachment);
+            this.panelTop.Controls.Add(this.buttonAttach);
             this.panelTop.Dock = System.Windows.Forms.DockStyle.Top;
             this.panelTop.Name = "panelTop";
-            this.panelTop.Size = new System.Drawing.Size(900, 218);
+            this.panelTop.Size = new System.Drawing.Size(900, 270);
             // 
             // htmlEditor
             // 
@@ -480,6 +602,12 @@ namespace TalsaNix
         private ListBox listBoxSubscriberList;
         private Button buttonSubscriberList;
         private Button buttonPreview;
+        private Button buttonUnsubscribe;
+        private Label labelSchedule;
+        private DateTimePicker dateTimePickerSchedule;
+        private Label labelAttachment;
+        private ListBox listBoxAttachment;
+        private Button buttonAttach;
         private Label labelFilter;
         private Panel panelFilter;
         public UsFilterLib.C_FilterPanel c_FilterPanelEmail;
