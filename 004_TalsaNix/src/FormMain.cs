@@ -2470,9 +2470,21 @@ SELECT COUNT(*) CNT FROM Table_Log
             args.EmaScheduler.EndTask(_dataModul, args.ScheduledItem);
         }
 
+        private FormScheduler _formScheduler;
+
         private void showHideScheduledCampaignsToolStripMenuItem_Click(object sender, EventArgs e)
         {
             c_EmaScheduler.ShowScheduledTasks = !c_EmaScheduler.ShowScheduledTasks;
+            // The scheduled campaigns window is a dialog of its own, as the main window may be in
+            // the tray; a second click closes it.
+            if (_formScheduler != null)
+            {
+                I_FormUtils.CloseForm(_formScheduler);
+                return;
+            }
+            _formScheduler = (FormScheduler)I_FormUtils.CreateForm(formTypeIndex.Scheduler);
+            I_FormUtils.ShowModalForm(formTypeIndex.Scheduler, FormBorderStyle.Sizable, FormStartPosition.CenterScreen, _formScheduler);
+            _formScheduler = null;
         }
 
         private void closeTalsaNixToolStripMenuItem_Click(object sender, EventArgs e)
