@@ -129,7 +129,7 @@ namespace TalsaNix
             BindingSource ret = new BindingSource(dict, null);
             return ret;
         }
-        private void _bindingSourceWebService_AddingNew(object sender, AddingNewEventArgs e)
+        internal void _bindingSourceWebService_AddingNew(object sender, AddingNewEventArgs e)
         {
             try
             {

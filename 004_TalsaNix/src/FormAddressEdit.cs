@@ -137,7 +137,8 @@ namespace TalsaNix
                 if (FormOpenState == formOpenState.Insert || FormOpenState == formOpenState.Copy)
                 {
                     DataRowView source = BindingSourceSubscriber.Current as DataRowView;
-                    DataRowView row = BindingSourceSubscriber.AddNew() as DataRowView;
+                    Program.FormMain.bindingSourceSubscriber_AddingNew(BindingSourceSubscriber, new System.ComponentModel.AddingNewEventArgs());
+                    DataRowView row = BindingSourceSubscriber.Current as DataRowView;
                     if (FormOpenState == formOpenState.Copy && source != null)
                     {
                         // The copy gets its own keys and an empty address, since the address

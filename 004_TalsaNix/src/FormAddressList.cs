@@ -215,8 +215,9 @@ namespace TalsaNix
                         = Program.FormMain.bindingSourceSubscriberList.Current as DataRowView;
 
                     //add new
+                    Program.FormMain.bindingSourceSubscriberList_AddingNew(Program.FormMain.bindingSourceSubscriberList, new System.ComponentModel.AddingNewEventArgs());
                     DataRowView drvNewRecord
-                        = Program.FormMain.bindingSourceSubscriberList.AddNew() as DataRowView;
+                        = Program.FormMain.bindingSourceSubscriberList.Current as DataRowView;
 
                     //copy data
                     C_Data.CopyDataRowView(drvCurrentRecord, drvNewRecord);
@@ -398,7 +399,7 @@ namespace TalsaNix
             {
                 // AddNew makes the new row current, so its key can be read right after and kept
                 // for reselection on return.
-                Program.FormMain.bindingSourceSubscriberList.AddNew();
+                Program.FormMain.bindingSourceSubscriberList_AddingNew(Program.FormMain.bindingSourceSubscriberList, new System.ComponentModel.AddingNewEventArgs());
 
                 DataRow currentDataRow
                     = ((DataRowView)Program.FormMain.bindingSourceSubscriberList.Current).Row;

@@ -102,7 +102,7 @@ namespace TalsaNix
                     
                     // Neues Eintrag
 
-                    Program.FormMain.bindingSourceSubscriberList.AddNew();
+                    Program.FormMain.bindingSourceSubscriberList_AddingNew(Program.FormMain.bindingSourceSubscriberList, new System.ComponentModel.AddingNewEventArgs());
                 }
             }
             catch (Exception error)

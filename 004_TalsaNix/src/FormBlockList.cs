@@ -564,7 +564,7 @@ B.* FROM Table_BlockList AS B {0} ORDER BY {1}
 
             try
             {
-                Program.FormMain.bindingSourceBlockList.AddNew();
+                Program.FormMain.bindingSourceBlockList_AddingNew(Program.FormMain.bindingSourceBlockList, new System.ComponentModel.AddingNewEventArgs());
                 DataRow dr = ((DataRowView)Program.FormMain.bindingSourceBlockList.Current).Row;
 
                 RememberCurrentRowGuin();

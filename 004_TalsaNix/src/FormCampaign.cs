@@ -176,7 +176,7 @@ namespace TalsaNix
                 LoadDataCurrentCampaign(0);
                 if (Program.FormMain.bindingSourceCampaign != null)
                 {
-                    Program.FormMain.bindingSourceCampaign.AddNew();
+                    Program.FormMain.bindingSourceCampaign_AddingNew(Program.FormMain.bindingSourceCampaign, new System.ComponentModel.AddingNewEventArgs());
                     
                     DataRowView drv = Program.FormMain.bindingSourceCampaign.Current as DataRowView;
                     if (drv != null)
@@ -372,7 +372,8 @@ namespace TalsaNix
                             long campaignGuinSource = _currentRowGuin;
                             LoadDataCurrentCampaign(_currentRowGuin);
                             var drvSource = Program.FormMain.bindingSourceCampaign.Current as DataRowView;
-                            var drvTarget = Program.FormMain.bindingSourceCampaign.AddNew() as DataRowView;
+                            Program.FormMain.bindingSourceCampaign_AddingNew(Program.FormMain.bindingSourceCampaign, new System.ComponentModel.AddingNewEventArgs());
+                            var drvTarget = Program.FormMain.bindingSourceCampaign.Current as DataRowView;
                             C_Data.CopyDataRowView(drvSource, drvTarget);
 
                             // The copy gets a new random GUIN. Camp_Id is cleared so the database

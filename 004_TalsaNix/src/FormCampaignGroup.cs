@@ -49,7 +49,7 @@ namespace TalsaNix
             }
             try
             {
-                Program.FormMain.bindingSourceCampaignGroup.AddNew();
+                Program.FormMain.bindingSourceCampaignGroup_AddingNew(Program.FormMain.bindingSourceCampaignGroup, new System.ComponentModel.AddingNewEventArgs());
                 I_FormUtils.ShowForm(formTypeIndex.CampaignGroupEdit, formOpenState.Insert, this);
             }
             catch (Exception ex)

@@ -2542,7 +2542,7 @@ namespace TalsaNix
         {
             try
             {
-                Program.FormMain.bindingSourceSubscriberList.AddNew();
+                Program.FormMain.bindingSourceSubscriberList_AddingNew(Program.FormMain.bindingSourceSubscriberList, new AddingNewEventArgs());
             }
             catch (Exception ex)
             {

@@ -1065,10 +1065,12 @@ SELECT COUNT(*) CNT FROM Table_Log
             }
         }
 
-        private void bindingSourceCampaign_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceCampaign_AddingNew(object sender, AddingNewEventArgs e)
         {
             // In each AddingNew handler the row is created here and given a random GUIN before it
-            // is returned. This means the grid never holds a new row without its key.
+            // is returned. This means the grid never holds a new row without its key. The windows call
+            // the handler rather than BindingSource.AddNew: Mono's AddNew hands the returned row to the
+            // DataView a second time, which refuses it.
             DataView newCampaignView = (DataView)bindingSourceCampaign.List;
             DataRowView NewRow = newCampaignView.AddNew();
             NewRow["Camp_GUIN"] = C_Functions.GetRandomId();
@@ -1078,7 +1080,7 @@ SELECT COUNT(*) CNT FROM Table_Log
             bindingSourceCampaign.Position = bindingSourceCampaign.List.IndexOf(NewRow);
         }
 
-        private void bindingSourceSubscriberList_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceSubscriberList_AddingNew(object sender, AddingNewEventArgs e)
         {
             DataView newView = (DataView)bindingSourceSubscriberList.List;
             DataRowView NewRow = newView.AddNew();
@@ -1087,7 +1089,7 @@ SELECT COUNT(*) CNT FROM Table_Log
             bindingSourceSubscriberList.Position = bindingSourceSubscriberList.List.IndexOf(NewRow);
         }
 
-        private void bindingSourceSubscriber_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceSubscriber_AddingNew(object sender, AddingNewEventArgs e)
         {
             DataView newView = (DataView)bindingSourceSubscriber.List;
             DataRowView NewRow = newView.AddNew();
@@ -1164,7 +1166,7 @@ SELECT COUNT(*) CNT FROM Table_Log
         }
 
 
-        private void bindingSourceCampaignGroup_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceCampaignGroup_AddingNew(object sender, AddingNewEventArgs e)
         {
             DataView newView = (DataView)bindingSourceCampaignGroup.List;
             DataRowView NewRow = newView.AddNew();
@@ -1182,7 +1184,7 @@ SELECT COUNT(*) CNT FROM Table_Log
             I_FormUtils.ResizeEndActualForm();
         }
 
-        private void bindingSourceAccount_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceAccount_AddingNew(object sender, AddingNewEventArgs e)
         {
             DataView newView = (DataView)bindingSourceAccount.List;
             DataRowView NewRow = newView.AddNew();
@@ -1559,7 +1561,7 @@ SELECT COUNT(*) CNT FROM Table_Log
             }
         }
 
-        private void bindingSourceScript_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceScript_AddingNew(object sender, AddingNewEventArgs e)
         {
             try
             {
@@ -1879,7 +1881,7 @@ SELECT COUNT(*) CNT FROM Table_Log
             }
         }
 
-        private void bindingSourceUser_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceUser_AddingNew(object sender, AddingNewEventArgs e)
         {
             DataView newView = (DataView)bindingSourceUser.List;
             DataRowView NewRow = newView.AddNew();
@@ -2905,7 +2907,7 @@ SELECT COUNT(*) CNT FROM Table_Log
 
         }
 
-        private void bindingSourceBlockList_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceBlockList_AddingNew(object sender, AddingNewEventArgs e)
         {
             DataView newView = (DataView)bindingSourceBlockList.List;
             DataRowView NewRow = newView.AddNew();

@@ -100,7 +100,7 @@ namespace TalsaNix
 
         private void buttonAddScript_Click(object sender, EventArgs e)
         {
-            Program.FormMain.bindingSourceScript.AddNew();
+            Program.FormMain.bindingSourceScript_AddingNew(Program.FormMain.bindingSourceScript, new System.ComponentModel.AddingNewEventArgs());
         }
 
         private void buttonDeleteScript_Click(object sender, EventArgs e)

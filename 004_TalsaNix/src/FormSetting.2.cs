@@ -539,7 +539,7 @@ namespace TalsaNix
 
 		private void AddIncServer()
 		{
-			Program.FormMain.bindingSourceAccount.AddNew();
+			Program.FormMain.bindingSourceAccount_AddingNew(Program.FormMain.bindingSourceAccount, new System.ComponentModel.AddingNewEventArgs());
 			I_FormUtils.ShowForm(formTypeIndex.SettingPOP3IMAP, formOpenState.Insert, this);
 		}
 		#endregion
@@ -773,7 +773,7 @@ namespace TalsaNix
 		{
 			try
 			{
-				_bindingSourceWord.AddNew();
+				_bindingSourceWord_AddingNew(_bindingSourceWord, new System.ComponentModel.AddingNewEventArgs());
 				FormCommandWordsEdit formWords = (FormCommandWordsEdit)I_FormUtils.ShowForm(formTypeIndex.CommandWordEdit, formOpenState.Edit, this);
 				// The default unsubscribe format is set after the edit form is shown, so only
 				// later reads of TextWordBegin see it.

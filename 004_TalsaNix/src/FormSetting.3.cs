@@ -740,7 +740,7 @@ namespace TalsaNix
         /// </summary>
         private void button4_Click(object sender, EventArgs e)
         {
-            _dataModulAutoImport.BindingSourceAutoImport.AddNew();
+            _dataModulAutoImport._bindingSourceWebService_AddingNew(_dataModulAutoImport.BindingSourceAutoImport, new System.ComponentModel.AddingNewEventArgs());
             ShowAutoImportForm();
         }
 

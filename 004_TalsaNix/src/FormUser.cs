@@ -41,7 +41,7 @@ namespace TalsaNix
 
         private void buttonAdd_Click(object sender, EventArgs e)
         {
-            Program.FormMain.bindingSourceUser.AddNew();
+            Program.FormMain.bindingSourceUser_AddingNew(Program.FormMain.bindingSourceUser, new System.ComponentModel.AddingNewEventArgs());
             I_FormUtils.ShowForm(formTypeIndex.UserEdit, formOpenState.Insert, this);
         }
 
