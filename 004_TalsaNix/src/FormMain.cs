@@ -1065,10 +1065,12 @@ SELECT COUNT(*) CNT FROM Table_Log
             }
         }
 
-        private void bindingSourceCampaign_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceCampaign_AddingNew(object sender, AddingNewEventArgs e)
         {
             // In each AddingNew handler the row is created here and given a random GUIN before it
-            // is returned. This means the grid never holds a new row without its key.
+            // is returned. This means the grid never holds a new row without its key. The windows call
+            // the handler rather than BindingSource.AddNew: Mono's AddNew hands the returned row to the
+            // DataView a second time, which refuses it.
             DataView newCampaignView = (DataView)bindingSourceCampaign.List;
             DataRowView NewRow = newCampaignView.AddNew();
             NewRow["Camp_GUIN"] = C_Functions.GetRandomId();
@@ -1078,7 +1080,7 @@ SELECT COUNT(*) CNT FROM Table_Log
             bindingSourceCampaign.Position = bindingSourceCampaign.List.IndexOf(NewRow);
         }
 
-        private void bindingSourceSubscriberList_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceSubscriberList_AddingNew(object sender, AddingNewEventArgs e)
         {
             DataView newView = (DataView)bindingSourceSubscriberList.List;
             DataRowView NewRow = newView.AddNew();
@@ -1087,7 +1089,7 @@ SELECT COUNT(*) CNT FROM Table_Log
             bindingSourceSubscriberList.Position = bindingSourceSubscriberList.List.IndexOf(NewRow);
         }
 
-        private void bindingSourceSubscriber_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceSubscriber_AddingNew(object sender, AddingNewEventArgs e)
         {
             DataView newView = (DataView)bindingSourceSubscriber.List;
             DataRowView NewRow = newView.AddNew();
@@ -1164,7 +1166,7 @@ SELECT COUNT(*) CNT FROM Table_Log
         }
 
 
-        private void bindingSourceCampaignGroup_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceCampaignGroup_AddingNew(object sender, AddingNewEventArgs e)
         {
             DataView newView = (DataView)bindingSourceCampaignGroup.List;
             DataRowView NewRow = newView.AddNew();
@@ -1175,6 +1177,10 @@ SELECT COUNT(*) CNT FROM Table_Log
 
         private void bindingSourceCampaign_CurrentChanged(object sender, EventArgs e)
         {
+            // Mono's chained BindingSource keeps the list it took first (stale once the campaign
+            // table is filled again or a row is added); setting its DataMember takes it anew.
+            bindingSourceCampaignSubscriberList.DataMember = "";
+            bindingSourceCampaignSubscriberList.DataMember = "RelationCampaign_SubscriberList";
         }
 
         private void FormMain_ResizeEnd(object sender, EventArgs e)
@@ -1182,7 +1188,7 @@ SELECT COUNT(*) CNT FROM Table_Log
             I_FormUtils.ResizeEndActualForm();
         }
 
-        private void bindingSourceAccount_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceAccount_AddingNew(object sender, AddingNewEventArgs e)
         {
             DataView newView = (DataView)bindingSourceAccount.List;
             DataRowView NewRow = newView.AddNew();
@@ -1559,7 +1565,7 @@ SELECT COUNT(*) CNT FROM Table_Log
             }
         }
 
-        private void bindingSourceScript_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceScript_AddingNew(object sender, AddingNewEventArgs e)
         {
             try
             {
@@ -1879,7 +1885,7 @@ SELECT COUNT(*) CNT FROM Table_Log
             }
         }
 
-        private void bindingSourceUser_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceUser_AddingNew(object sender, AddingNewEventArgs e)
         {
             DataView newView = (DataView)bindingSourceUser.List;
             DataRowView NewRow = newView.AddNew();
@@ -2466,9 +2472,21 @@ SELECT COUNT(*) CNT FROM Table_Log
             args.EmaScheduler.EndTask(_dataModul, args.ScheduledItem);
         }
 
+        private FormScheduler _formScheduler;
+
         private void showHideScheduledCampaignsToolStripMenuItem_Click(object sender, EventArgs e)
         {
             c_EmaScheduler.ShowScheduledTasks = !c_EmaScheduler.ShowScheduledTasks;
+            // The scheduled campaigns window is a dialog of its own, as the main window may be in
+            // the tray; a second click closes it.
+            if (_formScheduler != null)
+            {
+                I_FormUtils.CloseForm(_formScheduler);
+                return;
+            }
+            _formScheduler = (FormScheduler)I_FormUtils.CreateForm(formTypeIndex.Scheduler);
+            I_FormUtils.ShowModalForm(formTypeIndex.Scheduler, FormBorderStyle.Sizable, FormStartPosition.CenterScreen, _formScheduler);
+            _formScheduler = null;
         }
 
         private void closeTalsaNixToolStripMenuItem_Click(object sender, EventArgs e)
@@ -2905,7 +2923,7 @@ SELECT COUNT(*) CNT FROM Table_Log
 
         }
 
-        private void bindingSourceBlockList_AddingNew(object sender, AddingNewEventArgs e)
+        internal void bindingSourceBlockList_AddingNew(object sender, AddingNewEventArgs e)
         {
             DataView newView = (DataView)bindingSourceBlockList.List;
             DataRowView NewRow = newView.AddNew();
