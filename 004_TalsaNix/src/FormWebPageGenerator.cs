@@ -660,6 +660,7 @@ namespace TalsaNix
 		{
 			try
 			{
+				Directory.CreateDirectory(targetPath);
 				foreach (string dirPath in Directory.GetDirectories(sourcePath, "*", SearchOption.AllDirectories))
 				{
 					Directory.CreateDirectory(dirPath.Replace(sourcePath, targetPath));
