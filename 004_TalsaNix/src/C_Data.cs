@@ -386,6 +386,9 @@ namespace TalsaNix
                             connectionString = LoadConnectionString(connectionString);
                         }
                         FbConnectionStringBuilder sqlCS = new FbConnectionStringBuilder(connectionString);
+                        // Without the pool, Close detaches the file, so a restore finds no
+                        // attachment left (FbConnection.ClearAllPools deadlocks under Mono).
+                        sqlCS.Pooling = false;
                         connectionString = sqlCS.ConnectionString;
 
                         // Local editions always connect as sysdba/masterkey, whatever user was

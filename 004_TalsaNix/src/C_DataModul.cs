@@ -1357,9 +1357,11 @@ where 1 = 1 {2}
             {
                 try
                 {
-                    // The restore with Replace needs no open attachments, so this connection is
-                    // closed and every pooled one is dropped.
-                    if (dbConnection.State == ConnectionState.Open) dbConnection.Close();
+                    // The restore with Replace needs no open attachments, so this connection and
+                    // the others the program holds are closed (and opened again after the
+                    // restore) and every pooled one is dropped.
+                    List<DbConnection> held = new List<DbConnection> { dbConnection, Program.FormMain?.DataModul?.DbConnection, Program.FormMain?.DataModulAccount?.DataModul.DbConnection, Program.Options?.Settings.DbConnection }.FindAll(c => c != null && c.State == ConnectionState.Open);
+                    held.ForEach(c => c.Close());
                     string connectionString = dbConnection.ConnectionString;
                     FbConnection.ClearPool(dbConnection as FbConnection);
                     FbConnection.ClearAllPools();
@@ -1379,6 +1381,7 @@ where 1 = 1 {2}
                     fbRestore.Options = FbRestoreFlags.Create | FbRestoreFlags.Replace;
                     fbRestore.Execute();
                     FbConnection.ClearAllPools();
+                    held.ForEach(c => c.Open());
                     // After the restore, the old physical connection is dead. Touching
                     // ServerVersion detects that, and the connection is reopened.
                     try

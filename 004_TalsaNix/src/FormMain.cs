@@ -36,6 +36,7 @@ namespace TalsaNix
         private DataTable _tableTemplate = null;
         private DataTable _tableEmbeddedScript = null;
         private C_DataModul _dataModul = null;
+        public C_DataModul DataModul => _dataModul;
         private C_DataModulSubscriber _dataModulSubscriber = null;
         private C_DataModulCampaign _dataModulCampaign = null;
         private C_DataModulAccount _dataModulAccount = null;

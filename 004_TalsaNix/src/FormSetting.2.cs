@@ -1203,6 +1203,9 @@ namespace TalsaNix
 						// restores do not stack handlers on the static OnRestore event.
 						C_DataModul.OnRestore -= new EventHandler<FirebirdSql.Data.Services.ServiceOutputEventArgs>(C_DataModul_OnRestore);
 						C_DataModul.OnRestore += new EventHandler<FirebirdSql.Data.Services.ServiceOutputEventArgs>(C_DataModul_OnRestore);
+						// The automatic import list's connection is this window's own; its next
+						// load opens it again.
+						_dataModulAutoImport?.DbConnection?.Close();
 						// A non-negative result marks the start state as OK and checks the
 						// database version; anything else marks the connection as bad.
 						if (C_DataModul.RestoreDatabase(Program.DataModul.DbConnection, openFileDialog.FileName, null, C_Data.DatabaseName) >= 0)
