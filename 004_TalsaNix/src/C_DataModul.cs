@@ -1234,7 +1234,7 @@ where 1 = 1 {2}
                     if (!Directory.Exists(pathDestination)) Directory.CreateDirectory(pathDestination);
                 }
                 catch { }
-                BackupDatabase(dbConnection, pathDestination + "\\" + filename);
+                BackupDatabase(dbConnection, Path.Combine(pathDestination, filename));
                 if (oneBackupFilePerDay)
                 {
                     // The wildcard matches every backup of today, for example
