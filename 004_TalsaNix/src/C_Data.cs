@@ -541,7 +541,7 @@ namespace TalsaNix
         /// Points ClientLibrary at the fb4.0 folder next to the executable, so the working
         /// directory does not matter. On a parse error the input is returned unchanged.
         /// </summary>
-        private static string SetClientLibrary(string connectionString)
+        internal static string SetClientLibrary(string connectionString)
         {
             try
             {

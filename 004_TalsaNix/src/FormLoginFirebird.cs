@@ -33,6 +33,13 @@ namespace TalsaNix
                 fbCS.Database = textBoxDatabase.Text.Trim();
                 fbCS.UserID = textBoxUserName.Text;
                 fbCS.Password = textBoxPassword.Text;
+                if (fbCS.DataSource == "")
+                {
+                    // With no server the file is opened by the embedded engine, as C_Data opens
+                    // the program's own.
+                    fbCS.ServerType = FbServerType.Embedded;
+                    return C_Data.SetClientLibrary(fbCS.ConnectionString);
+                }
                 return fbCS.ConnectionString;
             }
             set
