@@ -386,6 +386,9 @@ namespace TalsaNix
                             connectionString = LoadConnectionString(connectionString);
                         }
                         FbConnectionStringBuilder sqlCS = new FbConnectionStringBuilder(connectionString);
+                        // Without the pool, Close detaches the file, so a restore finds no
+                        // attachment left (FbConnection.ClearAllPools deadlocks under Mono).
+                        sqlCS.Pooling = false;
                         connectionString = sqlCS.ConnectionString;
 
                         // Local editions always connect as sysdba/masterkey, whatever user was
@@ -538,7 +541,7 @@ namespace TalsaNix
         /// Points ClientLibrary at the fb4.0 folder next to the executable, so the working
         /// directory does not matter. On a parse error the input is returned unchanged.
         /// </summary>
-        private static string SetClientLibrary(string connectionString)
+        internal static string SetClientLibrary(string connectionString)
         {
             try
             {
