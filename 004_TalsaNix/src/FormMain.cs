@@ -1862,7 +1862,7 @@ SELECT COUNT(*) CNT FROM Table_Log
             return ret;
         }
 
-        private void bindingSourceUser_PositionChanged(object sender, EventArgs e)
+        internal void bindingSourceUser_PositionChanged(object sender, EventArgs e)
         {
             try
             {

@@ -18,7 +18,11 @@ namespace TalsaNix
         {
             try
             {
+                // Under Mono the fill raises PositionChanged before the position follows the rows, so the
+                // handler, which reads Current, is off meanwhile.
+                Program.FormMain.bindingSourceUser.PositionChanged -= Program.FormMain.bindingSourceUser_PositionChanged;
                 Program.DataModul.Fill(Program.FormMain.c_DataSetUser.Tables["Table_User"], "Select * From Table_User Order By User_Login");
+                Program.FormMain.bindingSourceUser.PositionChanged += Program.FormMain.bindingSourceUser_PositionChanged;
                 dataGridViewUser.AutoGenerateColumns = false;
                 dataGridViewUser.DataSource = Program.FormMain.bindingSourceUser;
                 I_FormUtils.SetColorLineOnControl(this);
