@@ -35,13 +35,15 @@ namespace TalsaNix
                 this.dataGridViewScript.AutoGenerateColumns = false;
                 this.dataGridViewScript.DataSource = Program.FormMain.bindingSourceScript;
 
-                Program.FormMain.bindingSourceScript.PositionChanged += this.bindingSourceScript_PositionChanged;
                 // OnPropertyChanged writes every keystroke into Set_Value at once, so only
                 // CancelEdit can revert unsaved typing.
                 this.textBoxScript.DataBindings.Add("Text", Program.FormMain.bindingSourceScript, "Set_Value", false, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged);
 
                 Program.Options.LoadOptions(null);
                 Program.FormMain.DataBindScript();
+                // Attached after the data source is set: under Mono setting it raises PositionChanged
+                // while Current is still null.
+                Program.FormMain.bindingSourceScript.PositionChanged += this.bindingSourceScript_PositionChanged;
             }
             catch (Exception ex)
             {
