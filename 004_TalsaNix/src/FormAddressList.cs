@@ -239,6 +239,9 @@ namespace TalsaNix
                     drvNewRecord.EndEdit();
 
                     Program.DataModul.Update(Program.FormMain.c_DataSetSubscriberList);
+                    // Mono's DataView reports the committed new row as added a second time, and the grid shows a
+                    // blank row for it until the bindings are reset.
+                    Program.FormMain.bindingSourceSubscriberList.ResetBindings(false);
                 }
             }
             catch (Exception ex)

@@ -795,6 +795,9 @@ namespace TalsaNix
 				if (formWords != null && formWords.DialogResult == DialogResult.OK)
 				{
 					SaveWord();
+					// Mono's DataView reports the committed new row as added a second time, and the grid shows a
+					// blank row for it until the bindings are reset.
+					_bindingSourceWord.ResetBindings(false);
 				}
 			}
 			catch (Exception exception)

@@ -801,6 +801,9 @@ namespace TalsaNix
                 if (form.DialogResult == DialogResult.OK)
                 {
                     SaveAutoImport();
+                    // Mono's DataView reports the committed new row as added a second time, and the grid shows a
+                    // blank row for it until the bindings are reset.
+                    _dataModulAutoImport.BindingSourceAutoImport.ResetBindings(false);
                 }
             }
         }
