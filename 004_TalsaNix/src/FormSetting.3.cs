@@ -938,7 +938,11 @@ namespace TalsaNix
                     }
                     if (!isExistsUnsubHeader)
                     {
+                        // Mono's grid fails on a row added to the list it shows, so the list is
+                        // given to it again after the add, as above.
+                        dataGridViewHeader.DataSource = null;
                         c_Options.SmtpOptions.HeaderExtensions.Add(unsubHeader);
+                        dataGridViewHeader.DataSource = c_Options.SmtpOptions.HeaderExtensions;
                     }
                 }
             }
