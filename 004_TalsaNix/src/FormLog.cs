@@ -22,6 +22,13 @@ namespace TalsaNix
             I_FormUtils.SetColorLineOnControl(this, panelFilter);
 
             tableLog = new DataTable("Table_Log");
+            // The columns the grid and the message box bind are declared before the fill: Firebird
+            // returns the names upper-case, and Mono matches them case-sensitively.
+            tableLog.Columns.Add("Log_Date", typeof(DateTime));
+            tableLog.Columns.Add("Log_Type", typeof(string));
+            tableLog.Columns.Add("Log_Command", typeof(string));
+            tableLog.Columns.Add("Log_Message", typeof(string));
+            tableLog.Columns.Add("Log_Data", typeof(string));
             dataGridViewLog.AutoGenerateColumns = false;
             this.bindingSourceLog.DataSource = tableLog;
             this.dataGridViewLog.DataSource = this.bindingSourceLog;
