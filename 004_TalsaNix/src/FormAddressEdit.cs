@@ -132,11 +132,15 @@ namespace TalsaNix
             {
                 C_FieldMapping.Apply(Program.Options.FieldsMap, panelFields);
 
-                // A copy starts in the lists of the subscriber it copies.
-                _listsOfSubscriberGuin = C_Functions.GetFieldValueLong(BindingSourceSubscriber.Current as DataRowView, "Subs_GUIN");
+                // A copy starts in the lists of the subscriber it copies; an empty page has no
+                // current subscriber.
+                DataRowView source = BindingSourceSubscriber.Current as DataRowView;
+                if (source != null)
+                {
+                    _listsOfSubscriberGuin = C_Functions.GetFieldValueLong(source, "Subs_GUIN");
+                }
                 if (FormOpenState == formOpenState.Insert || FormOpenState == formOpenState.Copy)
                 {
-                    DataRowView source = BindingSourceSubscriber.Current as DataRowView;
                     Program.FormMain.bindingSourceSubscriber_AddingNew(BindingSourceSubscriber, new System.ComponentModel.AddingNewEventArgs());
                     DataRowView row = BindingSourceSubscriber.Current as DataRowView;
                     if (FormOpenState == formOpenState.Copy && source != null)
