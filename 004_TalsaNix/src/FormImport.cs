@@ -2739,7 +2739,9 @@ Order By TABLE_NAME";
 
         private void textBoxXLSSheet_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            if (string.IsNullOrEmpty(textBoxXLSSheet.Text))
+            // Only a shown sheet name is required, as in NextStep: Mono validates hidden controls
+            // too when the wizard closes.
+            if (panelXLSSheet.Visible && string.IsNullOrEmpty(textBoxXLSSheet.Text))
             {
                 errorProvider1.SetError(textBoxXLSSheet, Properties.Resources.XLSSheetNameIsRequired);
                 e.Cancel = true;
