@@ -61,6 +61,8 @@ namespace TalsaNix.Tests
                 {
                     Program.DataModul?.Close();
                     Program.DataModul = null;
+                    Program.FormMain = null;
+                    typeof(Program).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 }
             });
             thread.IsBackground = true;
