@@ -1867,7 +1867,7 @@ SELECT COUNT(*) CNT FROM Table_Log
             return ret;
         }
 
-        private void bindingSourceUser_PositionChanged(object sender, EventArgs e)
+        internal void bindingSourceUser_PositionChanged(object sender, EventArgs e)
         {
             try
             {

@@ -801,6 +801,9 @@ namespace TalsaNix
                 if (form.DialogResult == DialogResult.OK)
                 {
                     SaveAutoImport();
+                    // Mono's DataView reports the committed new row as added a second time, and the grid shows a
+                    // blank row for it until the bindings are reset.
+                    _dataModulAutoImport.BindingSourceAutoImport.ResetBindings(false);
                 }
             }
         }
@@ -935,7 +938,11 @@ namespace TalsaNix
                     }
                     if (!isExistsUnsubHeader)
                     {
+                        // Mono's grid fails on a row added to the list it shows, so the list is
+                        // given to it again after the add, as above.
+                        dataGridViewHeader.DataSource = null;
                         c_Options.SmtpOptions.HeaderExtensions.Add(unsubHeader);
+                        dataGridViewHeader.DataSource = c_Options.SmtpOptions.HeaderExtensions;
                     }
                 }
             }
