@@ -36,8 +36,10 @@ namespace TalsaNix
                 if (fbCS.DataSource == "")
                 {
                     // With no server the file is opened by the embedded engine, as C_Data opens
-                    // the program's own.
+                    // the program's own, and without the pool (FbConnection.ClearAllPools
+                    // deadlocks under Mono once a pool exists).
                     fbCS.ServerType = FbServerType.Embedded;
+                    fbCS.Pooling = false;
                     return C_Data.SetClientLibrary(fbCS.ConnectionString);
                 }
                 return fbCS.ConnectionString;
