@@ -15,21 +15,6 @@ namespace TalsaNix.Tests
     /// </summary>
     public class BackupTests
     {
-        // An embedded database made by C_DataModul.CreateDatabase, with the client library link beside this
-        // test's output folder (see DataTests).
-        private static FbConnectionStringBuilder NewDatabase()
-        {
-            FbConnectionStringBuilder connectionString = new FbConnectionStringBuilder(C_Data.GetDefaultConnectionStringLocal());
-            connectionString.ClientLibrary = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + "\\fb4.0\\fbclient.dll";
-            connectionString.Pooling = false;
-            connectionString.Database = Path.Combine(Path.GetTempPath(), "talsanix-backup-" + Guid.NewGuid().ToString("N") + ".fdb");
-            using (FbConnection connection = new FbConnection(connectionString.ConnectionString))
-            {
-                Assert.True(C_DataModul.CreateDatabase(connection, null, "utf-8", "CI_AI"));
-            }
-            return connectionString;
-        }
-
         private static void AddSubscribers(System.Data.Common.DbConnection connection, params string[] emails)
         {
             long list = Convert.ToInt64(C_DataModul.ExecuteScalar(connection, "Select First 1 SubsL_GUIN From Table_SubscriberList"));
@@ -42,7 +27,7 @@ namespace TalsaNix.Tests
         [Fact]
         public void BackupThenRestore_BringsADeletedSubscriberBack()
         {
-            FbConnectionStringBuilder connectionString = NewDatabase();
+            FbConnectionStringBuilder connectionString = DataTests.NewDatabase("backup");
             string backup = Path.ChangeExtension(connectionString.Database, ".fbk");
             try
             {
@@ -70,7 +55,7 @@ namespace TalsaNix.Tests
         [Fact]
         public void AutomaticBackup_LandsInItsFolderAndRemovesTheOldest()
         {
-            FbConnectionStringBuilder connectionString = NewDatabase();
+            FbConnectionStringBuilder connectionString = DataTests.NewDatabase("backup");
             string folder = Path.Combine(Path.GetTempPath(), "talsanix-backups-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "SenderMaticFbBackup_20200101_000000.FBK"), "old");
@@ -97,7 +82,7 @@ namespace TalsaNix.Tests
         [Fact]
         public void ImportWizard_ReadsTheSubscribersOfASecondDatabaseFile()
         {
-            FbConnectionStringBuilder second = NewDatabase();
+            FbConnectionStringBuilder second = DataTests.NewDatabase("backup");
             FieldInfo options = typeof(Program).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static);
             try
             {

@@ -19,10 +19,7 @@ namespace TalsaNix.Tests
         [Fact]
         public void Campaign_SavedByTheCampaignWindow_ReadsBackWithListsBodyAndAttachment()
         {
-            FbConnectionStringBuilder connectionString = new FbConnectionStringBuilder(C_Data.GetDefaultConnectionStringLocal());
-            connectionString.ClientLibrary = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + "\\fb4.0\\fbclient.dll";
-            connectionString.Pooling = false;
-            connectionString.Database = Path.Combine(Path.GetTempPath(), "talsanix-campaign-" + Guid.NewGuid().ToString("N") + ".fdb");
+            FbConnectionStringBuilder connectionString = DataTests.NewDatabase("campaign");
             string image = Path.Combine(Path.GetTempPath(), "talsanix-campaign-" + Guid.NewGuid().ToString("N") + ".png");
             File.WriteAllBytes(image, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
             FormMain main = null;
@@ -31,10 +28,6 @@ namespace TalsaNix.Tests
             Application.Idle += closeBoxes;
             try
             {
-                using (FbConnection connection = new FbConnection(connectionString.ConnectionString))
-                {
-                    Assert.True(C_DataModul.CreateDatabase(connection, null, "utf-8", "CI_AI"));
-                }
                 Program.DataModul = new C_DataModul(connectionString.ConnectionString);
                 Program.DataModul.Open();
                 var dbConnection = Program.DataModul.DbConnection;

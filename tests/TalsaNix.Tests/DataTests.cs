@@ -13,8 +13,8 @@ namespace TalsaNix.Tests
     /// </summary>
     public class DataTests
     {
-        [Fact]
-        public void BlockListAndCampaign_SavedAsTheWindowsDo_ReadBackThroughTypedDatasets()
+        // A new embedded database file made by C_DataModul.CreateDatabase with the program's connection string.
+        internal static FbConnectionStringBuilder NewDatabase(string name)
         {
             FbConnectionStringBuilder connectionString = new FbConnectionStringBuilder(C_Data.GetDefaultConnectionStringLocal());
             // C_Data names the client library Application.StartupPath + "\fb4.0\fbclient.dll"; under dotnet test the
@@ -23,13 +23,20 @@ namespace TalsaNix.Tests
             connectionString.ClientLibrary = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + "\\fb4.0\\fbclient.dll";
             // Without the pool, Close detaches the file (FbConnection.ClearAllPools deadlocks under Mono).
             connectionString.Pooling = false;
-            connectionString.Database = Path.Combine(Path.GetTempPath(), "talsanix-data-" + Guid.NewGuid().ToString("N") + ".fdb");
+            connectionString.Database = Path.Combine(Path.GetTempPath(), "talsanix-" + name + "-" + Guid.NewGuid().ToString("N") + ".fdb");
+            using (FbConnection connection = new FbConnection(connectionString.ConnectionString))
+            {
+                Assert.True(C_DataModul.CreateDatabase(connection, null, "utf-8", "CI_AI"));
+            }
+            return connectionString;
+        }
+
+        [Fact]
+        public void BlockListAndCampaign_SavedAsTheWindowsDo_ReadBackThroughTypedDatasets()
+        {
+            FbConnectionStringBuilder connectionString = NewDatabase("data");
             try
             {
-                using (FbConnection connection = new FbConnection(connectionString.ConnectionString))
-                {
-                    Assert.True(C_DataModul.CreateDatabase(connection, null, "utf-8", "CI_AI"));
-                }
                 Program.DataModul = new C_DataModul(connectionString.ConnectionString);
                 Program.DataModul.Open();
                 var dbConnection = Program.DataModul.DbConnection;

@@ -19,10 +19,7 @@ namespace TalsaNix.Tests
         [Fact]
         public void BlockList_New_SavesTheEntryWithItsKey()
         {
-            FbConnectionStringBuilder connectionString = new FbConnectionStringBuilder(C_Data.GetDefaultConnectionStringLocal());
-            connectionString.ClientLibrary = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + "\\fb4.0\\fbclient.dll";
-            connectionString.Pooling = false;
-            connectionString.Database = Path.Combine(Path.GetTempPath(), "talsanix-new-" + Guid.NewGuid().ToString("N") + ".fdb");
+            FbConnectionStringBuilder connectionString = DataTests.NewDatabase("new");
             Exception failure = null;
             // An error box (the fault under Mono) would wait for a click: the window work runs on a thread of its
             // own, and the test fails when it does not end.
@@ -30,10 +27,6 @@ namespace TalsaNix.Tests
             {
                 try
                 {
-                    using (FbConnection connection = new FbConnection(connectionString.ConnectionString))
-                    {
-                        Assert.True(C_DataModul.CreateDatabase(connection, null, "utf-8", "CI_AI"));
-                    }
                     Program.DataModul = new C_DataModul(connectionString.ConnectionString);
                     Program.DataModul.Open();
                     C_Options options = new C_Options { UserRights = new C_UserRights() };

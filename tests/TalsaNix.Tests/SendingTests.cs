@@ -28,20 +28,13 @@ namespace TalsaNix.Tests
         static void WithProgram(string smtpPassword, Action<long> job, DateTime? schedule = null)
         {
             Exception failure = null;
+            FbConnectionStringBuilder connectionString = DataTests.NewDatabase("send");
             Thread thread = new Thread(() =>
             {
                 WindowsFormsSynchronizationContext.AutoInstall = false;
                 SynchronizationContext.SetSynchronizationContext(new ThisThread());
-                FbConnectionStringBuilder connectionString = new FbConnectionStringBuilder(C_Data.GetDefaultConnectionStringLocal());
-                connectionString.ClientLibrary = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + "\\fb4.0\\fbclient.dll";
-                connectionString.Pooling = false;
-                connectionString.Database = Path.Combine(Path.GetTempPath(), "talsanix-send-" + Guid.NewGuid().ToString("N") + ".fdb");
                 try
                 {
-                    using (FbConnection connection = new FbConnection(connectionString.ConnectionString))
-                    {
-                        Assert.True(C_DataModul.CreateDatabase(connection, null, "utf-8", "CI_AI"));
-                    }
                     C_Data.ApplicationType = C_Data.ApplicationTypeEnum.Professional;
                     C_Data.ConnectionString = connectionString.ConnectionString;
                     Program.DataModul = new C_DataModul(C_Data.ConnectionString);
