@@ -31,13 +31,8 @@ require __DIR__ . "/inc_captcha.php";
 $email = trim($_POST["email"] ?? $_GET["UnsubscribeEmail"] ?? "");
 $result = "";
 if ($_SERVER["REQUEST_METHOD"] == "POST") {
-    if ($email == "") {
-        $result = $resultEmptyEmail;
-    } elseif (!filter_var($email, FILTER_VALIDATE_EMAIL)) {
-        $result = $resultIncorrectEmail;
-    } elseif (!captcha_ok()) {
-        $result = $captchaWrong;
-    } else {
+    $result = address_error($email);
+    if ($result == "") {
         $result = send_email($emailFrom, $recipientAddress, ($_GET["UnsubscribeWord"] ?? $recipientSubject) . " [u=" . $email . "]", $email);
         if ($result == "") {
             $result = $resultSuccess;
@@ -47,26 +42,4 @@ if ($_SERVER["REQUEST_METHOD"] == "POST") {
         }
     }
 }
-?>
-<!DOCTYPE html>
-<html>
-<head>
-<meta charset="utf-8">
-<title><?php echo $pageTitle; ?></title>
-<link rel="stylesheet" href="emasubscribe.css">
-</head>
-<body>
-<?php if ($pageLogoURL != "") { ?><img src="<?php echo $pageLogoURL; ?>" alt=""><?php } ?>
-<div class="description">
-<h1><?php echo $pageTitle; ?></h1>
-<p><?php echo $pageDescription; ?></p>
-<div id="backToMainPage"><a href="<?php echo $backURL; ?>"><?php echo $backText; ?></a></div>
-</div>
-<p class="result"><?php echo htmlspecialchars($result); ?></p>
-<form method="post">
-<input type="text" name="email" value="<?php echo htmlspecialchars($email); ?>" placeholder="E-mail">
-<?php echo captcha_field(); ?>
-<input type="submit" value="<?php echo $pageSubmitText; ?>">
-</form>
-</body>
-</html>
+show_page($result, $email);
