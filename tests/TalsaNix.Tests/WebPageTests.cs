@@ -42,6 +42,8 @@ namespace TalsaNix.Tests
             ((TextBox)Field(form, "textBox_unsubscribeURL")).Text = "https://talsa.example/en_unsubscribe.php";
             ((TextBox)Field(form, "textBoxFontColor")).Text = "#102030";
             ((TextBox)Field(form, "textBoxBackColor")).Text = "#E0F0A0";
+            // Mono's save dialog refuses any name while the folder it shows is missing (its Desktop, where HOME is unset)
+            ((SaveFileDialog)Field(form, "saveFileDialog")).InitialDirectory = Path.GetDirectoryName(file);
             Handler(form, "buttonCreatePage_Click");
             timer.Dispose();
 
