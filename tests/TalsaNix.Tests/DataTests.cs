@@ -31,6 +31,30 @@ namespace TalsaNix.Tests
             return connectionString;
         }
 
+        // A campaign "Spring news" from ann@example.com bound to one address list, saved through C_DataModulCampaign as
+        // FormCampaignEdit saves it; set gives the row its other values. Returns its Camp_GUIN.
+        internal static long SaveCampaign(object listGuin, Action<DataRow> set = null)
+        {
+            var dbConnection = Program.DataModul.DbConnection;
+            C_DataModulCampaign dataModulCampaign = new C_DataModulCampaign(dbConnection);
+            C_DataSetCampaign campaign = new C_DataSetCampaign();
+            dataModulCampaign.FillCampaign(dbConnection, campaign, "");
+            DataRow campaignRow = campaign.Tables["Table_Campaign"].NewRow();
+            campaignRow["Camp_GUIN"] = C_Functions.GetRandomId();
+            campaignRow["Camp_DateCreated"] = campaignRow["Camp_DateModified"] = DateTime.Now;
+            campaignRow["Camp_Name"] = "Spring news";
+            campaignRow["Camp_FromEmail"] = "ann@example.com";
+            campaignRow["Camp_GroupId"] = -1;
+            set?.Invoke(campaignRow);
+            campaign.Tables["Table_Campaign"].Rows.Add(campaignRow);
+            DataRow bind = campaign.Tables["Table_Campaign_SubscriberList"].NewRow();
+            bind["SubsL_GUIN"] = bind["SubsLB_SubscriberList_GUIN"] = listGuin;
+            bind["SubsLB_Campaign_GUIN"] = campaignRow["Camp_GUIN"];
+            campaign.Tables["Table_Campaign_SubscriberList"].Rows.Add(bind);
+            dataModulCampaign.Update(dbConnection, campaign);
+            return (long)campaignRow["Camp_GUIN"];
+        }
+
         [Fact]
         public void BlockListAndCampaign_SavedAsTheWindowsDo_ReadBackThroughTypedDatasets()
         {
@@ -56,21 +80,7 @@ namespace TalsaNix.Tests
                 C_DataSetSubscriberList lists = new C_DataSetSubscriberList();
                 new C_DataModulSubscriber(dbConnection).FillSubscriberList("*", lists);
                 DataRow list = lists.Tables["Table_SubscriberList"].Rows[0];
-                C_DataModulCampaign dataModulCampaign = new C_DataModulCampaign(dbConnection);
-                C_DataSetCampaign campaign = new C_DataSetCampaign();
-                dataModulCampaign.FillCampaign(dbConnection, campaign, "");
-                DataRow campaignRow = campaign.Tables["Table_Campaign"].NewRow();
-                campaignRow["Camp_GUIN"] = C_Functions.GetRandomId();
-                campaignRow["Camp_DateCreated"] = campaignRow["Camp_DateModified"] = DateTime.Now;
-                campaignRow["Camp_Name"] = "Spring news";
-                campaignRow["Camp_FromEmail"] = "ann@example.com";
-                campaignRow["Camp_GroupId"] = -1;
-                campaign.Tables["Table_Campaign"].Rows.Add(campaignRow);
-                DataRow bind = campaign.Tables["Table_Campaign_SubscriberList"].NewRow();
-                bind["SubsL_GUIN"] = bind["SubsLB_SubscriberList_GUIN"] = list["SubsL_GUIN"];
-                bind["SubsLB_Campaign_GUIN"] = campaignRow["Camp_GUIN"];
-                campaign.Tables["Table_Campaign_SubscriberList"].Rows.Add(bind);
-                dataModulCampaign.Update(dbConnection, campaign);
+                SaveCampaign(list["SubsL_GUIN"]);
 
                 C_DataSetBlockList blockListRead = new C_DataSetBlockList();
                 Program.DataModul.Fill(blockListRead.Tables["Table_BlockList"], "Select B.* From Table_BlockList B");
@@ -78,11 +88,13 @@ namespace TalsaNix.Tests
                 Assert.Equal("example.org", blockRow["Block_Address"]);
                 Assert.Equal(true, blockRow["Block_Domain"]);
 
+                C_DataModulCampaign dataModulCampaign = new C_DataModulCampaign(dbConnection);
                 C_DataSetCampaignView view = new C_DataSetCampaignView();
                 dataModulCampaign.FillCampaignView(dbConnection, view, "*", 1, 50, null, null);
                 DataRow viewRow = Assert.Single(view.Tables["Table_Campaign"].Rows.Cast<DataRow>());
                 Assert.Equal("Spring news", viewRow["Camp_Name"]);
                 Assert.Equal(list["SubsL_Name"], viewRow["Address_List"]);
+                C_DataSetCampaign campaign = new C_DataSetCampaign();
                 dataModulCampaign.FillCampaign(dbConnection, campaign, viewRow["Camp_GUIN"].ToString());
                 Assert.Equal("ann@example.com", campaign.Tables["Table_Campaign"].Rows[0]["Camp_FromEmail"]);
             }

@@ -139,25 +139,12 @@ namespace TalsaNix.Tests
             body.Body = new BodyBuilder { TextBody = "Dear [[Address_FirstName]],", HtmlBody = "<p>Dear [[Address_FirstName]],</p>" }.ToMessageBody();
             MemoryStream mime = new MemoryStream();
             body.WriteTo(mime);
-            C_DataModulCampaign dataModulCampaign = new C_DataModulCampaign(dbConnection);
-            C_DataSetCampaign campaign = new C_DataSetCampaign();
-            dataModulCampaign.FillCampaign(dbConnection, campaign, "");
-            DataRow campaignRow = campaign.Tables["Table_Campaign"].NewRow();
-            campaignRow["Camp_GUIN"] = C_Functions.GetRandomId();
-            campaignRow["Camp_DateCreated"] = campaignRow["Camp_DateModified"] = DateTime.Now;
-            campaignRow["Camp_Name"] = "Spring news";
-            campaignRow["Camp_FromEmail"] = "ann@example.com";
-            campaignRow["Camp_Subject"] = "News for [[Address_FirstName]]";
-            campaignRow["Camp_Mime"] = mime.ToArray();
-            campaignRow["Camp_DateSchedule"] = (object)schedule ?? DBNull.Value;
-            campaignRow["Camp_GroupId"] = -1;
-            campaign.Tables["Table_Campaign"].Rows.Add(campaignRow);
-            DataRow bind = campaign.Tables["Table_Campaign_SubscriberList"].NewRow();
-            bind["SubsL_GUIN"] = bind["SubsLB_SubscriberList_GUIN"] = listGuin;
-            bind["SubsLB_Campaign_GUIN"] = campaignRow["Camp_GUIN"];
-            campaign.Tables["Table_Campaign_SubscriberList"].Rows.Add(bind);
-            dataModulCampaign.Update(dbConnection, campaign);
-            return (long)campaignRow["Camp_GUIN"];
+            return DataTests.SaveCampaign(listGuin, campaignRow =>
+            {
+                campaignRow["Camp_Subject"] = "News for [[Address_FirstName]]";
+                campaignRow["Camp_Mime"] = mime.ToArray();
+                campaignRow["Camp_DateSchedule"] = (object)schedule ?? DBNull.Value;
+            });
         }
 
         // FormMain.RunCampaign as its Send button calls it; the start window is answered as a user does: test
