@@ -137,6 +137,18 @@ namespace TalsaNix
             try
             {
                 ApplyToRow();
+                // Each IMAP folder of a mailbox gets its own id, its UID validity as C_Folders reads
+                // it, so the reader keeps the folders' messages apart; POP3 reads its inbox under 0.
+                var folder = new EasyEmailClient.C_Folder(new EasyEmailClient.C_Account(), null, 0, 0, "inbox", "inbox", '/', (new string[] { }));
+                SoldeDex.C_FolderTable.LoadFromRow(folder, CurrentRow.Row);
+                CurrentRow["Pop_FolderId"] = 0;
+                if (folder.Account.ServerTypeIncoming == EasyEmailClient.C_Email.AccountType.IMAP)
+                {
+                    using (LumiSoft.Net.IMAP.Client.IMAP_Client client = new EasyEmailClient.C_Email().ConnectClientIMAP(folder.Account, true))
+                    {
+                        CurrentRow["Pop_FolderId"] = client.FolderStatus(folder.FullPath)[0].FolderUid;
+                    }
+                }
                 Program.FormMain.bindingSourceAccount.EndEdit();
                 FormSetting.SavePop3Settings();
                 I_FormUtils.CloseForm(this);
