@@ -642,13 +642,8 @@ UPDATE SET
                 {
                     try
                     {
-                        SoldeDex.C_EmailRead.C_MessageExistsArgs messageExistsArgs = new SoldeDex.C_EmailRead.C_MessageExistsArgs(C_Email.AccountType.IMAP, args.Folder.Account.ServerIncoming, args.Folder.Account.LoginNameToLowerShort
-                            , args.Folder.FolderId, args.Args.MessageUid);
-                        _readEmail_OnMessageExists(messageExistsArgs);
-                        if (messageExistsArgs.Exists == true)
-                        {
-                            return;
-                        }
+                        // The reader library has asked OnMessageExists (and counted the message)
+                        // before this event; a stored message comes to no event.
                         if (args.IsReturnBackMessage == true && string.IsNullOrEmpty(args.ReturnBackEmail))
                         {
                             args.ProcessMessageBody = true;
@@ -1325,7 +1320,7 @@ UPDATE SET
                 set
                 {
                     _startTime = value;
-                    _startTime = _startTime.AddMilliseconds(-_startTime.Millisecond);
+                    _startTime = _startTime.AddTicks(-(_startTime.Ticks % TimeSpan.TicksPerSecond));
                 }
             }
 
@@ -1335,7 +1330,7 @@ UPDATE SET
                 set
                 {
                     _endTime = value;
-                    _endTime = _endTime.AddMilliseconds(-_endTime.Millisecond);
+                    _endTime = _endTime.AddTicks(-(_endTime.Ticks % TimeSpan.TicksPerSecond));
                 }
             }
 
