@@ -117,10 +117,15 @@ namespace TalsaNix
                 comboBoxCampaignGroup.ValueMember = "Value";
                 comboBoxCampaignGroup.SelectedIndexChanged += new System.EventHandler(comboBoxCampaignGroup_SelectedIndexChanged);
                 // On the first bind x is null and the combo box stays on its first entry, all
-                // campaigns.
-                if (x != null)
+                // campaigns. When the kept group was deleted, it stays there too and the list is
+                // loaded again for it.
+                if (x != null && DictionaryComboboxValue.ContainsValue(x))
                 {
                     comboBoxCampaignGroup.SelectedValue = x;
+                }
+                else if (x != null)
+                {
+                    BindCampaign();
                 }
             }
             catch (Exception ex)
