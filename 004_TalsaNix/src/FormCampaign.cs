@@ -96,9 +96,8 @@ namespace TalsaNix
 
                 Dictionary<string, string> DictionaryComboboxValue = new Dictionary<string, string>();
                 // "*" selects all campaigns and "" selects campaigns with no group; real group ids
-                // come after these two entries. The dictionary is keyed by name, so two groups
-                // with the same CampG_Name make Add throw, and the whole combo box is left
-                // unbound.
+                // come after these two entries. The dictionary is keyed by name, so the group edit
+                // window refuses a CampG_Name that another group has.
                 DictionaryComboboxValue.Add(Properties.Resources.AllCampaigns, "*");
                 DictionaryComboboxValue.Add(Properties.Resources.AllUnassignedCampaigns, "");
 

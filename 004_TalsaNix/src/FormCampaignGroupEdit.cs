@@ -54,6 +54,16 @@ namespace TalsaNix
                 I_MessageBox.Show(Resources.CampaignGroupNameIsEmpty, "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
+            // The campaign list keys its group box by name, so a name may stand only once.
+            DataRowView current = Program.FormMain.bindingSourceCampaignGroup.Current as DataRowView;
+            foreach (DataRowView other in Program.FormMain.bindingSourceCampaignGroup)
+            {
+                if (other.Row != current.Row && C_Functions.GetFieldValueString(other, "CampG_Name") == textBoxName.Text)
+                {
+                    I_MessageBox.Show(Resources.CampaignGroupNameExists, "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    return;
+                }
+            }
 
             try
             {

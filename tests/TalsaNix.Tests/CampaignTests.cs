@@ -104,6 +104,51 @@ namespace TalsaNix.Tests
         }
 
         /// <summary>
+        /// A second group with an existing name is refused by the group window's Save (the campaign list keys its
+        /// group box by name); the refusal's message box is closed so that the test ends.
+        /// </summary>
+        [Fact]
+        public void CampaignGroup_RepeatedName_IsRefused()
+        {
+            FbConnectionStringBuilder connectionString = DataTests.NewDatabase("group");
+            EventHandler closeBoxes = (sender, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) box.Close(); };
+            Application.Idle += closeBoxes;
+            try
+            {
+                Program.DataModul = new C_DataModul(connectionString.ConnectionString);
+                Program.DataModul.Open();
+                C_Options options = new C_Options { UserRights = new C_UserRights() };
+                options.UserRights.SetAdmin();
+                typeof(Program).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, options);
+                FormMain main = Program.FormMain = new FormMain();
+                // One group "News" is stored; the group window's New and Save try a second one.
+                Program.DataModul.Fill(main.c_DataSetCampaignGroup.Tables["Table_CampaignGroup"], "Select * From Table_CampaignGroup");
+                main.bindingSourceCampaignGroup_AddingNew(main.bindingSourceCampaignGroup, new System.ComponentModel.AddingNewEventArgs());
+                ((DataRowView)main.bindingSourceCampaignGroup.Current)["CampG_Name"] = "News";
+                main.bindingSourceCampaignGroup.EndEdit();
+                Program.DataModul.Update(main.c_DataSetCampaignGroup.Tables["Table_CampaignGroup"]);
+
+                NewRowTests.Click(new FormCampaignGroup(), "buttonNew");
+                Control edit = main.Controls.Find("FormCampaignGroupEdit", true)[0];
+                Control name = edit.Controls.Find("textBoxName", true)[0];
+                name.Handle.ToString(); // with a handle the box writes through its binding, as once shown
+                name.Text = "News";
+                NewRowTests.Click(edit, "buttonSave");
+
+                Assert.Equal(1, Program.DataModul.Fill(new DataTable(), "Select CampG_ID From Table_CampaignGroup").Rows.Count);
+            }
+            finally
+            {
+                Application.Idle -= closeBoxes;
+                Program.DataModul?.Close();
+                Program.DataModul = null;
+                Program.FormMain = null;
+                typeof(Program).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                File.Delete(connectionString.Database);
+            }
+        }
+
+        /// <summary>
         /// A campaign with an empty body is stored too (under Mono the pickup-directory writer
         /// refused it: "Message could not be sent.").
         /// </summary>
