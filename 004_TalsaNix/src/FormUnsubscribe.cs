@@ -231,8 +231,8 @@ namespace TalsaNix
 
         private void buttonInsert_Click(object sender, EventArgs e)
         {
-            // The button's designer DialogResult is OK, so the value is set here explicitly; None
-            // keeps the dialog open when no keyword is selected.
+            // The button has no DialogResult of its own (under Mono the dialog closed on it before this
+            // check), so OK is set here when a keyword is selected; None keeps the dialog open.
             if (comboBoxUnsubscribeWord.SelectedValue != null)
             {
                 DialogResult = DialogResult.OK;
@@ -517,7 +517,6 @@ namespace TalsaNix
             resources.ApplyResources(this.buttonInsert, "buttonInsert");
             this.buttonInsert.AutoEllipsis = true;
             this.buttonInsert.BackColor = System.Drawing.Color.DarkGray;
-            this.buttonInsert.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.buttonInsert.ForeColor = System.Drawing.Color.Black;
             this.buttonInsert.Image = global::TalsaNix.Properties.Resources.OKW20;
             this.buttonInsert.Name = "buttonInsert";
