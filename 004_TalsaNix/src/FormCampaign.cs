@@ -96,9 +96,8 @@ namespace TalsaNix
 
                 Dictionary<string, string> DictionaryComboboxValue = new Dictionary<string, string>();
                 // "*" selects all campaigns and "" selects campaigns with no group; real group ids
-                // come after these two entries. The dictionary is keyed by name, so two groups
-                // with the same CampG_Name make Add throw, and the whole combo box is left
-                // unbound.
+                // come after these two entries. The dictionary is keyed by name, so the group edit
+                // window refuses a CampG_Name that another group has.
                 DictionaryComboboxValue.Add(Properties.Resources.AllCampaigns, "*");
                 DictionaryComboboxValue.Add(Properties.Resources.AllUnassignedCampaigns, "");
 
@@ -117,10 +116,15 @@ namespace TalsaNix
                 comboBoxCampaignGroup.ValueMember = "Value";
                 comboBoxCampaignGroup.SelectedIndexChanged += new System.EventHandler(comboBoxCampaignGroup_SelectedIndexChanged);
                 // On the first bind x is null and the combo box stays on its first entry, all
-                // campaigns.
-                if (x != null)
+                // campaigns. When the kept group was deleted, it stays there too and the list is
+                // loaded again for it.
+                if (x != null && DictionaryComboboxValue.ContainsValue(x))
                 {
                     comboBoxCampaignGroup.SelectedValue = x;
+                }
+                else if (x != null)
+                {
+                    BindCampaign();
                 }
             }
             catch (Exception ex)
