@@ -89,11 +89,12 @@ namespace TalsaNix
         }
 
         /// <summary>
-        /// A row added for Insert is dropped again.
+        /// Whatever was not saved is dropped: a row added for Insert, also one a refused save kept.
         /// </summary>
         private void buttonCancel_Click(object sender, EventArgs e)
         {
             Program.FormMain.bindingSourceUser.CancelEdit();
+            Program.FormMain.c_DataSetUser.RejectChanges();
             I_FormUtils.CloseForm(this);
         }
 
