@@ -108,7 +108,7 @@ namespace TalsaNix
 			Int32 retValue = 0;
 			DataTable tableUser = CreateTableUser();
 			DataRow row = tableUser.NewRow();
-			row["User_Guin"] = C_Functions.GetRandomId();
+			row["User_Guin"] = user.UserRights.UserGuin = C_Functions.GetRandomId();
 			row["User_Login"] = user.UserLogin;
 			row["User_Name"] = user.UserName;
 			row["User_Password"] = C_AesEncryption.Encrypt(user.UserPassword);
