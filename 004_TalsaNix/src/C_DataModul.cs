@@ -1379,9 +1379,16 @@ where 1 = 1 {2}
                     fbRestore.Verbose = true;
                     fbRestore.PageSize = 4096;
                     fbRestore.Options = FbRestoreFlags.Create | FbRestoreFlags.Replace;
-                    fbRestore.Execute();
-                    FbConnection.ClearAllPools();
-                    held.ForEach(c => c.Open());
+                    try
+                    {
+                        fbRestore.Execute();
+                    }
+                    finally
+                    {
+                        // Also after a failed restore, so the program goes on with its connections.
+                        FbConnection.ClearAllPools();
+                        held.ForEach(c => c.Open());
+                    }
                     // After the restore, the old physical connection is dead. Touching
                     // ServerVersion detects that, and the connection is reopened.
                     try

@@ -1076,6 +1076,12 @@ namespace TalsaNix
             {
                 components.Dispose();
             }
+            // The automatic import list's connection is this window's own and closes with it, so a
+            // restore from a later Settings window finds the database free.
+            if (disposing)
+            {
+                _dataModulAutoImport?.DbConnection?.Close();
+            }
             base.Dispose(disposing);
         }
     }

@@ -69,7 +69,7 @@ namespace TalsaNix.Tests
             }
         }
 
-        private static void Click(Control form, string button)
+        internal static void Click(Control form, string button)
         {
             typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form.Controls.Find(button, true)[0], new object[] { EventArgs.Empty });
         }
