@@ -445,9 +445,9 @@ namespace TalsaNix
                 string status = Global_FunLib.GetFieldValueString(row, "Set_Status");
                 // An empty status is treated as no status and is written as SQL NULL below.
                 if (string.IsNullOrEmpty(status)) status = null;
-                string groupNameStr = C_DataModul.SqlStringValue(Global_FunLib.GetFieldValueString(row, "Set_GroupName"));
-                string nameStr = C_DataModul.SqlStringValue(Global_FunLib.GetFieldValueString(row, "Set_Name"));
-                string typeNameStr = C_DataModul.SqlStringValue(Global_FunLib.GetFieldValueString(row, "Set_TypeName"));
+                string groupNameStr = Global_FunLib.GetFieldValueString(row, "Set_GroupName");
+                string nameStr = Global_FunLib.GetFieldValueString(row, "Set_Name");
+                string typeNameStr = Global_FunLib.GetFieldValueString(row, "Set_TypeName");
 
 
                 string sUpdate =

@@ -105,5 +105,31 @@ namespace TalsaNix.Tests
                 File.Delete(connectionString.Database);
             }
         }
+
+        [Fact]
+        public void Script_EditedAndSaved_IsStillListed()
+        {
+            FbConnectionStringBuilder connectionString = NewDatabase("data");
+            C_Settings settings = new C_Settings { DbConnection = new FbConnection(connectionString.ConnectionString) };
+            try
+            {
+                // A new script as the scripts window saves it (an added row goes through the same SetValue), then its
+                // text changed and saved as FormMain.SaveScript saves it.
+                settings.SetValue("Script", "Signature", "Ann");
+                C_DataModulScript dataModulScript = new C_DataModulScript(settings);
+                DataTable scripts = dataModulScript.GetScript();
+                scripts.Rows[0]["Set_Value"] = "Ann Smith";
+                dataModulScript.Update(scripts);
+
+                DataRow row = Assert.Single(dataModulScript.GetScript().Rows.Cast<DataRow>());
+                Assert.Equal("Signature", row["Set_Name"]);
+                Assert.Equal("Ann Smith", row["Set_Value"]);
+            }
+            finally
+            {
+                settings.Close();
+                File.Delete(connectionString.Database);
+            }
+        }
     }
 }
