@@ -376,7 +376,7 @@ namespace TalsaNix
                         {
                             subsguin = C_Functions.GetFieldValueLong(r.DataBoundItem as DataRowView, "Subs_Guin");
                             idCollection.Add(subsguin);
-                            dataGridViewSubscriber.Rows.Remove(r);
+                            (r.DataBoundItem as DataRowView).Delete();
                         }
 
                         // With no selected rows, the current row alone is deleted.
@@ -384,7 +384,7 @@ namespace TalsaNix
                         {
                             subsguin = C_Functions.GetFieldValueLong(dataGridViewSubscriber.CurrentRow.DataBoundItem as DataRowView, "Subs_Guin");
                             idCollection.Add(subsguin);
-                            dataGridViewSubscriber.Rows.Remove(dataGridViewSubscriber.CurrentRow);
+                            (dataGridViewSubscriber.CurrentRow.DataBoundItem as DataRowView).Delete();
                         }
 
                         if (idCollection.Count > 0)
