@@ -1852,6 +1852,9 @@ namespace TalsaNix
 
             foreach (DataRow dr in dtSubscribeList.Rows)
             {
+                // The grid's EndEdit leaves a tick in its current row as the row's proposed value,
+                // which ImportRow does not copy; ending the row's edit keeps it.
+                dr.EndEdit();
                 if (dr["SubsL_Select"] != DBNull.Value && Convert.ToBoolean(dr["SubsL_Select"]))
                 {
                     formAddress.selectedSubscriberListGuin = C_Functions.GetFieldValueLong(dr, "SubsL_Guin");
