@@ -89,7 +89,7 @@ namespace TalsaNix.Tests
 
         // Mono's WindowsFormsSynchronizationContext posts to the thread that made the process's first control: the
         // program's one window thread, but in the tests one of several. The workers' completions come here instead.
-        sealed class ThisThread : SynchronizationContext
+        internal sealed class ThisThread : SynchronizationContext
         {
             readonly Control control = new Control();
 
