@@ -1387,7 +1387,7 @@ where 1 = 1 {2}
                     {
                         // Also after a failed restore, so the program goes on with its connections.
                         FbConnection.ClearAllPools();
-                        held.ForEach(c => c.Open());
+                        held.ForEach(c => { if (c.State == ConnectionState.Closed) c.Open(); });
                     }
                     // After the restore, the old physical connection is dead. Touching
                     // ServerVersion detects that, and the connection is reopened.

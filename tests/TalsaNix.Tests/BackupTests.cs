@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using FirebirdSql.Data.FirebirdClient;
 using Xunit;
@@ -56,56 +55,22 @@ namespace TalsaNix.Tests
         [Fact]
         public void Restore_AfterASettingsWindowWasOpenedAndClosed_BringsTheSubscriberBack()
         {
-            FbConnectionStringBuilder connectionString = DataTests.NewDatabase("backup");
-            string backup = Path.ChangeExtension(connectionString.Database, ".fbk");
-            FieldInfo options = typeof(Program).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static);
-            Exception failure = null;
-            // The restore's error box ("in use by another program") would wait for a click: as in NewRowTests.
-            Thread thread = new Thread(() =>
+            string backup = Path.Combine(Path.GetTempPath(), "talsanix-settings-" + Guid.NewGuid().ToString("N") + ".fbk");
+            // The restore's error box ("in use by another program") would wait for a click: NewRowTests' thread.
+            NewRowTests.InWindows("backup", null, DialogResult.None, () =>
             {
-                try
-                {
-                    Program.DataModul = new C_DataModul(connectionString.ConnectionString);
-                    Program.DataModul.Open();
-                    options.SetValue(null, new C_Options { UserRights = new C_UserRights() });
-                    Program.Options.UserRights.SetAdmin();
-                    Program.FormMain = new FormMain();
-                    // The accounts the window lists are read through the main window's own data module, as after BindData.
-                    Program.FormMain.DataModulAccount = new C_DataModulAccount(new C_DataModul(connectionString.ConnectionString));
-                    AddSubscribers(Program.DataModul.DbConnection, "kept@example.org");
-                    C_DataModul.BackupDatabase(Program.DataModul.DbConnection, backup);
-                    C_DataModul.ExecuteScalar(Program.DataModul.DbConnection, "Delete From Table_Subscriber");
+                AddSubscribers(Program.DataModul.DbConnection, "kept@example.org");
+                C_DataModul.BackupDatabase(Program.DataModul.DbConnection, backup);
+                C_DataModul.ExecuteScalar(Program.DataModul.DbConnection, "Delete From Table_Subscriber");
 
-                    // The main window's Settings button, then the window closed as its Cancel closes it.
-                    NewRowTests.Click(Program.FormMain, "c_MetroButtonSettings");
-                    I_FormUtils.CloseForm((I_Form)Program.FormMain.Controls.Find("FormSetting", true)[0]);
+                // The main window's Settings button, then the window closed as its Cancel closes it.
+                NewRowTests.Click(Program.FormMain, "c_MetroButtonSettings");
+                I_FormUtils.CloseForm((I_Form)Program.FormMain.Controls.Find("FormSetting", true)[0]);
 
-                    Assert.Equal(0, C_DataModul.RestoreDatabase(Program.DataModul.DbConnection, backup, null, null));
-                    Assert.Equal("kept@example.org", C_DataModul.ExecuteScalar(Program.DataModul.DbConnection, "Select Subs_Email From Table_Subscriber"));
-                }
-                catch (Exception ex)
-                {
-                    failure = ex;
-                }
-                finally
-                {
-                    Program.DataModul?.Close();
-                    Program.FormMain?.DataModulAccount?.DataModul.Close();
-                    Program.DataModul = null;
-                    Program.FormMain = null;
-                    options.SetValue(null, null);
-                }
+                Assert.Equal(0, C_DataModul.RestoreDatabase(Program.DataModul.DbConnection, backup, null, null));
+                Assert.Equal("kept@example.org", C_DataModul.ExecuteScalar(Program.DataModul.DbConnection, "Select Subs_Email From Table_Subscriber"));
             });
-            thread.IsBackground = true;
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            Assert.True(thread.Join(TimeSpan.FromMinutes(1)), "an error box is open: " + C_Exception.GetLastException());
-            File.Delete(connectionString.Database);
             File.Delete(backup);
-            if (failure != null)
-            {
-                throw new Exception(failure.Message, failure);
-            }
         }
 
         [Fact]

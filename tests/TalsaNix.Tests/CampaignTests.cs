@@ -105,22 +105,14 @@ namespace TalsaNix.Tests
 
         /// <summary>
         /// A second group with an existing name is refused by the group window's Save (the campaign list keys its
-        /// group box by name); the refusal's message box is closed so that the test ends.
+        /// group box by name); the refusal's message box, with no caption, is answered.
         /// </summary>
         [Fact]
         public void CampaignGroup_RepeatedName_IsRefused()
         {
-            FbConnectionStringBuilder connectionString = DataTests.NewDatabase("group");
-            EventHandler closeBoxes = (sender, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) box.Close(); };
-            Application.Idle += closeBoxes;
-            try
+            NewRowTests.InWindows("group", "", DialogResult.OK, () =>
             {
-                Program.DataModul = new C_DataModul(connectionString.ConnectionString);
-                Program.DataModul.Open();
-                C_Options options = new C_Options { UserRights = new C_UserRights() };
-                options.UserRights.SetAdmin();
-                typeof(Program).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, options);
-                FormMain main = Program.FormMain = new FormMain();
+                FormMain main = Program.FormMain;
                 // One group "News" is stored; the group window's New and Save try a second one.
                 Program.DataModul.Fill(main.c_DataSetCampaignGroup.Tables["Table_CampaignGroup"], "Select * From Table_CampaignGroup");
                 main.bindingSourceCampaignGroup_AddingNew(main.bindingSourceCampaignGroup, new System.ComponentModel.AddingNewEventArgs());
@@ -136,16 +128,7 @@ namespace TalsaNix.Tests
                 NewRowTests.Click(edit, "buttonSave");
 
                 Assert.Equal(1, Program.DataModul.Fill(new DataTable(), "Select CampG_ID From Table_CampaignGroup").Rows.Count);
-            }
-            finally
-            {
-                Application.Idle -= closeBoxes;
-                Program.DataModul?.Close();
-                Program.DataModul = null;
-                Program.FormMain = null;
-                typeof(Program).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                File.Delete(connectionString.Database);
-            }
+            });
         }
 
         /// <summary>

@@ -94,7 +94,7 @@ namespace TalsaNix.Tests
 
         // An error box (the fault under Mono) would wait for a click: the window work runs on a thread of its own,
         // and the test fails when it does not end. Only the message box with the caption box is answered.
-        private static void InWindows(string name, string box, DialogResult answer, Action work)
+        internal static void InWindows(string name, string box, DialogResult answer, Action work)
         {
             FbConnectionStringBuilder connectionString = DataTests.NewDatabase(name);
             Exception failure = null;
