@@ -10,7 +10,6 @@ using System.Threading;
 using System.Windows.Forms;
 using EasyEmailClassLibrary;
 using EasyEmailClient;
-using FirebirdSql.Data.FirebirdClient;
 using MailKit;
 using MailKit.Net.Imap;
 using MimeKit;
@@ -142,74 +141,45 @@ namespace TalsaNix.Tests
         [Fact]
         public void C_EmailReader_stores_and_processes_two_folders_of_one_mailbox_and_reads_each_message_once()
         {
-            FbConnectionStringBuilder connectionString = DataTests.NewDatabase("read");
-            Exception failure = null;
-            Thread thread = new Thread(() =>
+            NewRowTests.InWindows("read", null, DialogResult.None, () =>
             {
-                // No synchronization context (see ReadInbox), though the reader makes controls.
-                WindowsFormsSynchronizationContext.AutoInstall = false;
                 using (ImapClient client = new ImapClient())
-                    try
+                {
+                    client.Connect(Server, 143, false);
+                    client.Authenticate(Login, Password);
+                    IMailFolder[] folders = Enumerable.Range(0, 2).Select(i => client.GetFolder(client.PersonalNamespaces[0]).Create("Replies" + Guid.NewGuid().ToString("N"), true)).ToArray();
+                    foreach (IMailFolder folder in folders)
+                        folder.Append(NewMessage("Re: news unsubscribe [u=" + folder.Name + "@example.com]", ""));
+                    FormSetting setting = new FormSetting();
+                    foreach (IMailFolder folder in folders)
                     {
-                        client.Connect(Server, 143, false);
-                        client.Authenticate(Login, Password);
-                        IMailFolder[] folders = Enumerable.Range(0, 2).Select(i => client.GetFolder(client.PersonalNamespaces[0]).Create("Replies" + Guid.NewGuid().ToString("N"), true)).ToArray();
-                        foreach (IMailFolder folder in folders)
-                            folder.Append(NewMessage("Re: news unsubscribe [u=" + folder.Name + "@example.com]", ""));
-                        Program.DataModul = new C_DataModul(connectionString.ConnectionString);
-                        Program.DataModul.Open();
-                        C_Options options = new C_Options { UserRights = new C_UserRights() };
-                        options.UserRights.SetAdmin();
-                        typeof(Program).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, options);
-                        Program.FormMain = new FormMain { DataModulAccount = new C_DataModulAccount(Program.DataModul) };
-                        Program.FormMain.FillAccounts();
-                        FormSetting setting = new FormSetting();
-                        foreach (IMailFolder folder in folders)
-                        {
-                            NewRowTests.Click(setting, "buttonIncServerAdd");
-                            Control edit = Program.FormMain.Controls.Find("FormSettingPop3Imap", true)[0];
-                            Func<string, Control> box = name => (Control)edit.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(edit);
-                            ((ComboBox)box("comboBoxServerType")).SelectedItem = "IMAP";
-                            ((NumericUpDown)box("numericUpDownPort")).Value = 143;
-                            foreach (var text in new[] { ("textBoxServer", Server), ("textBoxLoginName", Login), ("textBoxPassword", Password), ("textBoxFolder", folder.FullName) })
-                                box(text.Item1).Text = text.Item2;
-                            NewRowTests.Click(edit, "buttonSave");
-                            // Under Mono a closed window of the hidden main window stays Visible: CloseForm left it on the stack.
-                            I_FormUtils.openFormsOrder.Clear();
-                        }
-                        DataTable words = Program.DataModul.Fill(new DataTable("Table_Word"), "Select * From Table_Word");
-                        words.Rows.Add()["Word_SubjectFormat"] = "unsubscribe";
-                        words.Rows[0]["Word_Command"] = "U";
-                        C_EmailReader reader = new C_EmailReader(Program.FormMain.DataModulAccount.Folders, connectionString.ConnectionString, DateTime.Now.AddHours(-1), true, true, words);
-                        for (DateTime until = DateTime.Now.AddSeconds(60); reader.IsBusy && DateTime.Now < until;)
-                            Thread.Sleep(50);
-                        foreach (IMailFolder folder in folders)
-                            folder.Delete();
-                        Assert.False(reader.IsBusy);
-                        Assert.Equal(new[] { 2, 2 }, new[] { reader.EmailReadCounter.EmailReadCount, reader.EmailReadCounter.EmailStoredCount });
-                        DataTable unsubscribed = Program.DataModul.Fill(new DataTable(), "Select Unsub_Email From Table_Unsubscribe Order By Unsub_Email");
-                        Assert.Equal(folders.Select(f => f.Name.ToLower() + "@example.com").OrderBy(a => a), unsubscribed.Rows.Cast<DataRow>().Select(r => r[0]));
+                        NewRowTests.Click(setting, "buttonIncServerAdd");
+                        Control edit = Program.FormMain.Controls.Find("FormSettingPop3Imap", true)[0];
+                        Func<string, Control> box = name => (Control)edit.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(edit);
+                        ((ComboBox)box("comboBoxServerType")).SelectedItem = "IMAP";
+                        ((NumericUpDown)box("numericUpDownPort")).Value = 143;
+                        foreach (var text in new[] { ("textBoxServer", Server), ("textBoxLoginName", Login), ("textBoxPassword", Password), ("textBoxFolder", folder.FullName) })
+                            box(text.Item1).Text = text.Item2;
+                        NewRowTests.Click(edit, "buttonSave");
+                        // Under Mono a closed window of the hidden main window stays Visible: CloseForm left it on the stack.
+                        I_FormUtils.openFormsOrder.Clear();
                     }
-                    catch (Exception ex)
-                    {
-                        failure = ex;
-                    }
-                    finally
-                    {
-                        Program.DataModul?.Close();
-                        Program.DataModul = null;
-                        Program.FormMain = null;
-                        typeof(Program).GetField("_options", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                        WindowsFormsSynchronizationContext.AutoInstall = true;
-                    }
+                    DataTable words = Program.DataModul.Fill(new DataTable("Table_Word"), "Select * From Table_Word");
+                    words.Rows.Add()["Word_SubjectFormat"] = "unsubscribe";
+                    words.Rows[0]["Word_Command"] = "U";
+                    // No synchronization context (see ReadInbox), though the reader makes controls.
+                    SynchronizationContext.SetSynchronizationContext(null);
+                    C_EmailReader reader = new C_EmailReader(Program.FormMain.DataModulAccount.Folders, C_Data.ConnectionString, DateTime.Now.AddHours(-1), true, true, words);
+                    for (DateTime until = DateTime.Now.AddSeconds(60); reader.IsBusy && DateTime.Now < until;)
+                        Thread.Sleep(50);
+                    foreach (IMailFolder folder in folders)
+                        folder.Delete();
+                    Assert.False(reader.IsBusy);
+                    Assert.Equal(new[] { 2, 2 }, new[] { reader.EmailReadCounter.EmailReadCount, reader.EmailReadCounter.EmailStoredCount });
+                    DataTable unsubscribed = Program.DataModul.Fill(new DataTable(), "Select Unsub_Email From Table_Unsubscribe Order By Unsub_Email");
+                    Assert.Equal(folders.Select(f => f.Name.ToLower() + "@example.com").OrderBy(a => a), unsubscribed.Rows.Cast<DataRow>().Select(r => r[0]));
+                }
             });
-            thread.IsBackground = true;
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            Assert.True(thread.Join(TimeSpan.FromMinutes(2)), "an error box is open: " + C_Exception.GetLastException());
-            File.Delete(connectionString.Database);
-            if (failure != null)
-                throw new Exception(failure.Message, failure);
         }
 
         [Fact]
