@@ -112,15 +112,21 @@ namespace TalsaNix
             row["Pop_Enabled"] = checkBoxEnabled.Checked ? 1 : 0;
         }
 
+        // The account as the boxes give it, written to the row and read from it as the reader reads it.
+        private EasyEmailClient.C_Folder ApplyToFolder()
+        {
+            ApplyToRow();
+            var folder = new EasyEmailClient.C_Folder(new EasyEmailClient.C_Account(), null, 0, 0, "inbox", "inbox", '/', (new string[] { }));
+            SoldeDex.C_FolderTable.LoadFromRow(folder, CurrentRow.Row);
+            return folder;
+        }
+
         private void buttonTest_Click(object sender, EventArgs e)
         {
             try
             {
                 this.Cursor = Cursors.WaitCursor;
-                ApplyToRow();
-                var folder = new EasyEmailClient.C_Folder(new EasyEmailClient.C_Account(), null, 0, 0, "inbox", "inbox", '/', (new string[] { }));
-                SoldeDex.C_FolderTable.LoadFromRow(folder, CurrentRow.Row);
-                SoldeDex.C_EmailRead.TestConnection(folder.Account, true);
+                SoldeDex.C_EmailRead.TestConnection(ApplyToFolder().Account, true);
             }
             catch (Exception ex)
             {
@@ -136,11 +142,9 @@ namespace TalsaNix
         {
             try
             {
-                ApplyToRow();
                 // Each IMAP folder of a mailbox gets its own id, its UID validity as C_Folders reads
                 // it, so the reader keeps the folders' messages apart; POP3 reads its inbox under 0.
-                var folder = new EasyEmailClient.C_Folder(new EasyEmailClient.C_Account(), null, 0, 0, "inbox", "inbox", '/', (new string[] { }));
-                SoldeDex.C_FolderTable.LoadFromRow(folder, CurrentRow.Row);
+                var folder = ApplyToFolder();
                 CurrentRow["Pop_FolderId"] = 0;
                 if (folder.Account.ServerTypeIncoming == EasyEmailClient.C_Email.AccountType.IMAP)
                 {
