@@ -192,7 +192,7 @@ namespace TalsaNix
                 AddFolderParameters(daIncoming.SelectCommand, folder);
                 daIncoming.Fill(tab);
 
-                _emailReadCounter.ProcessedEmailFromDB = tab.Rows.Count;
+                _emailReadCounter.ProcessedEmailFromDB += tab.Rows.Count;
 
                 foreach (DataRow row in tab.Rows)
                 {

@@ -15,6 +15,7 @@ namespace TalsaNix
         {
             try
             {
+                this.AllowUserToDeleteRows = false; // Delete goes through I_DataGridView_KeyDown only
                 this.KeyDown += new System.Windows.Forms.KeyEventHandler(I_DataGridView_KeyDown);
                 this.ColumnHeaderMouseClick += new DataGridViewCellMouseEventHandler(I_DataGridView_ColumnHeaderMouseClick);
                 this.DataBindingComplete += new DataGridViewBindingCompleteEventHandler(I_DataGridView_DataBindingComplete);

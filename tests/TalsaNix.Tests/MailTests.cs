@@ -175,7 +175,7 @@ namespace TalsaNix.Tests
                     foreach (IMailFolder folder in folders)
                         folder.Delete();
                     Assert.False(reader.IsBusy);
-                    Assert.Equal(new[] { 2, 2 }, new[] { reader.EmailReadCounter.EmailReadCount, reader.EmailReadCounter.EmailStoredCount });
+                    Assert.Equal(new[] { 2, 2, 2 }, new[] { reader.EmailReadCounter.EmailReadCount, reader.EmailReadCounter.EmailStoredCount, reader.EmailReadCounter.ProcessedEmailFromDB });
                     DataTable unsubscribed = Program.DataModul.Fill(new DataTable(), "Select Unsub_Email From Table_Unsubscribe Order By Unsub_Email");
                     Assert.Equal(folders.Select(f => f.Name.ToLower() + "@example.com").OrderBy(a => a), unsubscribed.Rows.Cast<DataRow>().Select(r => r[0]));
                 }
