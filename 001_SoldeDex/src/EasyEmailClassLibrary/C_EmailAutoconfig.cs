@@ -147,6 +147,7 @@ namespace EasyEmailClassLibrary
             int i0 = 0;
 
             _found = false;
+            _xmlConfig = new string[_urlMasks.Length];
 
             foreach (string urlMask in _urlMasks)
             {
@@ -155,7 +156,7 @@ namespace EasyEmailClassLibrary
                     Uri uri0 = new Uri(string.Format(urlMask, address, host));
 
                     _downloading = true;
-                    _webClient.DownloadStringAsync(uri0, _xmlConfigIndex);
+                    _webClient.DownloadStringAsync(uri0, i0);
 
                     DateTime due = DateTime.Now;
 
