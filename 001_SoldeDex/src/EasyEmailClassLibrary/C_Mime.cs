@@ -612,10 +612,9 @@ namespace EasyEmailClassLibrary
                                                                 if (string.IsNullOrEmpty(ReturnBackEmail))
                                                                 {
                                                                     // The substring starts 6 characters after the code,
-                                                                    // past "x.y.z <". Its length is measured with the
-                                                                    // 3-character code prefix, so it ends 3 characters
-                                                                    // past the first ">" after the code.
-                                                                    ReturnBackEmail = body.Substring(useIndex + refLength, index2 - useIndex - useText.Length);
+                                                                    // past "x.y.z <", and ends just before the first ">"
+                                                                    // after the code.
+                                                                    ReturnBackEmail = body.Substring(useIndex + refLength, index2 - useIndex - refLength);
                                                                 }
                                                             }
 
@@ -788,7 +787,7 @@ namespace EasyEmailClassLibrary
                                 }
                             }
                             // Add CR if it has not added yet.
-                            if (isHeadersSection && i > 1 && messageSource[i - 1] != (byte)13)
+                            if (i > 1 && messageSource[i - 1] != (byte)13)
                             {
                                 data.Add((byte)13);
                             }
@@ -832,8 +831,9 @@ namespace EasyEmailClassLibrary
                     string body   = messageText.Substring(indexOfLineEnd);
 
                     // Inside the header, every line end becomes CRLF. The extra "\r" plus the
-                    // body's leading "\n" form the CRLF of the blank separator line.
-                    retVal = header.Replace("\r","").Replace("\n","\r\n") + "\r" + body;
+                    // body's leading "\n" end the last header line, and a bare LF blank
+                    // separator line also becomes CRLF.
+                    retVal = header.Replace("\r","").Replace("\n","\r\n") + "\r" + (body.StartsWith("\n\n") ? "\n\r" + body.Substring(1) : body);
                 }
             }
             catch{}
