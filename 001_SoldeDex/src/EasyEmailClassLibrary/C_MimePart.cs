@@ -194,10 +194,10 @@ namespace EasyEmailClassLibrary
                         if (isText == true)
                         {
                             string fileName = null;
-                            fileName = GetContentValue("name");
+                            fileName = ContentType.Parameters.ContainsKey("name") ? ContentType.Parameters["name"] : null;
 
                             if (string.IsNullOrEmpty(fileName))
-                                fileName = GetContentValue("filename");
+                                fileName = ContentType.Parameters.ContainsKey("filename") ? ContentType.Parameters["filename"] : null;
 
                             if (string.IsNullOrEmpty(fileName))
                             {
@@ -232,10 +232,10 @@ namespace EasyEmailClassLibrary
                         if (isText == true)
                         {
                             string fileName = null;
-                            fileName = GetContentValue("name");
+                            fileName = ContentType.Parameters.ContainsKey("name") ? ContentType.Parameters["name"] : null;
 
                             if (string.IsNullOrEmpty(fileName))
-                                fileName = GetContentValue("filename");
+                                fileName = ContentType.Parameters.ContainsKey("filename") ? ContentType.Parameters["filename"] : null;
 
                             if (string.IsNullOrEmpty(fileName))
                             {
@@ -380,7 +380,7 @@ namespace EasyEmailClassLibrary
                         }
                         if (mimePart.Content.ContainsKey("content-transfer-encoding"))
                         {
-                            contentTransferEncodingStr = mimePart.Content["content-transfer-encoding"].Value;
+                            contentTransferEncodingStr = mimePart.Content["content-transfer-encoding"].Value.ToLower().Replace(" ","");
                         }
                     }
                     if (contentId != null)
@@ -415,10 +415,14 @@ namespace EasyEmailClassLibrary
                     if (mimeType != null)
                     {
                         string result = null;
-                        // Lines are joined with no separator, so base64 lines rejoin into one
-                        // string; with other encodings the line breaks are lost.
-                        result = string.Join(null, lines, startBoundary, endBoundary - startBoundary);
+                        // Lines are joined with CRLF; base64 decoding ignores the line breaks and
+                        // other encodings keep them.
+                        result = string.Join("\r\n", lines, startBoundary, endBoundary - startBoundary);
                         _attachmentContent = ContentTransferDecoding(contentTransferEncodingStr, ContentType.PropertyEncoding, ref result);
+                        if (_attachmentContent == null)
+                        {
+                            _attachmentContent = (ContentType.PropertyEncoding ?? Encoding.Default).GetBytes(result);
+                        }
 
                         MemoryStream memoryStream = new MemoryStream(_attachmentContent);
                         // The MemoryStream is owned by the Attachment and is released when Dispose
@@ -747,8 +751,9 @@ namespace EasyEmailClassLibrary
             else
             {
                 // With no transfer encoding, text decoded in the default encoding is turned back
-                // into bytes and read again in the part's charset.
-                if (_charSet != null && _charSet != _defaultEncoding)
+                // into bytes and read again in the part's charset, unless it was already read in
+                // that charset above.
+                if (_charSet != null && _charSet != _defaultEncoding && _currentEncoding == _defaultEncoding)
                 {
                     byte[] attachmentContent = _defaultEncoding.GetBytes(result.Value);
                     result.Value = _charSet.GetString(attachmentContent);
