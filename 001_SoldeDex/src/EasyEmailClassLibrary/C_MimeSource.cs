@@ -85,7 +85,7 @@ namespace EasyEmailClassLibrary
 
                         strMimeMessage += "--" + multipart.Boundary + brk;
                         strMimeMessage += "Content-Type: " + attachment.ContentType.ToString() + brk;
-                        strMimeMessage += "Content-Disposition: attachment; filename=" + attachment.Name + brk;
+                        strMimeMessage += "Content-Disposition: attachment; filename=\"" + (attachment.Name ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"" + brk;
                         strMimeMessage += "Content-Transfer-Encoding: base64" + brk;
                         strMimeMessage += "X-Attachment-Id: " + attachment.ContentId + brk + brk;
 
