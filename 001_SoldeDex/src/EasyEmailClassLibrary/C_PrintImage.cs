@@ -58,8 +58,7 @@ namespace EasyEmailClassLibrary
 
                     // img is replaced by the scaled copy, so any later page or preview pass uses
                     // the already small image.
-                    img = img.GetThumbnailImage((int)(img.Width * ratio), (int)(img.Height * ratio),
-                                    thumbnail_callback, IntPtr.Zero);
+                    img = new Bitmap(img, new Size((int)(img.Width * ratio), (int)(img.Height * ratio)));
 
                 }
 
