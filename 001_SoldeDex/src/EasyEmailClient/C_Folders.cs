@@ -151,7 +151,7 @@ namespace EasyEmailClient
                         maxFolderId = id;
                 }
 
-                string fullPath = "";
+                string fullPath = FolderName;
                 if (parentFolder != null)
                 {
                     foreach (C_Folder f in Values)
@@ -178,7 +178,7 @@ namespace EasyEmailClient
                     maxFolderId,
                     fullPath,
                     fullPath,
-                    parentFolder.Delimiter,
+                    parentFolder != null ? parentFolder.Delimiter : '/',
                     new string[] { "\\HasNoChildren" }
                 );
                 newFolder.FolderType = C_Folders.FolderType.LOCAL_USER;
@@ -403,12 +403,6 @@ namespace EasyEmailClient
                                         );
                                     }
 
-                                    // Converts the server path to backslash form so
-                                    // Path.GetDirectoryName can find the parent. The result is
-                                    // converted back to '/' for comparison, which assumes '/' is
-                                    // the server delimiter.
-                                    string localFolderPath = folder.FullPath.Replace(l.HierarchyDelimiter, '\\');
-
                                     UserAbortCheck(_account);
 
                                     // get real folder id
@@ -444,8 +438,9 @@ namespace EasyEmailClient
                                         _exceptions.Add(x);
                                     }
 
-                                    // Get parent folder name            
-                                    string parentFolderName = System.IO.Path.GetDirectoryName(localFolderPath).Replace('\\', '/');
+                                    // Get parent folder name: the server path before its last delimiter
+                                    int parentEnd = folder.FullPath.LastIndexOf(l.HierarchyDelimiter);
+                                    string parentFolderName = parentEnd > 0 ? folder.FullPath.Substring(0, parentEnd) : null;
                                     if (!string.IsNullOrEmpty(parentFolderName))
                                     {
                                         parentFolder = null;
