@@ -486,9 +486,9 @@ namespace EasyEmailClient
                             {
                                 string fileName = contentDisposition.Param_FileName;
 
-                                // In this branch, file names are appended without a ';' separator,
-                                // unlike the other branches.
-                                attachmentText = attachmentText + C_Mime.GetEncodedFileName(fileName);
+                                // In this branch, file names are separated by ';', as in the
+                                // other branches.
+                                attachmentText = (string.IsNullOrEmpty(attachmentText) ? attachmentText : attachmentText + ";") + C_Mime.GetEncodedFileName(fileName);
                             }
                             else if (entity.ContentType.Param_Name != null)
                             {
@@ -920,14 +920,16 @@ namespace EasyEmailClient
                 {
                     mmTemp = moveMessage;
                 }
-                // Groups consecutive queue entries into one server call while server, login and
-                // command stay the same. A change in any of these flushes the UIDs collected so
+                // Groups consecutive queue entries into one server call while server, login,
+                // command, source folder and target folder stay the same. A change in any of these flushes the UIDs collected so
                 // far, using the previous entry's source and target folders. The first operator is
                 // a non-short-circuit OR, so both sides are always evaluated. The result is the
                 // same as with ||.
                 if (mmTemp.Folder.Account.ServerIncomingToLower != moveMessage.Folder.Account.ServerIncomingToLower |
                     mmTemp.Folder.Account.LoginNameToLower != moveMessage.Folder.Account.LoginNameToLower ||
-                    mmTemp.MessageCommand != moveMessage.MessageCommand)
+                    mmTemp.MessageCommand != moveMessage.MessageCommand ||
+                    mmTemp.Folder.FullPath != moveMessage.Folder.FullPath ||
+                    (mmTemp.ToFolder == null ? null : mmTemp.ToFolder.FullPath) != (moveMessage.ToFolder == null ? null : moveMessage.ToFolder.FullPath))
                 {
                     messageUidStr = messageUidStr.TrimEnd(',');
                     if (!string.IsNullOrEmpty(messageUidStr))
@@ -956,6 +958,13 @@ namespace EasyEmailClient
                             OnMoveMessage(new MoveMessageArg(mmTemp.MessageCommand,totalMoveMessageCount, movedMessageCount, mmTemp.ToFolder));//send movedMessageCount to delegate
                         }
                     }
+                    if (messageListPOP3.Count > 0 && mmTemp.IsInboxFolder && !mmTemp.Folder.Account.LeaveDeletedMessages && mmTemp.MessageCommand == C_MoveMessage.TMessageCommand.MoveMessage)
+                    {
+                        //Moving messages with POP3 is equal with DELETE messages
+                        email.DeleteMessagesPOP3(mmTemp.Folder, messageListPOP3);
+                    }
+                    messageListPOP3 = new List<string>();
+                    mmTemp = moveMessage;
                 }
 
                 // Only IMAP UIDs are joined into a comma list, e.g. "12,15,20". POP3 UIDs are
@@ -971,8 +980,8 @@ namespace EasyEmailClient
             }
 
             // The final flush uses the last batch's mmTemp. Target folder, trash state and command
-            // all come from the last entry seen, even if earlier POP3 entries came from another
-            // account.
+            // all come from the last entry seen. POP3 entries of earlier batches were already
+            // handled with their own batch.
             messageUidStr = messageUidStr.TrimEnd(',');
             if (!string.IsNullOrEmpty(messageUidStr))
             {
