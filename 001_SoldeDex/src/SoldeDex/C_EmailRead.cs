@@ -573,11 +573,11 @@ namespace SoldeDex
                                     for (int i = 0; i < lisUid.Count; i++)
                                     {
                                         MimeKit.HeaderList head = client.GetMessageHeaders(i);
-                                        C_MessageExistsArgs messageExists = new C_MessageExistsArgs(C_Email.AccountType.IMAP, acc.ServerIncoming, acc.LoginName, 0, lisUid[i].ToString());
+                                        C_MessageExistsArgs messageExists = new C_MessageExistsArgs(acc.ServerTypeIncoming, acc.ServerIncoming, acc.LoginName, 0, lisUid[i].ToString());
                                         if (OnMessageExists != null) OnMessageExists(messageExists);
                                         if (!messageExists.Exists)
                                         {
-                                            var readArgs = new EmailMessageEventArgs(C_Email.AccountType.IMAP, lisUid[i].ToString(), head);
+                                            var readArgs = new EmailMessageEventArgs(acc.ServerTypeIncoming, lisUid[i].ToString(), head);
                                             var readArg = new C_ReadEmailArg(folder, readArgs, false);
                                             if (OnHeaderData != null) OnHeaderData(readArg);
                                             // Same rule as for IMAP: the body is fetched only when
@@ -585,7 +585,7 @@ namespace SoldeDex
                                             if (readArg.ProcessMessageBody | readArg.IsReturnBackMessage)
                                             {
                                                 MimeKit.MimeMessage messageBody = client.GetMessage(i);
-                                                readArgs = new EmailMessageEventArgs(C_Email.AccountType.IMAP, lisUid[i].ToString(), messageBody);
+                                                readArgs = new EmailMessageEventArgs(acc.ServerTypeIncoming, lisUid[i].ToString(), messageBody);
                                                 readArg = new C_ReadEmailArg(folder, readArgs, readArg.ProcessMessageBody);
                                                 if (OnMessageData != null) OnMessageData(readArg);
                                             }
