@@ -174,6 +174,7 @@ namespace SoldeDex
 				set
 				{
 					_bodyHtml = value;
+					_textHtmlAlternateView = string.IsNullOrEmpty(_bodyHtml) ? null : AlternateView.CreateAlternateViewFromString(_bodyHtml, _encoding, "text/html");
 					DetectMessageMode();
 				}
 			}
@@ -186,6 +187,7 @@ namespace SoldeDex
 				set
 				{
 					_bodyText = value;
+					_textPlainAlternateView = string.IsNullOrEmpty(_bodyText) ? null : AlternateView.CreateAlternateViewFromString(_bodyText, _encoding, "text/plain");
 					DetectMessageMode();
 				}
 			}
@@ -198,6 +200,13 @@ namespace SoldeDex
 				set
 				{
 					_from = value;
+					try
+					{
+						_emailMessage.From = new MailAddress(value);
+					}
+					catch
+					{
+					}
 				}
 			}
 
@@ -210,6 +219,14 @@ namespace SoldeDex
 				set
 				{
 					_to = value;
+					try
+					{
+						_emailMessage.To.Clear();
+						_emailMessage.To.Add(value);
+					}
+					catch
+					{
+					}
 				}
 			}
 			public string Subject
@@ -252,8 +269,8 @@ namespace SoldeDex
 
 			/// <summary>
 			/// Attachments are cleared and re-added on each call, so calling this twice rebuilds
-			/// the attachment list instead of doubling it; alternate views are added again, though,
-			/// each time.
+			/// the attachment list instead of doubling it; alternate views are replaced the same
+			/// way.
 			/// </summary>
 			public MailMessage CreateEmailMessageEmbeded(SortedList<String, String> embededImagesUrl, Encoding encoding, bool ignoreCommentedTags)
 			{
@@ -291,7 +308,6 @@ namespace SoldeDex
 							catch
 							{
 							}
-							attachment.ContentDisposition.Inline = false;
 							_emailMessage.Attachments.Add(attachment);
 						}
 						catch
@@ -420,8 +436,10 @@ namespace SoldeDex
 				{
 					_emailMessage.Attachments.Add(atts[k]);
 				}
+				_emailMessage.AlternateViews.Clear();
 				if (_textPlainAlternateView != null)
 				{
+					_textPlainAlternateView.ContentStream.Position = 0;
 					_emailMessage.AlternateViews.Add(_textPlainAlternateView);
 				}
 				if (_textHtmlAlternateView != null)
