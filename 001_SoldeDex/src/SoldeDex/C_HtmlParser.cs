@@ -240,11 +240,15 @@ namespace SoldeDex
 											if (e.ValueChanged)
 											{
 												string newAttrValue = e.AttrValue;
-												// Handlers return a bare value; the original quotes
-												// are put back around it.
+												// Handlers return a bare value; the original quotes,
+												// or the trailing space, are put back around it.
 												if (delim != ' ')
 												{
 													newAttrValue = delim.ToString() + e.AttrValue + delim.ToString();
+												}
+												else
+												{
+													newAttrValue = e.AttrValue + delim.ToString();
 												}
 												htmlSource = htmlSource.Remove(e.AttrStartPosition, e.AttrEndPosition - e.AttrStartPosition);
 												htmlSource = htmlSource.Insert(e.AttrStartPosition, newAttrValue);
@@ -327,9 +331,9 @@ namespace SoldeDex
 
 
 		/// <summary>
-		/// Returns the index of the first attrName whose value equals attrValue, or -1. Each search
-		/// starts at the previous match's end; if no value is found, attrEnd becomes -1 and the
-		/// loop stops.
+		/// Returns the index of the first attrName whose value equals attrValue, or -1. The first
+		/// search starts at startIndex and each later one at the previous match's end; a name with
+		/// no value is skipped, and the loop stops when the name is not found again.
 		/// </summary>
 		public static int GetAttributePos(string sourceHtml, string attrName, string attrValue, int startIndex = 0, StringComparison stringComparison = StringComparison.CurrentCultureIgnoreCase)
 		{
@@ -337,14 +341,23 @@ namespace SoldeDex
 			try
 			{
 				int attrStart = 0;
-				int attrEnd = 0;
+				int attrEnd = startIndex;
 
 				while (attrEnd >= 0)
 				{
-					if (string.Compare(GetAttributeValue(sourceHtml, attrName, ref attrStart, ref attrEnd, attrEnd, stringComparison), attrValue, stringComparison) == 0)
+					int searchFrom = attrEnd;
+					if (string.Compare(GetAttributeValue(sourceHtml, attrName, ref attrStart, ref attrEnd, searchFrom, stringComparison), attrValue, stringComparison) == 0)
 					{
 						attrValuePos = attrStart;
 						break;
+					}
+					if (attrEnd < 0)
+					{
+						attrEnd = sourceHtml.IndexOf(attrName, searchFrom, stringComparison);
+						if (attrEnd >= 0)
+						{
+							attrEnd++;
+						}
 					}
 				}
 			}
