@@ -162,7 +162,7 @@ namespace SoldeDex
 									{
 										newQuery += "?";
 									}
-									newQuery += $"{par}={HttpUtility.HtmlEncode(query[par])}";
+									newQuery += $"{par}={HttpUtility.HtmlEncode(HttpUtility.UrlEncode(query[par]))}";
 									count++;
 								}
 							}
@@ -202,6 +202,15 @@ namespace SoldeDex
 				while (true)
 				{
 					newSource = ReplaceParameters(newSource, attrName, parameters, addParameters, out startAttrPos, out endAttrPos, startPosition);
+					if (startAttrPos < 0)
+					{
+						// A match that is part of a longer name, such as "data-src=", is skipped.
+						startPosition = newSource.IndexOf(attrName, startPosition, StringComparison.CurrentCultureIgnoreCase) + 1;
+						if (startPosition > 0)
+						{
+							continue;
+						}
+					}
 					if (startAttrPos < 0 | endAttrPos < 0)
 					{
 						break;
@@ -259,7 +268,7 @@ namespace SoldeDex
 								{
 									// Parameter values are enclosed in single quotes after HTML
 									// encoding. Example: cid=5 gives &cid='5'.
-									prm += $"&{par}='{HttpUtility.HtmlEncode(parameters[par])}'";
+									prm += $"&{par}='{HttpUtility.HtmlEncode(HttpUtility.UrlEncode(parameters[par]))}'";
 								}
 							}
 							string img = $"<img id=\"{openEmailImageId}\" src=\"https://www.google-analytics.com/collect?v=1{prm}\" />";
