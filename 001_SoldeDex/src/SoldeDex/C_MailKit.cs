@@ -89,9 +89,11 @@ namespace SoldeDex
 
                             if (host.EndsWith(".outlook.com", StringComparison.CurrentCultureIgnoreCase) | host.EndsWith(".live.com", StringComparison.CurrentCultureIgnoreCase) | host.EndsWith(".office365.com", StringComparison.CurrentCultureIgnoreCase))
                             {
-                                // The Microsoft branch blocks without pumping messages, unlike the
+                                // The Microsoft branch pumps messages in the same way as the
                                 // Google branch above.
-                                OAuthAsyncMicrosoftImap(imapClient, userName).GetAwaiter().GetResult();
+                                var task = OAuthAsyncMicrosoftImap(imapClient, userName).GetAwaiter();
+                                while (!task.IsCompleted) { Application.DoEvents(); }
+                                task.GetResult();
                                 isAuthenticated = imapClient.IsAuthenticated;
 
                             }
@@ -168,7 +170,9 @@ namespace SoldeDex
 
                             if (host.EndsWith(".outlook.com", StringComparison.CurrentCultureIgnoreCase) | host.EndsWith(".live.com", StringComparison.CurrentCultureIgnoreCase) | host.EndsWith(".office365.com", StringComparison.CurrentCultureIgnoreCase))
                             {
-                                OAuthAsyncMicrosoftSmtp(smtpClient, userName).GetAwaiter().GetResult();
+                                var task = OAuthAsyncMicrosoftSmtp(smtpClient, userName).GetAwaiter();
+                                while (!task.IsCompleted) { Application.DoEvents(); }
+                                task.GetResult();
                                 isAuthenticated = smtpClient.IsAuthenticated;
                             }
                         }
@@ -338,7 +342,7 @@ namespace SoldeDex
                           .CreateWithApplicationOptions(options)
                           .Build();
 
-            var scopes = new[] { "SMTP.Send", "Mail.Send", "https://outlook.office.com/SMTP.Send" , "https://outlook.office.com/Mail.Send" };
+            var scopes = new[] { "https://outlook.office.com/SMTP.Send" };
 
             CancellationTokenSource cancel = new CancellationTokenSource();
             cancel.CancelAfter(TimeSpan.FromSeconds(20));
@@ -356,9 +360,10 @@ namespace SoldeDex
             await app.AcquireTokenSilent(scopes, result.Account)
            .ExecuteAsync(cancelationToken);
 
-            // SASL sign-in happens only when accounts existed before the interactive prompt;
-            // otherwise the method returns without authenticating, and the caller falls back to
-            // the password.
+            // The account list is read again after the interactive prompt. SASL sign-in happens
+            // only when it holds an account; otherwise the method returns without authenticating,
+            // and the caller falls back to the password.
+            accounts = await app.GetAccountsAsync();
             if (accounts.Count() > 0)
             {
                 // This force-refresh call runs without the cancellation token, so it has no
@@ -380,7 +385,7 @@ namespace SoldeDex
 
         /// <summary>
         /// Same flow as OAuthAsyncMicrosoftSmtp, applied to an IMAP client despite the parameter
-        /// name; it requests the same send scopes.
+        /// name; it requests the IMAP scope.
         /// </summary>
         private static async Task OAuthAsyncMicrosoftImap(ImapClient smtpClient, string userName)
         {
@@ -394,7 +399,7 @@ namespace SoldeDex
                           .CreateWithApplicationOptions(options)
                           .Build();
 
-            var scopes = new[] { "SMTP.Send", "Mail.Send", "https://outlook.office.com/SMTP.Send", "https://outlook.office.com/Mail.Send" };
+            var scopes = new[] { "https://outlook.office.com/IMAP.AccessAsUser.All" };
 
             CancellationTokenSource cancel = new CancellationTokenSource();
             cancel.CancelAfter(TimeSpan.FromSeconds(20));
@@ -410,6 +415,7 @@ namespace SoldeDex
             await app.AcquireTokenSilent(scopes, result.Account)
            .ExecuteAsync(cancelationToken);
 
+            accounts = await app.GetAccountsAsync();
             if (accounts.Count() > 0)
             {
                 result = await app

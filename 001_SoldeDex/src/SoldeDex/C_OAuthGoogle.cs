@@ -62,7 +62,9 @@ namespace SoldeDex
                             }
                             if (host.EndsWith(".outlook.com", StringComparison.CurrentCultureIgnoreCase) | host.EndsWith(".live.com", StringComparison.CurrentCultureIgnoreCase) | host.EndsWith(".office365.com", StringComparison.CurrentCultureIgnoreCase))
                             {
-                                OAuthAsyncMicrosoftSmtp(smtpClient, userName).GetAwaiter().GetResult();
+                                var task = OAuthAsyncMicrosoftSmtp(smtpClient, userName).GetAwaiter();
+                                while (!task.IsCompleted) { Application.DoEvents(); }
+                                task.GetResult();
                                 isAuthenticated = smtpClient.IsAuthenticated;
                             }
                         }
@@ -118,7 +120,9 @@ namespace SoldeDex
                                 }
                                 if (host.EndsWith(".outlook.com", StringComparison.CurrentCultureIgnoreCase) | host.EndsWith(".live.com", StringComparison.CurrentCultureIgnoreCase) | host.EndsWith(".office365.com", StringComparison.CurrentCultureIgnoreCase))
                             {
-                                OAuthAsyncMicrosoftImap(imapClient, userName).GetAwaiter().GetResult();
+                                var task = OAuthAsyncMicrosoftImap(imapClient, userName).GetAwaiter();
+                                while (!task.IsCompleted) { Application.DoEvents(); }
+                                task.GetResult();
                                 isAuthenticated = imapClient.IsAuthenticated;
                             }
                         }
@@ -200,7 +204,7 @@ namespace SoldeDex
             };
             var outlookOauthClient = PublicClientApplicationBuilder.CreateWithApplicationOptions(options).Build();
 
-            string[] scopes = new string[] { "SMTP.Send", "Mail.Send", "https://outlook.office.com/SMTP.Send", "https://outlook.office.com/Mail.Send" };
+            string[] scopes = new string[] { "https://outlook.office.com/SMTP.Send" };
             var cancelationTokenSource = new CancellationTokenSource();
             cancelationTokenSource.CancelAfter(TimeSpan.FromSeconds(20));
             var cancelationToken = cancelationTokenSource.Token;
@@ -212,6 +216,7 @@ namespace SoldeDex
             var resultS = await outlookOauthClient
                 .AcquireTokenSilent(scopes, result.Account)
                 .ExecuteAsync(cancelationToken);
+            accounts = await outlookOauthClient.GetAccountsAsync();
             if (accounts.Count() > 0)
             {
                 result = await outlookOauthClient
@@ -238,7 +243,7 @@ namespace SoldeDex
             };
             var outlookOauthClient = PublicClientApplicationBuilder.CreateWithApplicationOptions(options).Build();
 
-            string[] scopes = new string[] { "SMTP.Send", "Mail.Send", "https://outlook.office.com/SMTP.Send", "https://outlook.office.com/Mail.Send" };
+            string[] scopes = new string[] { "https://outlook.office.com/IMAP.AccessAsUser.All" };
             var cancelationTokenSource = new CancellationTokenSource();
             cancelationTokenSource.CancelAfter(TimeSpan.FromSeconds(20));
             var cancelationToken = cancelationTokenSource.Token;
@@ -250,6 +255,7 @@ namespace SoldeDex
             var resultS = await outlookOauthClient
                 .AcquireTokenSilent(scopes, result.Account)
                 .ExecuteAsync(cancelationToken);
+            accounts = await outlookOauthClient.GetAccountsAsync();
             if (accounts.Count() > 0)
             {
                 result = await outlookOauthClient
