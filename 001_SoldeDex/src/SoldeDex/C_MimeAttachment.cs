@@ -30,7 +30,12 @@ namespace SoldeDex
             // The Attachment owns this stream; disposing the attachment releases it.
             _attachment = new Attachment(memory, new System.Net.Mime.ContentType(mimeEntity.ContentType.MimeType));
 
-            ((MimePart)mimeEntity).Content.DecodeTo(_attachment.ContentStream);
+            if (mimeEntity is MessagePart messagePart)
+                messagePart.Message.WriteTo(_attachment.ContentStream);
+            else
+                ((MimePart)mimeEntity).Content.DecodeTo(_attachment.ContentStream);
+
+            _attachment.ContentStream.Position = 0;
 
             _attachment.Name = mimeEntity.ContentType.Name;
 
