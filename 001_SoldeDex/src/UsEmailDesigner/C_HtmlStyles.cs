@@ -171,7 +171,11 @@ namespace UsEmailDesigner
                                 {
                                     // Lower-cased so the comparisons below match whatever case the
                                     // source used.
-                                    tags.Add(posTag, tagPattern.ToLower());
+                                    int posAfter = posTag + tagPattern.Length;
+                                    if (tagPattern != "<" + tagName || posAfter >= source.Length || !char.IsLetterOrDigit(source[posAfter]))
+                                    {
+                                        tags.Add(posTag, tagPattern.ToLower());
+                                    }
                                     posTag = posTag + tagPattern.Length;
                                     posTag = source.IndexOf(tagPattern, posTag, StringComparison.CurrentCultureIgnoreCase);
                                 }
@@ -198,11 +202,13 @@ namespace UsEmailDesigner
                                 }
                                 if (v.Value == "/>" && !isCommented)
                                 {
-                                    // A self-closing '/>' closes the most recent opening tag. Any
-                                    // '/>' outside comments counts here, including one that
-                                    // belongs to a child tag of another name.
-                                    beginTagsStack.Pop();
-                                    iEndBrs = v.Key + v.Value.Length;
+                                    // A self-closing '/>' closes the most recent opening tag. Only
+                                    // a '/>' that belongs to that opening tag counts here.
+                                    if (source.LastIndexOf("<", v.Key) == beginTagsStack.Peek())
+                                    {
+                                        beginTagsStack.Pop();
+                                        iEndBrs = v.Key + v.Value.Length;
+                                    }
                                 }
                                 if (!isCommented)
                                 {
@@ -361,8 +367,8 @@ namespace UsEmailDesigner
 					foreach (string liStr in styleArr)
 					{
 						// "color: #fff" gives color = "#fff". Parts without ':' make li[1] throw
-						// and are dropped. Only the text before a second ':' is kept as the value.
-						string[] li = liStr.Split(':');
+						// and are dropped. Text after a second ':' stays part of the value.
+						string[] li = liStr.Split(new char[] { ':' }, 2);
 						try
 						{
 							tView.Add(li[0].Trim().ToLower(), li[1].Trim());
@@ -384,7 +390,14 @@ namespace UsEmailDesigner
 						switch (charElem)
 						{
 							case '=':
-								isFormatChar = true;
+								if (isInQuote)
+								{
+									value += charElem.ToString();
+								}
+								else
+								{
+									isFormatChar = true;
+								}
 								break;
 							case '"':
 							case '\'':
@@ -660,7 +673,7 @@ namespace UsEmailDesigner
         }
 
         /// <summary>
-        /// Repeats until no match is left. Each pass cuts from "id=" up to, but not including, the
+        /// Repeats until no match is left or a match has no end. Each pass cuts from "id=" up to, but not including, the
         /// first space, CR, LF, '&lt;' or '&gt;'.
         /// </summary>
         public static string RemoveId(string source, string idMask)
@@ -677,6 +690,10 @@ namespace UsEmailDesigner
                     if (posEnd < 0)
                     {
                         posEnd = res.IndexOf(">", pos);
+                    }
+                    if (posEnd < 0)
+                    {
+                        break;
                     }
                     if (posEnd >= 0)
                     {
