@@ -295,7 +295,7 @@ namespace HtmlEditorClassLibrary
                         range.collapse(true);
 
                     // mode carries the search flags from the search form unchanged.
-                    if (range.findText(textToFind, textToFind.Length, mode))
+                    if (range.findText(textToFind, forward ? startPos : -startPos, mode))
                     {
                         // Is found
                         ret = true;
@@ -1408,16 +1408,16 @@ namespace HtmlEditorClassLibrary
                                             // remove attr with end space
                                             try
                                             {
-                                                while ((ecm + 1) < result.Length && result[ecm + 1] == ' ')
+                                                while (ecm < result.Length && result[ecm] == ' ')
                                                 {
                                                     ecm++; // remove original ending space
                                                 }
 
                                                 try
                                                 {
-                                                    if ((ecm + 1) < result.Length && result[ecm + 1] == '>')
+                                                    if (ecm > at && ecm <= result.Length && result[ecm - 1] == '>')
                                                     {
-                                                        ecm++; // remove ending '>'
+                                                        ecm--; // keep ending '>'
                                                     }
                                                 }
                                                 catch { }
