@@ -144,10 +144,10 @@ namespace HtmlEditorClassLibrary
                     int columns = 0;
                     try
                     {
-                        // Calling item() with no arguments is taken as the first row; its cell
+                        // Calling item(0) returns the first row; its cell
                         // count decides how many cells the new row gets, and an empty table gives
                         // a row with no cells.
-                        HTMLTableRow loc = table.rows.item() as HTMLTableRow;
+                        HTMLTableRow loc = table.rows.item(0) as HTMLTableRow;
                         if (loc != null)
                         {
                             columns = loc.cells.length;
