@@ -198,9 +198,9 @@ namespace HtmlEditorClassLibrary
 
                     if (!String.IsNullOrEmpty(Width))
                     {
-                        // Width and height are written as integers, so a value like "50%" or
-                        // "100px" throws and skips the remaining attributes, including style.
-                        _element.setAttribute("width", ToInt(Width));
+                        // Width and height are written as given, so a value like "50%" or
+                        // "100px" is kept as it is.
+                        _element.setAttribute("width", Width);
                     }
                     else
                     {
@@ -209,7 +209,7 @@ namespace HtmlEditorClassLibrary
 
                     if (!String.IsNullOrEmpty(Height))
                     {
-                        _element.setAttribute("height", ToInt(Height));
+                        _element.setAttribute("height", Height);
                     }
                     else
                     {
