@@ -123,7 +123,7 @@ namespace HtmlEditorClassLibrary
                 _columns = 0;
                 // Only the first row is counted, so the column count is that row's cell count and
                 // ignores spans; with no rows it stays 0.
-                HTMLTableRow row = value.rows.item() as HTMLTableRow;
+                HTMLTableRow row = value.rows.item(0, 0) as HTMLTableRow;
                 if (row != null)
                 {
                     _columns = row.cells.length;
