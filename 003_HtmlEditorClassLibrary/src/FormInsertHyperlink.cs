@@ -84,9 +84,18 @@ namespace HtmlEditorClassLibrary
                 {
                     // A string that Uri cannot parse, such as a relative path, throws here and
                     // leaves the selection unchanged.
+                    if (!string.IsNullOrEmpty(value)) { textBoxUrl.Text = value; }
+
                     Uri url = new Uri(value);
 
-                    comboBoxHyperlinkType.SelectedValue = url.Scheme;
+                    foreach (KeyValuePair<string, string> pair in _items)
+                    {
+                        if (!string.IsNullOrEmpty(pair.Value) && pair.Value.StartsWith(url.Scheme + ":", StringComparison.OrdinalIgnoreCase))
+                        {
+                            comboBoxHyperlinkType.SelectedValue = pair.Value;
+                            break;
+                        }
+                    }
                 }
                 catch
                 {
