@@ -431,6 +431,7 @@ namespace TalsaNix
             try
             {
                 _dbConnection.Close();
+                _dbConnection.Dispose();
             }
             catch
             {
@@ -1168,9 +1169,8 @@ select SENTM_Email AS Subs_Email FROM table_sentmessage Where SENTM_SubscriberGu
                 }
                 try
                 {
-                    // The worker's connection is closed and disposed after each run.
+                    // The worker's connection is closed after each run and disposed when the reader is destroyed.
                     _dbConnection.Close();
-                    _dbConnection.Dispose();
                 }
                 catch
                 {
