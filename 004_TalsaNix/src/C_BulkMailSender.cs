@@ -107,9 +107,9 @@ namespace TalsaNix {
               }
             }
             else {
-              // An unauthenticated client marks the worker result as canceled, but Exception stays
-              // null, so no retry follows.
-              e.Cancel = true;
+              // An unauthenticated client is reported through Exception; the loop still breaks
+              // below, so no retry follows.
+              bulkMailParameters.Exception = new InvalidOperationException("SMTP client is not authenticated.");
             }
             try {
               smtpClient.Disconnect(false);
