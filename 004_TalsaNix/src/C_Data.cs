@@ -526,7 +526,7 @@ namespace TalsaNix
             if (connectionOk)
             {
                 ConnectionString = connectionString;
-                C_Functions.SetUserValue("ConnectionString", connectionString);
+                C_Functions.SetUserValue("ConnectionString", _connectionStringCached);
             }
             return connectionString;
         }
@@ -1353,9 +1353,9 @@ namespace TalsaNix
         }
 
         /// <summary>
-        /// Opens the local database, creating it when it is missing. For Firebird, any failure to
-        /// open other than a wrong-bitness client library leads to creation, and a half-created
-        /// file is deleted if creation throws.
+        /// Opens the local database, creating it when it is missing. For Firebird, when the file is
+        /// missing, any failure to open other than a wrong-bitness client library leads to
+        /// creation, and a half-created file is deleted if creation throws.
         /// </summary>
         private static bool CreateLocalConnection()
         {
@@ -1404,11 +1404,12 @@ namespace TalsaNix
                                         // This message means the client DLL does not match the
                                         // process bitness. Creating the database would fail too,
                                         // so only the install hint is shown.
-                                        if (ex.Message.IndexOf("An attempt was made to load a program with an incorrect format.") >= 0)
+                                        if (ex.Message.IndexOf("An attempt was made to load a program with an incorrect format.") >= 0
+                                            || IsBadImageFormat(ex))
                                         {
                                             C_Exception.ShowException(new Exception(TalsaNix.Properties.Resources.NoFirebirdInstalled));
                                         }
-                                        else
+                                        else if (!File.Exists(DatabasePath))
                                         {
                                             try
                                             {
@@ -1520,6 +1521,7 @@ namespace TalsaNix
                                 if (bestConnectiontionStringMaster != null)
                                 {
                                     connectionStringMasterTemplate = bestConnectiontionStringMaster;
+                                    foundConnection = true;
                                 }
 
                                 if (!result)
@@ -1667,6 +1669,18 @@ namespace TalsaNix
             {
             }
             return result;
+        }
+
+        private static bool IsBadImageFormat(Exception ex)
+        {
+            for (Exception e = ex; e != null; e = e.InnerException)
+            {
+                if (e is BadImageFormatException)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static string _serverVersion = null;
