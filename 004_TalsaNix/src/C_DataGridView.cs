@@ -262,10 +262,11 @@ public class C_DataGridView : DataGridView
         get { return this._dataSourceFull; }
         set
         {
+            object previous = this._dataSourceFull;
             this._dataSourceFull = value;
             try
             {
-                if (this._dataSourceFull == null)
+                if (this._dataSourceFull == null || !object.ReferenceEquals(previous, value))
                 {
                     this.Reset();
                 }
@@ -510,6 +511,7 @@ public class C_DataGridView : DataGridView
         }
         else
         {
+            if (this._tableCache != null) { this._recordCountTable = this._tableCache.Rows.Count; }
             this._recordCount = this._recordCountTable;
         }
         if (this.OnRecordCountChanged != null) { this.OnRecordCountChanged(this, new EventArgs()); }
