@@ -791,7 +791,7 @@ where 1 = 1 {2}
         }
         public int Update(DataSet dsUpdate, DbTransaction dbTransaction)
         {
-            return Update(DbConnection, dsUpdate, (DbTransaction)null);
+            return Update(DbConnection, dsUpdate, dbTransaction);
         }
         /// <summary>
         /// This updates every table of the data set in one transaction. When no transaction is
@@ -1134,7 +1134,7 @@ where 1 = 1 {2}
             int paramBegin = FindUpdateParameter(sqlUpdate, paramName, out paramEqual, out paramEnd);
             if (paramBegin >= 0 && paramEnd >= 0)
             {
-                sqlUpdate = sqlUpdate.Substring(0, paramBegin) + sqlUpdate.Substring(paramEnd + 1);
+                sqlUpdate = sqlUpdate.Substring(0, paramBegin) + (paramEnd < sqlUpdate.Length ? sqlUpdate.Substring(paramEnd + 1) : "");
             }
             return sqlUpdate;
         }

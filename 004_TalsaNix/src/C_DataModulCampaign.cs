@@ -63,7 +63,7 @@ namespace TalsaNix
                 + " Order By " + (string.IsNullOrEmpty(orderBy) ? "Camp_DateCreated" : orderBy);
             if (!isFirebird)
             {
-                sql = Program.DataModul.ServerDifference.SqlFromTo(sql, startRecord, maxRecords);
+                sql = Program.DataModul.ServerDifference.SqlFromTo(sql, startRecord, maxRecords == int.MaxValue ? maxRecords : startRecord + maxRecords - 1);
             }
 
             DataTable tableCampaign = c_DataSetCampaignView.Tables["Table_Campaign"];
