@@ -821,15 +821,14 @@ WHERE
 
                 // A list is visible when it has no group or when its comma-delimited group string
                 // contains ",id,". Example: for group 7 the value ",3,7," matches.
-                string sql = "SELECT " + fields + " FROM Table_SubscriberList WHERE (SubsL_CampaignGroup_ID IS NULL) ";
+                string sql = "SELECT " + fields + " FROM Table_SubscriberList WHERE ((SubsL_CampaignGroup_ID IS NULL) ";
                 sql += " OR (SubsL_CampaignGroup_ID = '')" +
-                      " OR (SubsL_CampaignGroup_ID LIKE '%," + (campaignGroupGuin) + ",%')";
+                      " OR (SubsL_CampaignGroup_ID LIKE '%," + (campaignGroupGuin) + ",%'))";
 
                 if (!string.IsNullOrEmpty(where))
                 {
-                    // A second WHERE after the OR chain is not valid SQL, so a non-empty where
-                    // makes this query fail.
-                    sql += " Where (" + where + ") ";
+                    // The caller's filter is ANDed with the grouped OR chain.
+                    sql += " AND (" + where + ") ";
                 }
 
                 if (string.IsNullOrEmpty(orderby))
@@ -1083,6 +1082,7 @@ WHERE
                     #region subscriber
 
                     DataRow rowNew = tableSubscriber.NewRow();
+                    rowNew["Subs_Email"] = email;
 
                     if (!String.IsNullOrEmpty(subject))
                     {
@@ -1169,8 +1169,7 @@ WHERE
                     // test email address
                     try
                     {
-                        // If no subject was given, the row holds no address here, and the check
-                        // fails with an empty string.
+                        // The row holds the normalised address here, with or without a subject.
                         MailAddress ma = C_Functions.MailAddress(rowNew["subs_Email"].ToString(), null, null, true);
                         rowNew["Subs_Email"] = ma.Address;
                     }
@@ -1377,7 +1376,7 @@ WHERE
 
                                     // Collected VALUES text is not executed; bindings are written
                                     // through AddSubsriberToSubscriberList below.
-                                    sqlInsert += String.Format("('{0}', '{1}', '{2}'), ", subsListGuin, subscriberGuin, ((DateTime)rowSubsList["SubsB_DateSubscribe"]).ToString("yyyy-MM-dd HH:mm:ss"));
+                                    sqlInsert += String.Format("('{0}', '{1}', '{2}'), ", subsListGuin, subscriberGuin, (rowSubsList["SubsB_DateSubscribe"] == DBNull.Value ? DateTime.Now : (DateTime)rowSubsList["SubsB_DateSubscribe"]).ToString("yyyy-MM-dd HH:mm:ss"));
 
                                     if (emailToUnsubscribe != null)
                                     {
@@ -1879,12 +1878,17 @@ SUBS_IMPORT_GUID = @SUBS_IMPORT_GUID, SUBS_SALUTATION = @SUBS_SALUTATION WHERE (
                             {
                                 Application.DoEvents();
 
-                                // A cancel only stops waiting; the worker keeps running, and the
-                                // transaction is still committed below.
+                                // A cancel ends this loop; the wait below still lets the worker
+                                // finish before the transaction is used again.
                                 if (_cancelImport)
                                 {
                                     break;
                                 }
+                            }
+
+                            while (_backgroundWorkerUpdate.IsBusy)
+                            {
+                                Application.DoEvents();
                             }
                         }
                         catch
@@ -2389,10 +2393,13 @@ FROM Table_SubscriberBind TSB
                                 dbTransaction.Rollback();
                             }
 
-                            // A duplicate-address error on the IX_SubsEmail index turns the insert
-                            // into an update by address when Update mode is set; other insert
-                            // errors are dropped.
-                            if (subscribersDuplicateModeEnum == SubscribersDuplicateModeEnum.Update && ex.Message.IndexOf("IX_SubsEmail", 0, StringComparison.CurrentCultureIgnoreCase) >= 0)
+                            // A duplicate-address error on the address index (IX_SubsEmail, or
+                            // IX_Table_Subscriber_Email as Firebird and the SQL Server repair name it)
+                            // turns the insert into an update by address when Update mode is set;
+                            // other insert errors are rethrown.
+                            bool isDuplicateEmail = ex.Message.IndexOf("IX_SubsEmail", 0, StringComparison.CurrentCultureIgnoreCase) >= 0
+                                || ex.Message.IndexOf("IX_Table_Subscriber_Email", 0, StringComparison.CurrentCultureIgnoreCase) >= 0;
+                            if (subscribersDuplicateModeEnum == SubscribersDuplicateModeEnum.Update && isDuplicateEmail)
                             {
                                 dbTransaction = dbConnection.BeginTransaction();
 
@@ -2410,6 +2417,10 @@ FROM Table_SubscriberBind TSB
 
                                     throw;
                                 }
+                            }
+                            else if (!isDuplicateEmail)
+                            {
+                                throw;
                             }
                         }
 
