@@ -135,7 +135,7 @@ namespace TalsaNix
             int rows = 0;
 
                 string sql = "Delete From Table_Template Where "
-                        + " Eml_TemplateName = '" + EscapeSql(templateName) + "' ";
+                        + " Eml_Name = '" + EscapeSql(templateName) + "' ";
                     if (onlyUserTemplate)
                     {
                         sql += " AND (Eml_UserTemplate = 1) ";
