@@ -63,6 +63,8 @@ namespace TalsaNix
             , DataTable tableWord)
         {
             _processReturnBackMessages = processReturnedMessages;
+            _processMessageBodiesEnabled = processMessageBody;
+            _folders = folders;
 
             _dataModul = new C_DataModul(connectionString);
 
@@ -945,6 +947,7 @@ UPDATE SET
                                 if (hasGuidFormat)
                                 {
                                     idxEnd = idxEnd + _guidLen;
+                                    if (idxEnd > s.Length) idxEnd = s.Length;
                                 }
 
                                 if (!string.IsNullOrEmpty(wordRest))
