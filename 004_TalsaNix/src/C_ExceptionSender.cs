@@ -159,9 +159,9 @@ namespace TalsaNix
                 try
                 {
                     finished = Convert.ToBoolean(((RunWorkerCompletedEventArgs)e).Result);
+                    _queue.Dequeue();
                     if (finished)
                     {
-                        _queue.Dequeue();
                         _counter++; // remember currently used count
                         SetUserValue("ExLog", string.Format("{0},{1}", DateTime.Now.Date.ToString("yyMMdd"), _counter));
                     }
@@ -169,6 +169,7 @@ namespace TalsaNix
                 catch
                 { }
                 _timer.Enabled = (_queue.Count > 0);
+                _isEmpty = (_queue.Count <= 0);
             }
             catch
             {
