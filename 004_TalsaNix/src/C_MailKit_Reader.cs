@@ -148,8 +148,8 @@ namespace TalsaNix
                                     break;
                             }
                             // k starts 7 past i to skip the "mailto:" prefix itself. The address
-                            // ends at the first space, comma, semicolon or '>', or at the end of
-                            // the text.
+                            // ends at the first space, comma, semicolon, '>' or line break, or at
+                            // the end of the text.
                             for (int k = i + 7; k < text.Length; k++)
                             {
                                 char c = text[k];
@@ -158,6 +158,8 @@ namespace TalsaNix
                                     case ' ':
                                     case ',':
                                     case ';':
+                                    case '\r':
+                                    case '\n':
                                     case '>':
                                         exit = true;
                                         break;
@@ -276,7 +278,9 @@ namespace TalsaNix
                 string[] values = receivedStr.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 if (values.Length > 0)
                 {
-                    DateUtils.TryParse(values[values.Length - 1], out date);
+                    DateTimeOffset parsed;
+                    if (DateUtils.TryParse(values[values.Length - 1], out parsed))
+                        date = parsed;
                 }
             }
             catch
