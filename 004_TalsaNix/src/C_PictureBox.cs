@@ -33,6 +33,10 @@ namespace TalsaNix
         /// from the copy.
         /// </summary>
         private Rectangle _lastRect = Rectangle.Empty;
+        /// <summary>
+        /// Clone of _originalImage currently shown in Image, owned by this control.
+        /// </summary>
+        private Image _clonedImage;
         private Color _colorCrop      = Color.OrangeRed;
         //
         private System.ComponentModel.IContainer components;
@@ -198,7 +202,13 @@ namespace TalsaNix
                 //
                 if (_lastRect != drawRectangle && _originalImage != null)
                 {
+                    Image previousImage = this.Image;
                     this.Image = (Image)_originalImage.Clone();
+                    if (previousImage != null && previousImage == _clonedImage)
+                    {
+                        previousImage.Dispose();
+                    }
+                    _clonedImage = this.Image;
                 }
                 //
                 base.OnPaint(pe);
