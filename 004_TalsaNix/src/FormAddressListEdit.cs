@@ -196,6 +196,7 @@ namespace TalsaNix
                         return;
                     case DialogResult.No:
                         Cancel();
+                        Program.FormMain.c_DataSetSubscriberList.Tables["Table_SubscriberList"].RejectChanges();
                         return;
                     case DialogResult.Yes:
                         // Rights are checked again because closing reaches this save without going
