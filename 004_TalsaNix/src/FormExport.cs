@@ -150,13 +150,13 @@ namespace TalsaNix {
                                     // Dates are written as yyyy-MM-dd whatever the culture, e.g.
                                     // 2024-03-05.
                                     if(aAddressColumn.DataType == typeof(DateTime))
-                                        aLine += aDelimiter.ToString() + string.Format("{0:yyyy-MM-dd}", aAddressRow[aAddressColumn]);
+                                        aLine += aDelimiter.ToString() + CsvField(string.Format("{0:yyyy-MM-dd}", aAddressRow[aAddressColumn]), aDelimiter);
                                     else
-                                        aLine += aDelimiter.ToString() + aAddressRow[aAddressColumn].ToString();
+                                        aLine += aDelimiter.ToString() + CsvField(aAddressRow[aAddressColumn].ToString(), aDelimiter);
                                 } catch { //Musí se chytat veškeré chyby.
                                 }
                             }
-                            aLine = aLine.TrimStart(aDelimiter);
+                            aLine = aLine.Length > 0 ? aLine.Substring(1) : aLine;
                             aStringBuilder.AppendLine(aLine);
                         }
                         #endregion
@@ -208,6 +208,11 @@ namespace TalsaNix {
                 Cursor = Cursors.Default;
             }
             return retVal;
+        }
+
+        private static string CsvField(string value, char delimiter) {
+            if(value.IndexOf(delimiter) < 0 && value.IndexOf('"') < 0 && value.IndexOf('\r') < 0 && value.IndexOf('\n') < 0) return value;
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
 
         private void FormExport_Load(object sender, EventArgs e) {
