@@ -2254,8 +2254,14 @@ namespace TalsaNix
                 I_MessageBox.Show(this, Properties.Resources.Import_StructureNameExists, "", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
+            String oldFieldsPair = null;
             if (StructureNameState == StructureNameStateType.Edit)
             {
+                try
+                {
+                    oldFieldsPair = Program.Options.Settings.GetValue(_importTargetPrefix + _importFieldPair, StructureNameAktual);
+                }
+                catch { }
                 StructureNameList.Remove(StructureNameAktual);
                 RemoveStructureFromDB(StructureNameAktual);
             }
@@ -2269,6 +2275,8 @@ namespace TalsaNix
 
 
             SaveSetting_ForActualStructureName(false);
+            if (oldFieldsPair != null)
+                Program.Options.Settings.SetValue(_importTargetPrefix + _importFieldPair, StructureNameAktual, oldFieldsPair);
             StructureNameState = StructureNameStateType.Browse;
             return true;
         }
