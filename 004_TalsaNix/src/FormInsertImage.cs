@@ -239,6 +239,7 @@ namespace TalsaNix
                     {
                         // Cleared before loading, so the size boxes and the original-size label do
                         // not keep showing the previous picture if this load fails.
+                        _sourceImage = null;
                         SourceImageSize = default(Size);
                         _sourceImage = Image.FromFile(textBoxPath.Text);
                     }
