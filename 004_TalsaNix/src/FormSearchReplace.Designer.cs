@@ -397,12 +397,13 @@ namespace TalsaNix
             {
                 sc = System.StringComparison.CurrentCulture;
             }
-            int sp = this.SearchedTextBox.SelectionStart + this.SearchedTextBox.SelectionLength + 1;
+            int sp = this.SearchedTextBox.SelectionStart + this.SearchedTextBox.SelectionLength;
             sp = SearchInTextBox(this.SearchedTextBox, sp, sc);
         }
 
         private void FormSearchReplace_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
+            if (e.CloseReason != System.Windows.Forms.CloseReason.UserClosing) { return; }
             this.Hide();
             this.Parent = null;
             e.Cancel = true;
@@ -425,6 +426,7 @@ namespace TalsaNix
 
         private void buttonReplaceAll_Click(object sender, EventArgs e)
         {
+            if (string.IsNullOrEmpty(this.textBoxReplaceWhat.Text)) { return; }
             string pattern = System.Text.RegularExpressions.Regex.Escape(this.textBoxReplaceWhat.Text);
             string replacement = this.textBoxReplaceWith.Text.Replace("$", "$$");
 
