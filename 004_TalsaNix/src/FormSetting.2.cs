@@ -295,9 +295,12 @@ namespace TalsaNix
 		#endregion
 
 		#region buttonSave
+		private static bool _saveStepFailed;
+
 		private void buttonSave_Click(object sender, System.EventArgs e)
 		{
 			bool ok = true;
+			_saveStepFailed = false;
 			try
 			{
 				dataGridViewHeader.EndEdit();
@@ -351,7 +354,7 @@ namespace TalsaNix
 			{
 				// After a failure the window stays open so the user can correct the input; after
 				// success options are reloaded and it closes.
-				if (ok)
+				if (ok && !_saveStepFailed)
 				{
 					try
 					{
@@ -381,6 +384,7 @@ namespace TalsaNix
 			}
 			catch (Exception exception)
 			{
+				_saveStepFailed = true;
 				C_Exception.ShowException(exception, true);
 			}
 		}
@@ -427,6 +431,7 @@ namespace TalsaNix
 			}
 			catch (Exception e)
 			{
+				_saveStepFailed = true;
 				C_Exception.ShowException(e, true);
 			}
 		}
@@ -461,6 +466,7 @@ namespace TalsaNix
 			}
 			catch (Exception e)
 			{
+				_saveStepFailed = true;
 				C_Exception.ShowException(e, true);
 			}
 		}
@@ -490,6 +496,7 @@ namespace TalsaNix
 			}
 			catch (Exception e)
 			{
+				_saveStepFailed = true;
 				C_Exception.ShowException(e, true);
 			}
 		}
@@ -859,6 +866,7 @@ namespace TalsaNix
 			}
 			catch (Exception exception)
 			{
+				_saveStepFailed = true;
 				C_Exception.ShowException(exception, true);
 			}
 		}
@@ -873,6 +881,7 @@ namespace TalsaNix
 			}
 			catch (Exception exception)
 			{
+				_saveStepFailed = true;
 				C_Exception.ShowException(exception, true);
 			}
 		}
@@ -1258,6 +1267,7 @@ namespace TalsaNix
 			}
 			catch (Exception exception)
 			{
+				_saveStepFailed = true;
 				C_Exception.ShowException(exception, true);
 			}
 		}
