@@ -60,7 +60,6 @@ namespace TalsaNix
         }
         private void ShowHideThreadsCountPanel()
         {
-            radioButtonAsynchronous.Checked = true;
             panelThreadsCount.Visible = radioButtonAsynchronous.Checked;
             radioButtonSynchronous.Checked = !radioButtonAsynchronous.Checked;
         }
