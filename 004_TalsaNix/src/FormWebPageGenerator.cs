@@ -1001,7 +1001,8 @@ namespace TalsaNix
 						var dirList = Directory.GetDirectories(this._targetDir);
 						foreach (var folder in dirList)
 						{
-							if (Path.GetFileName(folder).StartsWith("PHPMailer-", StringComparison.CurrentCultureIgnoreCase))
+							if (Path.GetFileName(folder).StartsWith("PHPMailer-", StringComparison.CurrentCultureIgnoreCase)
+								&& !string.Equals(Path.GetFileName(folder), "PHPMailer-master", StringComparison.CurrentCultureIgnoreCase))
 							{
 								//move contents of folder to prev folder
 								var targetFolder = this._targetDir + @"\PHPMailer-master\";
