@@ -144,16 +144,15 @@ namespace TalsaNix
                         break;
                     case C_DataModul.DatabaseTypeEnum.MsSqlCompact:
                         // No connection is created for this type, so connection stays null and
-                        // CreateCommand below throws; the outer catch swallows it and the method
-                        // returns an empty string.
+                        // CreateCommand below throws; the outer catch returns its message as the
+                        // result.
                         break;
                 }
 
                 // Matches a line break followed by GO, the batch separator, which is replaced with
                 // ";" so a whole script runs as one command.
-                var re = new Regex(@"
-GO",
-                    RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
+                var re = new Regex(@"\r?\nGO",
+                    RegexOptions.IgnoreCase);
 
                 UpgradeLock();
                 // Relies on DBVersionLoad having run already; if it hasn't, the version is null.
@@ -335,8 +334,9 @@ GO",
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                retVal = ex.Message;
             }
             finally
             {
