@@ -406,9 +406,11 @@ namespace TalsaNix
                                 // Restrictions
                                 // Application for Professional would not start if user restricted database
                                 FormUserRestriction.ShowFormDialog(Properties.Resources.LoginRestricted);
-                                // ExitThread only ends the message loop; the rest of startup keeps
-                                // running after the dialog.
+                                // ExitThread only ends the message loop, so startup is also
+                                // stopped here and the main window is not opened.
                                 Application.ExitThread();
+                                _shootDown = true;
+                                break;
                             }
 
                             _options.LoadOptions();
