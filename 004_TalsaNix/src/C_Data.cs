@@ -1321,7 +1321,7 @@ namespace TalsaNix
                         {
                             _dbConnection.Open();
                         }
-                        C_DataModul.SetDatabaseVersion(_dbConnection, C_Database.RequiredDatabaseVersion,
+                        C_DataModul.SetDatabaseVersion(_dbConnection, C_Database.VersionOfCreateScript,
                                     new Version(Application.ProductVersion));
 
                         _dbConnection.Close();

@@ -146,7 +146,7 @@ namespace QuavoNex
 
         /// <summary>
         /// Builds the full Firebird creation script and ends it with the version row. A fresh
-        /// database therefore starts at RequiredDatabaseVersion and needs no update steps up to
+        /// database therefore starts at VersionOfCreateScript and needs no update steps up to
         /// that version.
         /// </summary>
         public static string CreateDatabaseFirebirdSql(string databaseDirectory)
@@ -159,7 +159,7 @@ namespace QuavoNex
 
             string versionSql = "\r\n\r\n" +
                 "Insert Into TABLE_VERSIONDB (VERDB_GUID, VERDB_VERSIONDB, VERDB_VERSIONCLIENT)\r\n" +
-                "VALUES ('" + VersionGuid + "', '" + RequiredDatabaseVersion.ToString() + "', '" +
+                "VALUES ('" + VersionGuid + "', '" + VersionOfCreateScript.ToString() + "', '" +
                 Application.ProductVersion.ToString() + "'); \r\n\r\n";
             // The version insert must come after the template. The template ends by restoring the
             // ";" terminator with SET TERM, and it creates the table and its triggers that this
