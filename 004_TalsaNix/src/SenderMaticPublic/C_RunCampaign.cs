@@ -423,9 +423,9 @@ namespace SenderMaticPublic {
                     } catch (Exception ex) {
                         C_Exception.ShowException(ex, true);
                     }
-                    if (_cancel && OnSentMessage != null) {
+                    if (_cancel) {
                         C_SentMessageEventArg abortArg = new C_SentMessageEventArg(null, _runCampaignCount, 0, SendEventType.Abort);
-                        OnSentMessage(this, abortArg);
+                        OnSentMessage?.Invoke(this, abortArg);
                         return;
                     }
                     if (rowCampaign["Camp_Mime"] != DBNull.Value) {
@@ -489,11 +489,12 @@ namespace SenderMaticPublic {
                             return;
                         }
                         OnSentMessage(this, startArg);
-                        // An abort event is raised here when the listener cancels Start, but
-                        // sending still goes on because _cancel is set to false below.
+                        // An abort event is raised here when the listener cancels Start, and
+                        // the run ends without sending.
                         if (startArg.Cancel) {
                             C_SentMessageEventArg abortArg = new C_SentMessageEventArg(null, _runCampaignCount, _enqueued, SendEventType.Abort);
                             OnSentMessage(this, abortArg);
+                            return;
                         }
                     }
                     int maxCount = int.MaxValue;
@@ -1073,7 +1074,7 @@ namespace SenderMaticPublic {
                     try {
                         int maxLoops = 200;
                         string format = variable.Format;
-                        int posStart = result.IndexOf(_startTag + variable.Name, StringComparison.CurrentCultureIgnoreCase);
+                        int posStart = FindPlaceholder(result, variable.Name, 0);
                         while (posStart >= 0 && maxLoops > 0) {
                             maxLoops--;
                             // The end tag is searched from just past the start tag, so a
@@ -1099,7 +1100,7 @@ namespace SenderMaticPublic {
                                 // The next search begins after the inserted value, so a value that
                                 // itself contains "[[Name" is not expanded again; maxLoops caps
                                 // each variable at 200 replacements in any case.
-                                posStart = result.IndexOf(_startTag + variable.Name, posStart + value.Length, StringComparison.CurrentCultureIgnoreCase);
+                                posStart = FindPlaceholder(result, variable.Name, posStart + value.Length);
                             }
                         }
                     } catch {
@@ -1107,6 +1108,18 @@ namespace SenderMaticPublic {
                 }
             }
             return result;
+        }
+
+        private int FindPlaceholder(string text, string name, int startIndex) {
+            int pos = text.IndexOf(_startTag + name, startIndex, StringComparison.CurrentCultureIgnoreCase);
+            while (pos >= 0) {
+                int next = pos + _startTag.Length + name.Length;
+                if (next >= text.Length || !(char.IsLetterOrDigit(text[next]) || text[next] == '_')) {
+                    return pos;
+                }
+                pos = text.IndexOf(_startTag + name, pos + 1, StringComparison.CurrentCultureIgnoreCase);
+            }
+            return pos;
         }
 
         public TalsaNix.EScriptResult InsertEmbeddedSriptsResults(string sourceText) {
@@ -1184,11 +1197,11 @@ namespace SenderMaticPublic {
                         // again.
                         searchPos = posStart + newUrl.Length;
                     } catch {
+                        searchPos = posStart + 1;
                     }
                 }
-                // If the rewrite threw, searchPos is unchanged. The same occurrence is then found
-                // again on every pass, so it always has to be moved past or the loop would not
-                // end.
+                // If the rewrite threw, searchPos is moved just past the occurrence, so the same
+                // occurrence is not found again and the loop ends.
                 posStart = result.IndexOf(unsubscribeUrl, searchPos, StringComparison.CurrentCultureIgnoreCase);
             }
             return result;
