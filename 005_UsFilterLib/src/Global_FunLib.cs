@@ -124,7 +124,7 @@ public static class Global_FunLib
           // it. For example, "a=[x]" with "[" and "]" gives "x".
           int indexEnd = sourceString.IndexOf(endString, indexStart+startString.Length, StringComparison.CurrentCultureIgnoreCase);
           if (indexEnd < 0)
-            indexEnd = sourceString.Length - 1;
+            indexEnd = sourceString.Length;
 
           if (indexEnd > indexStart)
             sReturn = sourceString.Substring(indexStart+startString.Length, indexEnd - indexStart - startString.Length);
@@ -151,8 +151,8 @@ public static class Global_FunLib
     {
       text = text.Remove(index, name.Length);
       text = text.Insert(index, value);
-      // With both strings empty, the index would never advance, so the loop stops after one pass.
-      if (name.Length == 0 && value.Length == 0)
+      // With an empty name, every position would match, so the loop stops after one pass.
+      if (name.Length == 0)
         break;
     }
 
