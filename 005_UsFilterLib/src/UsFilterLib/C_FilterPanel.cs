@@ -372,7 +372,7 @@ namespace UsFilterLib
         {
             if (this.Controls.Count > 0)
             {
-                (this.Controls[0] as C_FilterBoxRow).Clear();
+                (this.Controls[this.Controls.Count - 1] as C_FilterBoxRow).Clear();
             }
             while (this.Controls.Count > 1)
             {
