@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using FirebirdSql.Data.FirebirdClient;
 using Xunit;
 
@@ -103,6 +104,30 @@ namespace TalsaNix.Tests
                 Program.DataModul?.Close();
                 Program.DataModul = null;
                 File.Delete(connectionString.Database);
+            }
+        }
+
+        // At start the program opens its database file or creates it; a file that is there but cannot be opened is
+        // left as it is, not deleted for a new database.
+        [Fact]
+        public void DatabaseFile_ThatCannotBeOpened_IsKept()
+        {
+            string dataPath = C_Data.DataPath;
+            C_Data.DataPath = Path.Combine(Path.GetTempPath(), "talsanix-kept-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                Directory.CreateDirectory(C_Data.DataPath);
+                File.WriteAllText(C_Data.DatabasePath, "not a database");
+
+                typeof(C_Data).GetMethod("CreateLocalConnection", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+
+                Assert.Equal("not a database", File.ReadAllText(C_Data.DatabasePath));
+            }
+            finally
+            {
+                File.Delete(C_Data.DatabasePath);
+                Directory.Delete(C_Data.DataPath, true);
+                C_Data.DataPath = dataPath;
             }
         }
 

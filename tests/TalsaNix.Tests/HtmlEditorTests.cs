@@ -16,6 +16,23 @@ namespace TalsaNix.Tests
             string html = "<html><body contenteditable=\"true\"><p>Hello</p></body></html>";
 
             Assert.Equal("<html><body><p>Hello</p></body></html>", C_HtmlEditor.RemoveHtmlAttribute(html, "body", "contentedit"));
+            // The tag keeps its end when a space follows it.
+            Assert.Equal("<html><body> <p>Hi</p></body></html>", C_HtmlEditor.RemoveHtmlAttribute("<html><body contenteditable=\"true\"> <p>Hi</p></body></html>", "body", "contentedit"));
+        }
+
+        // The editor's link dialog: a new link starts from the "http://" of its type list, an edited one shows its URL.
+        [Fact]
+        public void InsertHyperlink_ShowsTheLinkItIsGiven()
+        {
+            using (FormInsertHyperlink newLink = new FormInsertHyperlink())
+            using (FormInsertHyperlink editedLink = new FormInsertHyperlink())
+            {
+                newLink.HyperLink = null;
+                editedLink.HyperLink = "https://a.example/x";
+
+                Assert.Equal("http://", newLink.HyperLink);
+                Assert.Equal("https://a.example/x", editedLink.HyperLink);
+            }
         }
 
         [Fact]

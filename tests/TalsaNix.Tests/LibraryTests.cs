@@ -43,6 +43,15 @@ namespace TalsaNix.Tests
             }
         }
 
+        // C_EmailReader and the spam test read values out of mail text with it; a value that runs to the end of the
+        // text keeps its last character.
+        [Fact]
+        public void GetValueFromStringReadsUpToTheEndMarkerOrTheEnd()
+        {
+            Assert.Equal("a@b.cz", Global_FunLib.GetValueFromString("[Email=\"a@b.cz\"] Hi", "[Email=\"", "\"]", null));
+            Assert.Equal("BAYES_00,HTML", Global_FunLib.GetValueFromString("tests=BAYES_00,HTML", "tests=", "\t", ""));
+        }
+
         [Fact]
         public void UserValuesAreReadBackAfterBeingSet()
         {

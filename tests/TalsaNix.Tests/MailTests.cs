@@ -215,11 +215,30 @@ namespace TalsaNix.Tests
             FillInbox(NewMessage("First", "1"), NewMessage("Second", "2"));
             C_Account account = NewAccount(C_Email.AccountType.IMAP, Password);
             account.BackgroundWorker.WorkerReportsProgress = true;
+            IMailFolder parent, child;
+            using (ImapClient client = new ImapClient())
+            {
+                client.Connect(Server, 143, false);
+                client.Authenticate(Login, Password);
+                parent = client.GetFolder(client.PersonalNamespaces[0]).Create("Parent" + Guid.NewGuid().ToString("N"), false);
+                child = parent.Create("Child", true);
+                client.Disconnect(true);
+            }
 
             account.Folders.GetFolders();
             account.Folders.GetFoldersInfo();
 
+            using (ImapClient client = new ImapClient())
+            {
+                client.Connect(Server, 143, false);
+                client.Authenticate(Login, Password);
+                client.GetFolder(child.FullName).Delete();
+                client.GetFolder(parent.FullName).Delete();
+                client.Disconnect(true);
+            }
             Assert.Empty(account.Folders.Exceptions);
+            // A folder in another one knows it as its parent.
+            Assert.Equal(parent.FullName, account.Folders.Values.Single(f => f.FullPath == child.FullName).ParentFolder?.FullPath);
             C_Folder inbox = account.Folders.Values.Single(f => f.FullPath.ToLower() == "inbox");
             Assert.Contains("\\inbox", inbox.AttributesStr.ToLower());
             Assert.Equal(2, inbox.MessagesCountServer);
@@ -254,6 +273,32 @@ namespace TalsaNix.Tests
                 attachment.ContentStream.Position = 0;
                 Assert.Equal("email;name\r\na@example.com;Anna\r\n", new StreamReader(attachment.ContentStream).ReadToEnd());
             }
+        }
+
+        // Mail as some servers and files give it: line ends without CR, and an attachment without a transfer encoding.
+        [Fact]
+        public void C_Mime_reads_bare_line_feeds_and_an_attachment_without_a_transfer_encoding()
+        {
+            using (C_Mime mime = new C_Mime(Encoding.ASCII.GetBytes("Subject: Hi\nFrom: a@example.com\n\nText\n"), Encoding.UTF8))
+                Assert.Equal("Text\n", mime.BodyText);
+
+            byte[] source = Encoding.ASCII.GetBytes("Subject: List\r\nFrom: a@example.com\r\nMIME-Version: 1.0\r\nContent-Type: multipart/mixed; boundary=\"b\"\r\n\r\n"
+                + "--b\r\nContent-Type: text/plain\r\n\r\nSee the list.\r\n"
+                + "--b\r\nContent-Type: text/csv; name=\"list.csv\"\r\nContent-Disposition: attachment; filename=\"list.csv\"\r\n\r\nemail;name\r\na@example.com;Anna\r\n--b--\r\n");
+            using (C_Mime mime = new C_Mime(source, Encoding.UTF8))
+            {
+                System.Net.Mail.Attachment attachment = Assert.Single(mime.Attachments);
+                attachment.ContentStream.Position = 0;
+                Assert.Equal("email;name\r\na@example.com;Anna", new StreamReader(attachment.ContentStream).ReadToEnd());
+            }
+        }
+
+        // A returned message gives the address it could not reach, which the reader marks.
+        [Fact]
+        public void A_returned_message_gives_the_address_it_could_not_reach()
+        {
+            Assert.True(C_MailKit_Reader.IsReturnedMessage(NewMessage("Undeliverable: news", "Delivery failed: mailto:bob@example.com\r\nThe server said no."), out bool processBody, out string address));
+            Assert.Equal("bob@example.com", address);
         }
 
         [Fact]

@@ -198,6 +198,38 @@ namespace TalsaNix.Tests
             return sent.Rows.Cast<DataRow>().Select(r => r[0] + " " + r[1] + " " + (r[2] == DBNull.Value ? "ok" : r[2].ToString())).ToList();
         }
 
+        // What each message's body goes through before it is sent: a placeholder is filled by its whole name, and the
+        // designer's ids are taken out, also where a text only mentions one.
+        [Fact]
+        public void Message_bodies_fill_each_placeholder_by_its_whole_name_and_lose_the_designers_ids()
+        {
+            C_RunCampaign run = new C_RunCampaign();
+            run.SetVariable("Date", "D");
+            run.SetVariable("DateTime", "DT");
+            Assert.Equal("DT D", run.InsertVariables("[[DateTime]] [[Date]]"));
+
+            string body = null;
+            Assert.True(System.Threading.Tasks.Task.Run(() => body = UsEmailDesigner.C_HtmlStyles.RemoveId("<p id=\"Design_1\">Hi</p>id=Design_2", "Design_")).Wait(5000));
+            Assert.Equal("<p >Hi</p>id=Design_2", body);
+        }
+
+        // Settings, sending: the synchronous mode can be chosen, and the server's options take it.
+        [Fact]
+        public void Settings_take_the_synchronous_sending_mode()
+        {
+            NewRowTests.InWindows("mode", null, DialogResult.None, () =>
+            {
+                FormSetting setting = new FormSetting();
+                RadioButton synchronous = (RadioButton)setting.Controls.Find("radioButtonSynchronous", true)[0];
+                RadioButton asynchronous = (RadioButton)setting.Controls.Find("radioButtonAsynchronous", true)[0];
+
+                synchronous.Checked = true;
+
+                Assert.False(asynchronous.Checked);
+                Assert.False(((TalsaNix.C_SmtpOptions)asynchronous.DataBindings["Checked"].DataSource).Asynchronously);
+            });
+        }
+
         [Fact]
         public void Test_email_goes_to_the_test_address_only()
         {
