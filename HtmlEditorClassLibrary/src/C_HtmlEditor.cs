@@ -277,10 +277,10 @@ namespace HtmlEditorClassLibrary
                 if (range == null && this._ihtmlDocument.body != null)
                 {
 
-                    IHTMLBodyElement tb = (IHTMLBodyElement)(this._ihtmlDocument.body);
-                    if (tb != null)
+                    IHTMLBodyElement body = (IHTMLBodyElement)(this._ihtmlDocument.body);
+                    if (body != null)
                     {
-                        range = (IHTMLTxtRange)tb.createTextRange();
+                        range = body.createTextRange();
                     }
                 }
 
@@ -876,8 +876,7 @@ namespace HtmlEditorClassLibrary
         /// <param name="data">Data associated with the command.  If no data is required, pass an empty string.</param>
         private void ExecuteCommandRange(string command, object data)
         {
-            IHTMLTxtRange range = GetTextRange();
-            this.ExecuteCommandRange(range, command, data);
+            this.ExecuteCommandRange(GetTextRange(), command, data);
         }
 
         private void ExecuteCommandRange(IHTMLTxtRange range, string command, object data)
@@ -1025,8 +1024,7 @@ namespace HtmlEditorClassLibrary
                     {
                         if (this.webBrowserEditor.Document != null)
                         {
-                            object o = this.webBrowserEditor.Document.DomDocument;
-                            _ihtmlDocument = (IHTMLDocument2)o;
+                            _ihtmlDocument = (IHTMLDocument2)this.webBrowserEditor.Document.DomDocument;
 
                             if (this._ihtmlDocument.designMode.ToLower() != "off")
                             {
@@ -2083,11 +2081,11 @@ namespace HtmlEditorClassLibrary
                         // gives <table border="1"> holding two <tr>, each with three <td></td>,
                         // pasted over the selection. Zero rows give an empty table.
                         string nTable = "<table border=\"1\">";
-                        for (int c = 0; c < (int)f.numericUpDownRows.Value; c++)
+                        for (int row = 0; row < (int)f.numericUpDownRows.Value; row++)
                         {
                             nTable += "<tr>";
 
-                            for (int cc = 0; cc < (int)f.numericUpDownColums.Value; cc++)
+                            for (int column = 0; column < (int)f.numericUpDownColums.Value; column++)
                             {
                                 nTable += "<td></td>";
                             }

@@ -147,10 +147,10 @@ namespace HtmlEditorClassLibrary
                         // Calling item(0) returns the first row; its cell
                         // count decides how many cells the new row gets, and an empty table gives
                         // a row with no cells.
-                        HTMLTableRow loc = table.rows.item(0) as HTMLTableRow;
-                        if (loc != null)
+                        HTMLTableRow firstRow = table.rows.item(0) as HTMLTableRow;
+                        if (firstRow != null)
                         {
-                            columns = loc.cells.length;
+                            columns = firstRow.cells.length;
                         }
                     }
                     catch

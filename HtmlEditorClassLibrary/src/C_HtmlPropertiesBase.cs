@@ -137,10 +137,10 @@ namespace HtmlEditorClassLibrary
                         // The second argument 0 asks MSHTML for the attribute without
                         // case-sensitive matching; a missing attribute stays null rather than an
                         // empty string.
-                        Width = ((string)(_element.getAttribute("width", 0) != null ?
-                            _element.getAttribute("width", 0).ToString() : null));
-                        Height = ((string)(_element.getAttribute("height", 0) != null ?
-                            _element.getAttribute("height", 0).ToString() : null));
+                        Width = (_element.getAttribute("width", 0) != null ?
+                            _element.getAttribute("width", 0).ToString() : null);
+                        Height = (_element.getAttribute("height", 0) != null ?
+                            _element.getAttribute("height", 0).ToString() : null);
 
                         Align = TypeAlign.None;
                         try
@@ -148,8 +148,8 @@ namespace HtmlEditorClassLibrary
                             // Parsing ignores case, so "center" maps to Center; a missing or
                             // unknown value throws and leaves Align at None.
                             Align = (TypeAlign)Enum.Parse(typeof(TypeAlign),
-                                ((string)(_element.getAttribute("align", 0) != null ?
-                                    _element.getAttribute("align", 0).ToString() : null)), true);
+                                (_element.getAttribute("align", 0) != null ?
+                                    _element.getAttribute("align", 0).ToString() : null), true);
                         }
                         catch
                         {

@@ -104,15 +104,15 @@ namespace HtmlEditorClassLibrary
         public C_HtmlTableProperties(HTMLTable value)
             : base(value)
         {
-            CellPadding = (string)(value.cellPadding != null ?
+            CellPadding = (value.cellPadding != null ?
                             value.cellPadding.ToString() : null);
 
-            CellSpacing = (string)(value.cellSpacing != null ?
+            CellSpacing = (value.cellSpacing != null ?
                             value.cellSpacing.ToString() : null);
 
             BgColor = ToColor(value.bgColor);
 
-            Border = (string)(value.border != null ?
+            Border = (value.border != null ?
                             value.border.ToString() : null);
 
             // Counts are read once here; they do not follow later row or column inserts until the

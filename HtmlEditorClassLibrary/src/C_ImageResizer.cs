@@ -154,8 +154,8 @@ namespace HtmlEditorClassLibrary
             switch (resizeMode)
             {
                 case TResizeMode.ToSize:
-                    iDestAxisX = (int)maxWidth;
-                    iDestAxisY = (int)maxHeight;
+                    iDestAxisX = maxWidth;
+                    iDestAxisY = maxHeight;
                     break;
 
                 case TResizeMode.Inside:
