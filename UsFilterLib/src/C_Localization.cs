@@ -7,15 +7,13 @@ public static class C_Localization
 	/// </summary>
 	public static string GetResouceString(string name)
 	{
-		string sReturn = Resources.ResourceManager.GetString(name);
-		return sReturn;
+		return Resources.ResourceManager.GetString(name);
 	}
 	/// <summary>
 	/// Looks the name up for the given culture instead.
 	/// </summary>
 	public static string GetResouceString(string name, System.Globalization.CultureInfo culture)
 	{
-		string sReturn = Resources.ResourceManager.GetString(name, culture);
-		return sReturn;
+		return Resources.ResourceManager.GetString(name, culture);
 	}
 }

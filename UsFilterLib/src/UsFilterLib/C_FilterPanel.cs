@@ -70,7 +70,7 @@ namespace UsFilterLib
              
             if (this.Controls.Contains((sender as Control).Parent.Parent))
             {
-                c_BoxRow = new C_FilterBoxRow((object)(sender as Control).Parent.Parent as C_FilterBoxRow);
+                c_BoxRow = new C_FilterBoxRow((sender as Control).Parent.Parent as C_FilterBoxRow);
             }
             else
             {
