@@ -1072,8 +1072,8 @@ namespace EasyEmailClient
 
                                         // Generate some fake UID.
                                         long uidLong = 0;
-                                        int startIndex = 512;
-                                        foreach (byte fromHash in b)
+                                        int weight = 512;
+                                        foreach (byte messageByte in b)
                                         {
                                             // The generated UID depends on every byte and its
                                             // position, so the same message content always yields
@@ -1082,8 +1082,8 @@ namespace EasyEmailClient
                                             // (65+1)*512 + (66+1)*579 = 33792 + 38793 = 72585. The
                                             // long sum can wrap on very large messages without an
                                             // exception, because the code is unchecked by default.
-                                            uidLong += (fromHash + 1) * startIndex;
-                                            startIndex += 67;
+                                            uidLong += (messageByte + 1) * weight;
+                                            weight += 67;
                                         }
                                         // The suffix keeps generated UIDs apart from UIDs the
                                         // server reports, so the two kinds never collide in
@@ -1186,14 +1186,13 @@ namespace EasyEmailClient
                                 folder.UnseenCountClient++;
                         }
 
-                        string mUid = messageUid;
-                        if (mUid != null)
+                        if (messageUid != null)
                         {
-                            MessageInfo mi = new MessageInfo(mUid, C_Functions.GetFieldValueLong(row, "MessageId"), flags);
+                            MessageInfo mi = new MessageInfo(messageUid, C_Functions.GetFieldValueLong(row, "MessageId"), flags);
 
                             // A duplicate UID in the store makes Add throw, which aborts the whole
                             // load and is rethrown.
-                            messagesInfo.Add(mUid, mi);
+                            messagesInfo.Add(messageUid, mi);
                         }
                         else
                         {
@@ -1223,10 +1222,10 @@ namespace EasyEmailClient
             C_Email email = new C_Email();
 
 
-            IMAP_Client imapClientForOld = email.ConnectClientIMAP(folderTo.Account, true);
-            fromFolders.SynchronizeFolderIMAP(imapClientForOld, folderTo);
+            IMAP_Client imapClient = email.ConnectClientIMAP(folderTo.Account, true);
+            fromFolders.SynchronizeFolderIMAP(imapClient, folderTo);
 
-            imapClientForOld.Disconnect();
+            imapClient.Disconnect();
 
         }
 

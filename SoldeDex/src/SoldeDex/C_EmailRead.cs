@@ -465,11 +465,11 @@ namespace SoldeDex
             {
                 // The worker gets its own copy of the list, so the caller may change its list
                 // while the read is running.
-                C_Folder[] clearFolder = new C_Folder[folders.Count];
-                folders.CopyTo(clearFolder);
-                List<C_Folder> clearRow = new List<C_Folder>();
-                foreach (C_Folder acc in clearFolder) clearRow.Add(acc);
-                var arg = new C_ReadEmailData(clearRow);
+                C_Folder[] foldersArray = new C_Folder[folders.Count];
+                folders.CopyTo(foldersArray);
+                List<C_Folder> foldersCopy = new List<C_Folder>();
+                foreach (C_Folder folder in foldersArray) foldersCopy.Add(folder);
+                var arg = new C_ReadEmailData(foldersCopy);
                 _backgroundWorkerReadMail.RunWorkerAsync(arg);
             }
         }
@@ -514,8 +514,7 @@ namespace SoldeDex
                             {
                                 using (var client = new ImapClient())
                                 {
-                                    SecureSocketOptions option = acc.SslOption;
-                                    C_MailKit.ImapAuthenticate(client,acc.ServerIncoming, acc.PortIncoming, acc.UseSslIncoming, acc.LoginName, acc.Password, option, acc.DomainIncoming);
+                                    C_MailKit.ImapAuthenticate(client,acc.ServerIncoming, acc.PortIncoming, acc.UseSslIncoming, acc.LoginName, acc.Password, acc.SslOption, acc.DomainIncoming);
 
                                     // Read-only, so reading does not change the mailbox.
                                     var mailFolder = client.GetFolder(folder.FullPath);

@@ -384,10 +384,10 @@ namespace SoldeDex
         }
 
         /// <summary>
-        /// Same flow as OAuthAsyncMicrosoftSmtp, applied to an IMAP client despite the parameter
+        /// Same flow as OAuthAsyncMicrosoftSmtp, applied to an IMAP client; it requests the IMAP scope.
         /// name; it requests the IMAP scope.
         /// </summary>
-        private static async Task OAuthAsyncMicrosoftImap(ImapClient smtpClient, string userName)
+        private static async Task OAuthAsyncMicrosoftImap(ImapClient imapClient, string userName)
         {
             var options = new PublicClientApplicationOptions()
             {
@@ -424,12 +424,12 @@ namespace SoldeDex
                         .ExecuteAsync();
 
                 SaslMechanism sasl;
-                if (smtpClient.AuthenticationMechanisms.Contains("OAUTHBEARER"))
+                if (imapClient.AuthenticationMechanisms.Contains("OAUTHBEARER"))
                     sasl = new SaslMechanismOAuthBearer(result.Account.Username, result.AccessToken);
                 else
                     sasl = new SaslMechanismOAuth2(result.Account.Username, result.AccessToken);
 
-                await smtpClient.AuthenticateAsync(sasl);
+                await imapClient.AuthenticateAsync(sasl);
             }
         }
     }

@@ -84,16 +84,16 @@ namespace SoldeDex
         /// </summary>
         public static List<Attachment> GetAttachmens(MimeMessage mimeMessage)
         {
-            List<Attachment> inlineAttachments = new List<Attachment>();
+            List<Attachment> attachments = new List<Attachment>();
             foreach (MimeEntity mimeEntity in mimeMessage.Attachments)
             {
                 if (mimeEntity.ContentType != null)
                 {
                     C_MimeAttachment attachment = new C_MimeAttachment(mimeEntity);
-                    inlineAttachments.Add(attachment.Attachment);
+                    attachments.Add(attachment.Attachment);
                 }
             }
-            return inlineAttachments;
+            return attachments;
         }
 
         /// <summary>
@@ -143,17 +143,17 @@ namespace SoldeDex
                             
                             if(!string.IsNullOrEmpty(cid))
                             {
-                                bool deleted = false;
+                                bool used = false;
                                 // In this flag, "deleted" means the cid was found, so the part is
                                 // kept. The match is a plain substring test, so one cid contained
                                 // in another also counts as used.
                                 if (htmlBody?.IndexOf(cid, StringComparison.CurrentCultureIgnoreCase) >= 0)
-                                    deleted = true;
+                                    used = true;
 
                                 if (textBody?.IndexOf(cid, StringComparison.CurrentCultureIgnoreCase) >= 0)
-                                    deleted = true;
+                                    used = true;
 
-                                if (!deleted)
+                                if (!used)
                                     deleteList.Add(mimeEntity);
                             }    
                             

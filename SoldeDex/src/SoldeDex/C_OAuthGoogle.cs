@@ -62,9 +62,9 @@ namespace SoldeDex
                             }
                             if (host.EndsWith(".outlook.com", StringComparison.CurrentCultureIgnoreCase) | host.EndsWith(".live.com", StringComparison.CurrentCultureIgnoreCase) | host.EndsWith(".office365.com", StringComparison.CurrentCultureIgnoreCase))
                             {
-                                var task = OAuthAsyncMicrosoftSmtp(smtpClient, userName).GetAwaiter();
-                                while (!task.IsCompleted) { Application.DoEvents(); }
-                                task.GetResult();
+                                var awaiter = OAuthAsyncMicrosoftSmtp(smtpClient, userName).GetAwaiter();
+                                while (!awaiter.IsCompleted) { Application.DoEvents(); }
+                                awaiter.GetResult();
                                 isAuthenticated = smtpClient.IsAuthenticated;
                             }
                         }
@@ -120,9 +120,9 @@ namespace SoldeDex
                                 }
                                 if (host.EndsWith(".outlook.com", StringComparison.CurrentCultureIgnoreCase) | host.EndsWith(".live.com", StringComparison.CurrentCultureIgnoreCase) | host.EndsWith(".office365.com", StringComparison.CurrentCultureIgnoreCase))
                             {
-                                var task = OAuthAsyncMicrosoftImap(imapClient, userName).GetAwaiter();
-                                while (!task.IsCompleted) { Application.DoEvents(); }
-                                task.GetResult();
+                                var awaiter = OAuthAsyncMicrosoftImap(imapClient, userName).GetAwaiter();
+                                while (!awaiter.IsCompleted) { Application.DoEvents(); }
+                                awaiter.GetResult();
                                 isAuthenticated = imapClient.IsAuthenticated;
                             }
                         }
@@ -233,7 +233,7 @@ namespace SoldeDex
             }
             
         }
-        static async Task OAuthAsyncMicrosoftImap(ImapClient smtpClient, string userName)
+        static async Task OAuthAsyncMicrosoftImap(ImapClient imapClient, string userName)
         {
             var options = new PublicClientApplicationOptions
             {
@@ -264,11 +264,11 @@ namespace SoldeDex
                     .ExecuteAsync();
 
                 MailKit.Security.SaslMechanism oAuth2;
-                if (smtpClient.AuthenticationMechanisms.Contains("OAUTHBEARER"))
+                if (imapClient.AuthenticationMechanisms.Contains("OAUTHBEARER"))
                     oAuth2 = new MailKit.Security.SaslMechanismOAuthBearer(result.Account.Username, result.AccessToken);
                 else
                     oAuth2 = new MailKit.Security.SaslMechanismOAuth2(result.Account.Username, result.AccessToken);
-                await smtpClient.AuthenticateAsync(oAuth2);
+                await imapClient.AuthenticateAsync(oAuth2);
             }
 
         }

@@ -63,21 +63,21 @@ namespace UsEmailDesigner
 		public  Dictionary<string, string> GetStyle(string source, string tagId, out bool isStyle, out string tagName)
 		{
 			// Stays empty when the id is missing, so callers always get a dictionary, never null.
-			Dictionary<string, string> tView = new Dictionary<string, string>();
+			Dictionary<string, string> style = new Dictionary<string, string>();
 
             string styleStr = GetStyleStr(source, tagId, out isStyle, out tagName);
 
             if (!string.IsNullOrEmpty(styleStr))
             {
-                tView = GetStyleFromStr(styleStr, isStyle);
+                style = GetStyleFromStr(styleStr, isStyle);
             }
 
-			return tView;
+			return style;
 		}
 
         public  string GetStyleStr(string source, string tagId, out bool isStyle, out string tagName)
         {
-            string tViewStr = null;
+            string styleStr = null;
             isStyle = false;
             tagName = null;
 
@@ -91,12 +91,12 @@ namespace UsEmailDesigner
 				{
 					// Takes the raw attribute text of the tag, for example 'width="10" id="a"'
 					// from '<td width="10" id="a">'.
-					tViewStr = source.Substring(posStyleBegin, posStyleEnd - posStyleBegin);
+					styleStr = source.Substring(posStyleBegin, posStyleEnd - posStyleBegin);
 				}
             }
             catch { }
 
-            return tViewStr;
+            return styleStr;
         }
         
         /// <summary>
@@ -354,7 +354,7 @@ namespace UsEmailDesigner
         /// </summary>
         public Dictionary<string, string> GetStyleFromStr(string styleStr, bool isStyle)
         {
-            Dictionary<string, string> tView = new Dictionary<string, string>();
+            Dictionary<string, string> style = new Dictionary<string, string>();
 		
             if (styleStr != null)
             {
@@ -371,7 +371,7 @@ namespace UsEmailDesigner
 						string[] li = liStr.Split(new char[] { ':' }, 2);
 						try
 						{
-							tView.Add(li[0].Trim().ToLower(), li[1].Trim());
+							style.Add(li[0].Trim().ToLower(), li[1].Trim());
 						}
 						catch { }
 					}
@@ -418,7 +418,7 @@ namespace UsEmailDesigner
 											// isFormatChar, so its name runs on into the next key.
 											if (!string.IsNullOrEmpty(key)) 
 											{ 
-												tView.Add(key.Trim().ToLower(), value); 
+												style.Add(key.Trim().ToLower(), value); 
 											} 
 										}
 										catch { }
@@ -448,7 +448,7 @@ namespace UsEmailDesigner
 				}
             }
 		
-            return tView;
+            return style;
         }
         
 		/// <summary>
@@ -735,40 +735,40 @@ namespace UsEmailDesigner
         /// </summary>
         public static string RemoveComments(string source, string startTag="<!--[[removed]]", string endTag="[[removed]]-->")
         {
-            string tView = source;
+            string result = source;
 
             try
             {
                 if (source == null)
                 {
-                    return tView;
+                    return result;
                 }
 
-                int pos = tView.IndexOf(startTag, StringComparison.CurrentCultureIgnoreCase);
+                int pos = result.IndexOf(startTag, StringComparison.CurrentCultureIgnoreCase);
                 int posEnd = -1;
                 int posBegin2 = -1;
 
                 if (pos >= 0)
                 {
-                    posEnd = tView.IndexOf(endTag, pos + startTag.Length, StringComparison.CurrentCultureIgnoreCase);
+                    posEnd = result.IndexOf(endTag, pos + startTag.Length, StringComparison.CurrentCultureIgnoreCase);
                 }
 
                 while (pos >= 0 && posEnd > pos && (posBegin2 > posEnd || posBegin2 < 0))
                 {
                     if (posEnd >= 0)
                     {
-                        tView = tView.Remove(pos, posEnd - pos + endTag.Length);
+                        result = result.Remove(pos, posEnd - pos + endTag.Length);
                     }
 
-                    pos = tView.IndexOf(startTag, StringComparison.CurrentCultureIgnoreCase);
-                    posBegin2 = tView.IndexOf(startTag, pos + startTag.Length, StringComparison.CurrentCultureIgnoreCase);
-                    posEnd = tView.IndexOf(endTag, pos + startTag.Length, StringComparison.CurrentCultureIgnoreCase);
+                    pos = result.IndexOf(startTag, StringComparison.CurrentCultureIgnoreCase);
+                    posBegin2 = result.IndexOf(startTag, pos + startTag.Length, StringComparison.CurrentCultureIgnoreCase);
+                    posEnd = result.IndexOf(endTag, pos + startTag.Length, StringComparison.CurrentCultureIgnoreCase);
                 }
 
             }
             catch { }
 
-            return tView;
+            return result;
         }
 
         /// <summary>
