@@ -18,9 +18,8 @@ namespace EasyEmailClassLibrary
         /// </summary>
         public static void Save(this MailMessage Message, string FileName)
         {
-            Type _smtpClient = typeof(SmtpClient);
 
-            Type _mailWriter = _smtpClient.Assembly.GetType("System.Net.Mail.MailWriter");
+            Type _mailWriter = typeof(SmtpClient).Assembly.GetType("System.Net.Mail.MailWriter");
 
             using (FileStream _fileStream = new FileStream(FileName, FileMode.Create))
             {
@@ -68,8 +67,7 @@ namespace EasyEmailClassLibrary
                 // instead.
                 if (success == false)
                 {
-                    byte[] Message2 = C_MimeMessage.ToMime(Message);
-                    File.WriteAllBytes(FileName, Message2);
+                    File.WriteAllBytes(FileName, C_MimeMessage.ToMime(Message));
                 }
             }
         }
@@ -107,9 +105,8 @@ namespace EasyEmailClassLibrary
                     catch { }
                 }
 
-                Type _smtpClient = typeof(SmtpClient);
 
-                Type _mailWriter = _smtpClient.Assembly.GetType("System.Net.Mail.MailWriter");
+                Type _mailWriter = typeof(SmtpClient).Assembly.GetType("System.Net.Mail.MailWriter");
                 if (_mailWriter == null) // Mono has no MailWriter
                 {
                     using (MemoryStream stream = new MemoryStream())
@@ -119,7 +116,7 @@ namespace EasyEmailClassLibrary
                     }
                 }
 
-                using (MemoryStream _fileStream = new MemoryStream())
+                using (MemoryStream _memoryStream = new MemoryStream())
                 {
 
                     object _mailWriterConstructorResult = _mailWriter.GetConstructor(
@@ -127,7 +124,7 @@ namespace EasyEmailClassLibrary
                         BindingFlags.Instance | BindingFlags.NonPublic, null,
                         CallingConventions.HasThis, new Type[] { typeof(Stream) }, null
                         // Invoke constructor with memory stream
-                        ).Invoke(new object[] { _fileStream });
+                        ).Invoke(new object[] { _memoryStream });
 
                     MethodInfo _sendMethod = typeof(MailMessage).GetMethod("Send", BindingFlags.Instance | BindingFlags.NonPublic);
 
@@ -140,9 +137,9 @@ namespace EasyEmailClassLibrary
                     }
                     else
                     {
-                        if (sendIsCalled && _fileStream != null)
+                        if (sendIsCalled && _memoryStream != null)
                         {
-                            result = _fileStream.ToArray();
+                            result = _memoryStream.ToArray();
                         }
                     }
 

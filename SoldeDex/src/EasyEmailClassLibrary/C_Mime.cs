@@ -566,8 +566,7 @@ namespace EasyEmailClassLibrary
                                                         propertyName == "failed-recipient"           ||
                                                         propertyName == "failed-recipients")
                                                     {
-                                                        string propertyEmail = GetRfcEmailAddress(propertyValue);
-                                                        _returnBackEmail = propertyEmail;
+                                                        _returnBackEmail = GetRfcEmailAddress(propertyValue);
                                                     }
                                                     return true;
                                                 }

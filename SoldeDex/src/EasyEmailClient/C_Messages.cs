@@ -135,7 +135,7 @@ namespace EasyEmailClient
             {
                 messageUidStr = messageUidStr + moveMessage.MessageUid + ",";
             }
-            if ((int)moveMessage.Folder.Account.ServerTypeIncoming == (int)C_Email.AccountType.POP3)
+            if (moveMessage.Folder.Account.ServerTypeIncoming == C_Email.AccountType.POP3)
             {
                 messageListPOP3.Add(moveMessage.MessageUid);
             }
@@ -973,7 +973,7 @@ namespace EasyEmailClient
                 {
                     messageUidStr = messageUidStr + moveMessage.MessageUid + ",";
                 }
-                if ((int)moveMessage.Folder.Account.ServerTypeIncoming == (int)C_Email.AccountType.POP3)
+                if (moveMessage.Folder.Account.ServerTypeIncoming == C_Email.AccountType.POP3)
                 {
                     messageListPOP3.Add(moveMessage.MessageUid);
                 }

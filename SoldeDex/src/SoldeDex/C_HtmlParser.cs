@@ -155,8 +155,7 @@ namespace SoldeDex
 				{
 					if (htmlFilePath != null)
 					{
-						string onePath = System.IO.Path.GetFullPath(htmlFilePath);
-						_htmlDirectoryPath = Path.GetDirectoryName(onePath);
+						_htmlDirectoryPath = Path.GetDirectoryName(System.IO.Path.GetFullPath(htmlFilePath));
 					}
 				}
 				catch
