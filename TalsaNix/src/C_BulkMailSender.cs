@@ -79,8 +79,7 @@ namespace TalsaNix {
         }
       }
 
-      var bulkMailParameters = new C_BulkMailParameters(_smtpOptions, sentMessage);
-      work.RunWorkerAsync(bulkMailParameters);
+      work.RunWorkerAsync(new C_BulkMailParameters(_smtpOptions, sentMessage));
     }
 
     private void backgroudWorker_DoWork(object sender, DoWorkEventArgs e) {

@@ -94,10 +94,8 @@ namespace TalsaNix
         {
             try
             {
-                string servicetURI = GetServiceURI();
-                _serviceUnsubscribe = new ServiceReferenceUnsubscribe.ServiceClient("BasicHttpBinding_IService", servicetURI);
-                var timeOut = new System.TimeSpan(0, 20, 0);
-                _serviceUnsubscribe.InnerChannel.OperationTimeout = timeOut;
+                _serviceUnsubscribe = new ServiceReferenceUnsubscribe.ServiceClient("BasicHttpBinding_IService", GetServiceURI());
+                _serviceUnsubscribe.InnerChannel.OperationTimeout = new System.TimeSpan(0, 20, 0);
                 _serviceUnsubscribe.Open();
              }
             catch (Exception ex)
@@ -126,8 +124,7 @@ namespace TalsaNix
                 {Properties.Resources.ImportSourceUsWeb,"web"},
                 {Properties.Resources.ImportSourceTxt,"txt"}
             };
-            BindingSource ret = new BindingSource(dict, null);
-            return ret;
+            return new BindingSource(dict, null);
         }
         internal void _bindingSourceWebService_AddingNew(object sender, AddingNewEventArgs e)
         {

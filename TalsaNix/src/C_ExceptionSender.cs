@@ -241,8 +241,7 @@ namespace TalsaNix
                             {
                                 data = data + "\r\n\r\n" + add;
                             }
-                            TException te = new TException(messageSource, exception, data);
-                            _queue.Enqueue(te);
+                            _queue.Enqueue(new TException(messageSource, exception, data));
                             _isEmpty = false;
                             _timer.Interval = 1;
                             _timer.Enabled = true;

@@ -56,8 +56,7 @@ namespace TalsaNix
       FbConnection database_con = null;
       try
       {
-        string tmp = GetConnectionString(connectionString, databaseVersion);
-        database_con = new FbConnection(tmp);
+        database_con = new FbConnection(GetConnectionString(connectionString, databaseVersion));
         database_con.Open();
         string serverVersion = database_con.ServerVersion;
 

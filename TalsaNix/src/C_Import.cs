@@ -38,8 +38,7 @@ namespace TalsaNix
         ;
       }
 
-      BindingSource bindingSource = new BindingSource(fields, null);
-      return bindingSource;
+      return new BindingSource(fields, null);
     }
     #endregion
   }
