@@ -78,10 +78,10 @@ namespace TalsaNix
                         // Both '.' and ',' are mapped to the current culture's decimal separator
                         // before parsing, so "5.2" parses the same under any culture. A failed
                         // parse leaves 0.
-                        string thousSeparator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                        string decimalSeparator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
-                        decimal.TryParse(Global_FunLib.GetValueFromString(strStatus, "score=", " ", "-1").Replace(".", thousSeparator).Replace(",", thousSeparator), out _score);
-                        decimal.TryParse(Global_FunLib.GetValueFromString(strStatus, "required=", " ", "-1").Replace(".", thousSeparator).Replace(",", thousSeparator), out _required);
+                        decimal.TryParse(Global_FunLib.GetValueFromString(strStatus, "score=", " ", "-1").Replace(".", decimalSeparator).Replace(",", decimalSeparator), out _score);
+                        decimal.TryParse(Global_FunLib.GetValueFromString(strStatus, "required=", " ", "-1").Replace(".", decimalSeparator).Replace(",", decimalSeparator), out _required);
 
                         _tests = "";
                         int idxTests = strStatus.IndexOf("tests=", StringComparison.CurrentCultureIgnoreCase);
@@ -156,7 +156,7 @@ namespace TalsaNix
                                         // starts a new test. Other lines continue the description
                                         // from column 27. Lines that are too short throw and are
                                         // skipped.
-                                        if (decimal.TryParse(s.Substring(0, 4).Trim().Replace(".", thousSeparator).Replace(",", thousSeparator), out score))
+                                        if (decimal.TryParse(s.Substring(0, 4).Trim().Replace(".", decimalSeparator).Replace(",", decimalSeparator), out score))
                                         {
                                             if (string.IsNullOrEmpty(detail) == false)
                                             {

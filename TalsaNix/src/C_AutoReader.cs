@@ -667,9 +667,7 @@ namespace TalsaNix
                     // any source.
                     if (_tableWord == null || _tableWord.Rows.Count <= 0)   // There are no words so do not read anything
                     {
-                        string message = Properties.Resources.WordsEmpty;
-                        Exception exception = new C_AutorunException(message);
-                        exceptions.Add(exception);
+                        exceptions.Add(new C_AutorunException(Properties.Resources.WordsEmpty));
                         return false;
                     }
                     foreach (DataRow drA in _tableImportSet.Rows)
@@ -697,7 +695,7 @@ namespace TalsaNix
                             string uri = Global_FunLib.GetFieldValueString(drA, "IMP_URI");
                             // Codepage 0 gives the system default ANSI encoding. An invalid number
                             // throws, and this source is skipped through the inner catch.
-                            Encoding codepage = Encoding.GetEncoding(C_Functions.GetFieldValueInteger(drA, "IMP_CODEPAGE"));
+                            Encoding encoding = Encoding.GetEncoding(C_Functions.GetFieldValueInteger(drA, "IMP_CODEPAGE"));
                             // Reset for each source, so a failed fetch is not mistaken for the
                             // previous source's data.
                             _tableSource = null;
@@ -786,7 +784,7 @@ namespace TalsaNix
                                             if (!string.IsNullOrEmpty(res))
                                             {
                                                 DataSet ds = new DataSet();
-                                                _tableSource = _dataModulAutoImport.DataTableFromTxt(res, codepage, ds, "\t");
+                                                _tableSource = _dataModulAutoImport.DataTableFromTxt(res, encoding, ds, "\t");
                                                 try
                                                 {
                                                     foreach (DataTable dt in ds.Tables)
@@ -814,8 +812,7 @@ namespace TalsaNix
                                     }
                                 case "txt":
                                     {
-                                        string res2 = _dataModulAutoImport.GetList(uri, codepage);
-                                        _tableSource = _dataModulAutoImport.DataTableFromTxt(res2, codepage, null, "\t");
+                                        _tableSource = _dataModulAutoImport.DataTableFromTxt(_dataModulAutoImport.GetList(uri, encoding), encoding, null, "\t");
                                         break;
                                     }
                             }

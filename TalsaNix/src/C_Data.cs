@@ -385,11 +385,11 @@ namespace TalsaNix
                         {
                             connectionString = LoadConnectionString(connectionString);
                         }
-                        FbConnectionStringBuilder sqlCS = new FbConnectionStringBuilder(connectionString);
+                        FbConnectionStringBuilder fbSqlCS = new FbConnectionStringBuilder(connectionString);
                         // Without the pool, Close detaches the file, so a restore finds no
                         // attachment left (FbConnection.ClearAllPools deadlocks under Mono).
-                        sqlCS.Pooling = false;
-                        connectionString = sqlCS.ConnectionString;
+                        fbSqlCS.Pooling = false;
+                        connectionString = fbSqlCS.ConnectionString;
 
                         // Local editions always connect as sysdba/masterkey, whatever user was
                         // stored.
@@ -398,11 +398,11 @@ namespace TalsaNix
                             || _applicationType == ApplicationTypeEnum.Professional
                             || _applicationType == ApplicationTypeEnum.ProfessionalWeb)
                         {
-                            sqlCS.UserID = "sysdba";
-                            sqlCS.Password = "masterkey";
+                            fbSqlCS.UserID = "sysdba";
+                            fbSqlCS.Password = "masterkey";
                         }
 
-                        _connectionUserName = sqlCS.UserID;
+                        _connectionUserName = fbSqlCS.UserID;
                     }
                 }
                 catch
@@ -489,14 +489,14 @@ namespace TalsaNix
                     case C_DataModul.DatabaseTypeEnum.Firebird:
                         try
                         {
-                            FbConnectionStringBuilder sqlCS = new FbConnectionStringBuilder(value);
+                            FbConnectionStringBuilder fbSqlCS = new FbConnectionStringBuilder(value);
                             // If the string does not parse, password stays null and the stored
                             // ConnectionPassword value becomes whatever Encrypt produces for null.
-                            password = sqlCS.Password;
-                            _connectionUserName = sqlCS.UserID;
-                            _connectionPassword = sqlCS.Password;
-                            sqlCS.Remove("Password");
-                            value = sqlCS.ConnectionString;
+                            password = fbSqlCS.Password;
+                            _connectionUserName = fbSqlCS.UserID;
+                            _connectionPassword = fbSqlCS.Password;
+                            fbSqlCS.Remove("Password");
+                            value = fbSqlCS.ConnectionString;
                         }
                         catch { }
                         break;
@@ -545,10 +545,10 @@ namespace TalsaNix
         {
             try
             {
-                FbConnectionStringBuilder sqlCS = new FbConnectionStringBuilder(connectionString);
+                FbConnectionStringBuilder fbSqlCS = new FbConnectionStringBuilder(connectionString);
 
-                sqlCS.ClientLibrary = string.Format("{0}\\fb4.0\\fbclient.dll", Application.StartupPath);
-                connectionString = sqlCS.ConnectionString;
+                fbSqlCS.ClientLibrary = string.Format("{0}\\fb4.0\\fbclient.dll", Application.StartupPath);
+                connectionString = fbSqlCS.ConnectionString;
             }
             catch { }
             return connectionString;

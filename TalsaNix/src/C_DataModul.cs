@@ -1807,7 +1807,7 @@ CREATE DATABASE {1} ON
                 try
                 {
                     result = false;
-                    Exception b = null;
+                    Exception lastError = null;
                     if (dbConnection.State == ConnectionState.Open) dbConnection.Close();
                     DateTime dt = DateTime.Now;
                     // Right after creation, the new database may refuse connections. This retries
@@ -1823,12 +1823,12 @@ CREATE DATABASE {1} ON
                         }
                         catch (Exception e)
                         {
-                            b = e;
+                            lastError = e;
                         }
                     }
                     if (dbConnection.State != ConnectionState.Open)
                     {
-                        throw b;
+                        throw lastError;
                     }
                     result = true;
                 }
@@ -2427,28 +2427,28 @@ CREATE TABLE TABLE_VERSIONDB (
 
         void backgroundWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            var ex = e.Argument as ExecuteBackgroundData;
+            var data = e.Argument as ExecuteBackgroundData;
             try
             {
-                if (ex != null)
+                if (data != null)
                 {
                     // The worker thread starts with default cultures. The caller's cultures,
                     // captured when the data object was created, are applied so that formatting
                     // and resources match the UI thread.
-                    System.Threading.Thread.CurrentThread.CurrentCulture = ex.Culture;
-                    System.Threading.Thread.CurrentThread.CurrentUICulture = ex.CultureUI;
-                    ex.Result = ex.Method.DynamicInvoke(ex.Pars);
+                    System.Threading.Thread.CurrentThread.CurrentCulture = data.Culture;
+                    System.Threading.Thread.CurrentThread.CurrentUICulture = data.CultureUI;
+                    data.Result = data.Method.DynamicInvoke(data.Pars);
                 }
             }
             catch (Exception e1)
             {
-                // If the argument was not an ExecuteBackgroundData, ex is null here and this
+                // If the argument was not an ExecuteBackgroundData, data is null here and this
                 // assignment itself throws inside DoWork.
-                ex.Exception = e1;
+                data.Exception = e1;
             }
             // The data object is handed back as the worker result so RunWorkerCompleted can
             // publish it.
-            e.Result = ex;
+            e.Result = data;
         }
 
         #endregion Database version
@@ -2478,9 +2478,9 @@ CREATE TABLE TABLE_VERSIONDB (
                 {
                     if (dbConnection.State == ConnectionState.Closed) dbConnection.Open();
                     // A non-string column value becomes null here and also yields the default.
-                    object scalar = dbCommand.ExecuteScalar() as string;
+                    string scalar = dbCommand.ExecuteScalar() as string;
                     if (scalar != null)
-                        result = new Version(scalar as string);
+                        result = new Version(scalar);
                 }
             }
             catch (Exception)

@@ -413,9 +413,7 @@ namespace TalsaNix
                 dbConnection.Open();
             }
 
-            DbDataAdapter dataDataAdapter = C_DataAdapterManager.CreateDataAdapter(sql, dbConnection, "Table_SubscriberOnly");
-
-            dataDataAdapter.Fill(tableSubscriberOnly);
+            C_DataAdapterManager.CreateDataAdapter(sql, dbConnection, "Table_SubscriberOnly").Fill(tableSubscriberOnly);
         }
         #endregion GetSubscriber
 
@@ -903,13 +901,13 @@ WHERE
         {
             object ret = null;
 
-            using (DbCommand cmdInsert = C_DataModul.CreateDbCommand("Select Subs_Guin From Table_Subscriber Where Subs_Email = @Subs_Email", dbConnection, dbTransaction))
+            using (DbCommand cmdSelect = C_DataModul.CreateDbCommand("Select Subs_Guin From Table_Subscriber Where Subs_Email = @Subs_Email", dbConnection, dbTransaction))
             {
                 DbParameter paramSubs_Email = C_DataModul.CreateDbParameter(dbConnection, "Subs_Email", email);
-                cmdInsert.Parameters.Add(paramSubs_Email);
+                cmdSelect.Parameters.Add(paramSubs_Email);
 
                 // A null parameter value is converted to DBNull so the provider sends SQL NULL.
-                foreach (DbParameter param in cmdInsert.Parameters)
+                foreach (DbParameter param in cmdSelect.Parameters)
                 {
                     if (param.Value == null)
                     {
@@ -917,7 +915,7 @@ WHERE
                     }
                 }
 
-                ret = cmdInsert.ExecuteScalar();
+                ret = cmdSelect.ExecuteScalar();
             }
 
             return ret;
@@ -937,12 +935,12 @@ WHERE
             {
                 var paramSubs_Guin = C_DataModul.CreateDbParameter(dbConnection, "Subs_Guin", subscriberGuin);
                 // The GUID is stored as 32 hex digits without hyphens (format "N").
-                var paramDate_Guid = C_DataModul.CreateDbParameter(dbConnection, "Subs_Guid", subscriberGuid.ToString("N"));
+                var paramSubs_Guid = C_DataModul.CreateDbParameter(dbConnection, "Subs_Guid", subscriberGuid.ToString("N"));
                 DbParameter paramSubs_Email = C_DataModul.CreateDbParameter(dbConnection, "Subs_Email", email);
                 var paramSubs_DateAdded = C_DataModul.CreateDbParameter(dbConnection, "Subs_DateAdded", DateTime.Now);
 
                 cmdInsert.Parameters.Add(paramSubs_Guin);
-                cmdInsert.Parameters.Add(paramDate_Guid);
+                cmdInsert.Parameters.Add(paramSubs_Guid);
                 cmdInsert.Parameters.Add(paramSubs_Email);
                 cmdInsert.Parameters.Add(paramSubs_DateAdded);
 
@@ -975,7 +973,7 @@ WHERE
         {
             int ret = 0;
             bool ok = false;
-            string start = "\"]";
+            string tokenEnd = "\"]";
             string stringToFind = subject;
 
             try
@@ -1127,7 +1125,7 @@ WHERE
                                                 case "returnbackdatereceived":
                                                     break;
                                                 default:
-                                                    value = Global_FunLib.GetValueFromString(stringToFind, statChar, start, null);
+                                                    value = Global_FunLib.GetValueFromString(stringToFind, statChar, tokenEnd, null);
                                                     break;
                                             }
 
@@ -1292,9 +1290,7 @@ WHERE
                 tableSubscriber.Rows.Add(rowSubscriber.Row.ItemArray);
             }
 
-            int ret = UpdateSubscriber(dbConnection, tabSubscriberList, tableSubscriber, ref exeptions, subscribersDuplicateModeEnum);
-
-            return ret;
+            return UpdateSubscriber(dbConnection, tabSubscriberList, tableSubscriber, ref exeptions, subscribersDuplicateModeEnum);
         }
 
         public int UpdateSubscriber(DbConnection dbConnection, DataTable tabSubscriberList, DataRow rowSubscriber, ref List<Exception> exeptions,
@@ -1308,9 +1304,7 @@ WHERE
                 tableSubscriber.Rows.Add(rowSubscriber.ItemArray);
             }
 
-            int ret = UpdateSubscriber(dbConnection, tabSubscriberList, tableSubscriber, ref exeptions, subscribersDuplicateModeEnum);
-
-            return ret;
+            return UpdateSubscriber(dbConnection, tabSubscriberList, tableSubscriber, ref exeptions, subscribersDuplicateModeEnum);
         }
 
         /// <summary>
@@ -1673,26 +1667,26 @@ WHERE
 
                                 try
                                 {
-                                    long subscriberId = 0;
+                                    long storedSubscriberGuin = 0;
 
                                     try
                                     {
-                                        subscriberId = emailDictionary[email];
+                                        storedSubscriberGuin = emailDictionary[email];
                                     }
                                     catch
                                     {
                                     }
 
-                                    if (subscriberId != 0)
+                                    if (storedSubscriberGuin != 0)
                                     {
                                         try
                                         {
                                             // The imported row takes the stored key, so bindings
                                             // and the update target the existing subscriber.
-                                            if ((long)rowNew["Subs_Guin"] != subscriberId)
+                                            if ((long)rowNew["Subs_Guin"] != storedSubscriberGuin)
                                             {
                                                 rowNew.BeginEdit();
-                                                rowNew["Subs_Guin"] = subscriberId;
+                                                rowNew["Subs_Guin"] = storedSubscriberGuin;
                                                 rowNew.EndEdit();
                                             }
                                         }
@@ -2470,22 +2464,22 @@ FROM Table_SubscriberBind TSB
 
                 string sqlUpdateSubscriber = dbCommand.CommandText;
 
-                int subsGuidIndex = -1;
                 int subsGuinIndex = -1;
+                int subsGuidIndex = -1;
                 int subsIDIndex = -1;
-                int subsitionDateAdded = -1;
+                int subsDateAddedIndex = -1;
 
                 long Subs_Guin = C_Functions.GetFieldValueLong(row, "Subs_Guin");
 
-                // The index variables are crossed by name: subsGuidIndex holds the position of
-                // Subs_GUIN. It decides below whether the fixed statement is used.
-                sqlUpdateSubscriber = RemoveParameterFromSql("[Subs_GUIN]", sqlUpdateSubscriber, ref subsGuidIndex);
-                sqlUpdateSubscriber = RemoveParameterFromSql("[Subs_GUID]", sqlUpdateSubscriber, ref subsGuinIndex);
+                // subsGuinIndex, the position of Subs_GUIN, decides below whether the fixed
+                // statement is used.
+                sqlUpdateSubscriber = RemoveParameterFromSql("[Subs_GUIN]", sqlUpdateSubscriber, ref subsGuinIndex);
+                sqlUpdateSubscriber = RemoveParameterFromSql("[Subs_GUID]", sqlUpdateSubscriber, ref subsGuidIndex);
                 sqlUpdateSubscriber = RemoveParameterFromSql("[Subs_ID]", sqlUpdateSubscriber, ref subsIDIndex);
 
                 int subsEmailIndex = 0;
 
-                sqlUpdateSubscriber = RemoveParameterFromSql("[Subs_DateAdded]", sqlUpdateSubscriber, ref subsitionDateAdded);
+                sqlUpdateSubscriber = RemoveParameterFromSql("[Subs_DateAdded]", sqlUpdateSubscriber, ref subsDateAddedIndex);
 
                 if (updateRowMode == UpdateRowModeEnum.ByEmail)
                 {
@@ -2503,7 +2497,7 @@ FROM Table_SubscriberBind TSB
                 }
 
 
-                if (subsGuidIndex >= 0)
+                if (subsGuinIndex >= 0)
                 {
                     int index = sqlUpdateSubscriber.IndexOf("where", 0, StringComparison.CurrentCultureIgnoreCase);
                     // The trimmed result is discarded at once by the fixed statement that follows.
@@ -2588,21 +2582,21 @@ UPDATE TABLE_SUBSCRIBER SET  {0}  SUBS_FIRSTNAME = @SUBS_FIRSTNAME, SUBS_MIDDLEN
         }
 
         /// <summary>
-        /// Deletes "name," from the statement and reports, through posSubsGuin, where the name was
+        /// Deletes "name," from the statement and reports, through paramIndex, where the name was
         /// found, or -1.
         /// </summary>
-        private static string RemoveParameterFromSql(string paramName, string sqlUpdate, ref int posSubsGuin)
+        private static string RemoveParameterFromSql(string paramName, string sqlUpdate, ref int paramIndex)
         {
             paramName = ParamName(paramName);
-            posSubsGuin = sqlUpdate.IndexOf(paramName, StringComparison.CurrentCultureIgnoreCase);
+            paramIndex = sqlUpdate.IndexOf(paramName, StringComparison.CurrentCultureIgnoreCase);
 
-            if (posSubsGuin >= 0)
+            if (paramIndex >= 0)
             {
-                int len = sqlUpdate.IndexOf(",", posSubsGuin, StringComparison.CurrentCultureIgnoreCase) - posSubsGuin + 1;
+                int len = sqlUpdate.IndexOf(",", paramIndex, StringComparison.CurrentCultureIgnoreCase) - paramIndex + 1;
 
                 if (len > 0)
                 {
-                    sqlUpdate = sqlUpdate.Remove(posSubsGuin, len);
+                    sqlUpdate = sqlUpdate.Remove(paramIndex, len);
                 }
             }
 
@@ -3013,7 +3007,7 @@ UPDATE TABLE_SUBSCRIBER SET  {0}  SUBS_FIRSTNAME = @SUBS_FIRSTNAME, SUBS_MIDDLEN
                 if (listCount == 0)
                 {
                     //INSERTING NEW DEFAULT LIST =============================
-                    string subscriberGuin = C_Functions.GetRandomId().ToString();
+                    string subscriberListGuin = C_Functions.GetRandomId().ToString();
                     DbTransaction dbTransaction = null;
 
                     try
@@ -3021,12 +3015,12 @@ UPDATE TABLE_SUBSCRIBER SET  {0}  SUBS_FIRSTNAME = @SUBS_FIRSTNAME, SUBS_MIDDLEN
                         string sql = "INSERT INTO Table_SubscriberList (SubsL_GUIN, SubsL_Name) VALUES ";
                         // The resource name is inserted without escaping, so a quote in a
                         // translated name breaks the statement.
-                        sql += "('" + subscriberGuin + "','" + I_Functions.getResourceString("AddressListDefaultName") + "')";
+                        sql += "('" + subscriberListGuin + "','" + I_Functions.getResourceString("AddressListDefaultName") + "')";
                         C_DataModul.ExecuteNonQuery(Program.DataModul.DbConnection, sql, null);
 
                         // select inserted list into tableSubscriberList
                         DataTable tableSubscriberList = new DataTable("Table_SubscriberList");
-                        C_DataModul.CreateDataAdapter("Select * From Table_SubscriberList Where SubsL_GUIN = '" + subscriberGuin + "'", _dbConnection, false).Fill(tableSubscriberList);
+                        C_DataModul.CreateDataAdapter("Select * From Table_SubscriberList Where SubsL_GUIN = '" + subscriberListGuin + "'", _dbConnection, false).Fill(tableSubscriberList);
 
                         tableSubscriberList.Columns.Add("SubsL_Select", typeof(bool));
 

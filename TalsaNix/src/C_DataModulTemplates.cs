@@ -59,7 +59,7 @@ namespace TalsaNix
         /// </summary>
         public int AddToTemplates(DbConnection dbConnection, string templateName, byte[] mimeContent, bool isUserTemplate = true, DbTransaction dbTransaction = null)
         {
-            int templateGuid = 0;
+            int rowsUpdated = 0;
             try
             {
                 string language = null;
@@ -94,13 +94,13 @@ namespace TalsaNix
                     {
                         // first find if template already exixts
                         drTemplate = tableTemplate.Rows[0];
-                        string dataModulVersion = Global_FunLib.GetFieldValueString(drTemplate, "Eml_Version");
+                        string storedVersion = Global_FunLib.GetFieldValueString(drTemplate, "Eml_Version");
                         // An existing template with the same version is left unchanged, and 0 is
                         // returned. A different version overwrites the first matching row. All
                         // errors also return 0.
-                        if (templateNameProcessed != null && dataModulVersion == version)
+                        if (templateNameProcessed != null && storedVersion == version)
                         {
-                            return templateGuid;
+                            return rowsUpdated;
                         }
                     }
                     else
@@ -119,14 +119,14 @@ namespace TalsaNix
                     drTemplate["Eml_UserTemplate"] = isUserTemplate;
                     drTemplate["Eml_DateTime"] = DateTime.Now;
                     if (isNew) tableTemplate.Rows.Add(drTemplate);
-                    templateGuid = _dataModul.Update(tableTemplate, dbTransaction);
+                    rowsUpdated = _dataModul.Update(tableTemplate, dbTransaction);
                 }
             }
             catch
             {
             }
 
-            return templateGuid;
+            return rowsUpdated;
         }
 
 
@@ -228,8 +228,7 @@ namespace TalsaNix
                 using (DbCommand dbCommand = C_DataModul.CreateDbCommand(sql, dbConnection, dbTransaction))
                 {
 
-                    DbParameter paramTemplateContent = C_DataModul.CreateDbParameter(dbConnection, "@Eml_Content", mimeContent);
-                    dbCommand.Parameters.Add(paramTemplateContent);
+                    dbCommand.Parameters.Add(C_DataModul.CreateDbParameter(dbConnection, "@Eml_Content", mimeContent));
                     rowsAffected = dbCommand.ExecuteNonQuery();
                 }
             }

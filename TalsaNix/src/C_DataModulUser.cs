@@ -31,10 +31,10 @@ namespace TalsaNix
 						{
 							DataRow rowUser = tableUser.Rows[0];
 
-							String passwordAdmin = C_AesEncryption.Decrypt(Global_FunLib.GetFieldValueString(rowUser, "User_Password"));
+							String storedPassword = C_AesEncryption.Decrypt(Global_FunLib.GetFieldValueString(rowUser, "User_Password"));
 							String pass1 = null;
-							if(passwordAdmin != null)
-								pass1 = passwordAdmin.ToLower();
+							if(storedPassword != null)
+								pass1 = storedPassword.ToLower();
 
 							String pass2 = null;
 							if(!String.IsNullOrEmpty(password))

@@ -107,8 +107,7 @@ namespace TalsaNix
                                     int idx = head_.IndexOf(':');
                                     if (idx >= 0)
                                     {
-                                        C_Mime.C_ReturnBackHead rh = new C_Mime.C_ReturnBackHead(head_.Substring(0, idx + 1), head_.Substring(idx + 1), false, null);
-                                        _returnBackHeadItems.Add(rh);
+                                        _returnBackHeadItems.Add(new C_Mime.C_ReturnBackHead(head_.Substring(0, idx + 1), head_.Substring(idx + 1), false, null));
                                     }
                                 }
                             }
@@ -319,8 +318,7 @@ UPDATE SET
                     using (System.Data.Common.DbCommand command = C_DataModul.CreateDbCommand(stringSql, _dataModul.DbConnection))
                     {
                         AddFolderParameters(command, folder);
-                        int ret = command.ExecuteNonQuery();
-                        _emailReadCounter.ReturnBackCount += ret;
+                        _emailReadCounter.ReturnBackCount += command.ExecuteNonQuery();
                     }
                 }
             }
@@ -616,7 +614,7 @@ UPDATE SET
         private void _readEmail_OnHeaderData(SoldeDex.C_EmailRead.C_ReadEmailArg args)
         {
             args.ProcessMessageBody = false;
-            bool returnBackFinded = false;
+            bool processMessageBody = false;
 
             _headsIncoming.Add(args.Args.MessageUid);
 
@@ -630,8 +628,8 @@ UPDATE SET
                         MimeKit.HeaderList headers = args.Args.Header;
 
                         string returnBackEmail = null;
-                        args.IsReturnBackMessage = C_MailKit_Reader.IsReturnedMessage(args.Args.Message, out returnBackFinded, out returnBackEmail);
-                        args.ProcessMessageBody = returnBackFinded;
+                        args.IsReturnBackMessage = C_MailKit_Reader.IsReturnedMessage(args.Args.Message, out processMessageBody, out returnBackEmail);
+                        args.ProcessMessageBody = processMessageBody;
                         if (args.IsReturnBackMessage == true)
                             args.ReturnBackEmail = returnBackEmail;
 
@@ -712,9 +710,9 @@ UPDATE SET
 
                 MimeKit.HeaderList headers = args.Args.Header;
 
-                bool returnBackFinded = false;
+                bool processReturnBody = false;
                 string returnBackEmail = null;
-                bool isReturnBackMessage = C_MailKit_Reader.IsReturnedMessage(args.Args.Message, out returnBackFinded, out returnBackEmail);
+                bool isReturnBackMessage = C_MailKit_Reader.IsReturnedMessage(args.Args.Message, out processReturnBody, out returnBackEmail);
                 if (isReturnBackMessage == true)
                 {
                     args.IsReturnBackMessage = isReturnBackMessage;
@@ -892,8 +890,7 @@ UPDATE SET
         {
             try
             {
-                string textEx = String.Format(Properties.Resources.ErrorReadingEmail, messageUid);
-                _log.Add(new Exception(textEx, ex));
+                _log.Add(new Exception(String.Format(Properties.Resources.ErrorReadingEmail, messageUid), ex));
             }
             catch
             {

@@ -78,10 +78,10 @@ namespace TalsaNix
                 object _autobackupString = C_Functions.GetUserValueString("AutoBackup", null);
                 if (_autobackupString != null)
                 {
-                    C_AutoBackup _b = C_Serialization.Deserialize(_autobackupString.ToString(), typeof(C_AutoBackup)) as C_AutoBackup;
-                    if(_b != null)
+                    C_AutoBackup loadedAutoBackup = C_Serialization.Deserialize(_autobackupString.ToString(), typeof(C_AutoBackup)) as C_AutoBackup;
+                    if(loadedAutoBackup != null)
                     {
-                        _autoBackup = _b;
+                        _autoBackup = loadedAutoBackup;
                     }
                 }
                 else

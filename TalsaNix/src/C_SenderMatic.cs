@@ -29,11 +29,11 @@ namespace TalsaNix
                     // throws and the catch skips the copy.
                     if (CheckerCu.GetValueNames().Length <= 1)
                     {
-                        RegistryKey slRuleOpener = Registry.CurrentUser.OpenSubKey(@"Software\" + Application.CompanyName + @"\" + "TalsaNix" + @"\");
-                        RegistryKey ruleKey = Registry.CurrentUser.OpenSubKey(@"Software\" + Application.CompanyName + @"\" + appName + @"\", true);
-                        if (slRuleOpener != null)
+                        RegistryKey oldAppKey = Registry.CurrentUser.OpenSubKey(@"Software\" + Application.CompanyName + @"\" + "TalsaNix" + @"\");
+                        RegistryKey appKey = Registry.CurrentUser.OpenSubKey(@"Software\" + Application.CompanyName + @"\" + appName + @"\", true);
+                        if (oldAppKey != null)
                         {
-                            slRuleOpener.CopyTo(ruleKey);
+                            oldAppKey.CopyTo(appKey);
                         }
                     }
 

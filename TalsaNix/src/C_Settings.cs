@@ -260,10 +260,10 @@ namespace TalsaNix
 
             try
             {
-                string select = "Delete From Table_Setting Where " + BuildWhere(userGuin, campaignGuin, groupName, name);
+                string sql = "Delete From Table_Setting Where " + BuildWhere(userGuin, campaignGuin, groupName, name);
 
                 Open();
-                using (DbCommand dbCommand = C_DataModul.CreateDbCommand(select, DbConnection))
+                using (DbCommand dbCommand = C_DataModul.CreateDbCommand(sql, DbConnection))
                 {
                     SetParameters(dbCommand, userGuin, campaignGuin, groupName, name);
 
@@ -386,13 +386,13 @@ namespace TalsaNix
                     }
 
                     // The delete matches by user, campaign, group and name, not by Set_Guin.
-                    string change1 = DeleteValue(userGuin, campaignGuin, Global_FunLib.GetFieldValueString(row, "Set_GroupName"), Global_FunLib.GetFieldValueString(row, "Set_Name"));
+                    string deletedCountText = DeleteValue(userGuin, campaignGuin, Global_FunLib.GetFieldValueString(row, "Set_GroupName"), Global_FunLib.GetFieldValueString(row, "Set_Name"));
 
-                    int i1 = 0;
+                    int deletedCount = 0;
                     // A count that cannot be parsed results in 0.
-                    int.TryParse(change1, out i1);
+                    int.TryParse(deletedCountText, out deletedCount);
 
-                    return i1;
+                    return deletedCount;
                 }
 
                 if (row.RowState == DataRowState.Added)
@@ -552,12 +552,12 @@ namespace TalsaNix
                 {
                     SetParameters(dbCommand, userGuin, campaignGuin, groupName, name);
 
-                    object value1 = dbCommand.ExecuteScalar();
+                    object countResult = dbCommand.ExecuteScalar();
 
-                    long value2 = 0;
+                    long count = 0;
                     // Any count above 0 switches to update. A missing or unparsable count means
                     // insert.
-                    if ((value1 != null) && (long.TryParse(value1.ToString(), out value2)) && (value2 > 0))
+                    if ((countResult != null) && (long.TryParse(countResult.ToString(), out count)) && (count > 0))
                     {
                         inserting = false;
                     }
@@ -623,8 +623,7 @@ namespace TalsaNix
                                 if ((ex.Message.IndexOf("IX_TABLE_SETTING_SET_ID", StringComparison.CurrentCultureIgnoreCase) >= 0) &&
                                      (insertOrUpdate.StartsWith("Insert", StringComparison.CurrentCultureIgnoreCase)))
                                 {
-                                    string maxSet_ID = "Select Max(Set_Id) From Table_Setting";
-                                    dbCommand.CommandText = maxSet_ID;
+                                    dbCommand.CommandText = "Select Max(Set_Id) From Table_Setting";
 
                                     object result = dbCommand.ExecuteScalar();
                                     if (result != null)
