@@ -513,7 +513,7 @@ namespace TalsaNix
                     Image originalImage = _sourceImage;
                     // Height-to-width ratio of the source. For an 800x600 source, typing width 400
                     // gives 400 * 0.75 = 300; the cast truncates, so 401 gives 300, not 300.75.
-                    double originalAspectRatio1 = (double)((double)originalImage.Height / (double)originalImage.Width);
+                    double originalAspectRatio1 = (double)originalImage.Height / (double)originalImage.Width;
 
                     numericUpDownHeight.Value = (int)((double)numericUpDownWidth.Value * originalAspectRatio1);
                 }
@@ -546,7 +546,7 @@ namespace TalsaNix
                     Image originalImage = _sourceImage;
                     // Width-to-height ratio. For an 800x600 source, height 300 gives 300 *
                     // 1.333... = 400, truncated to an int.
-                    double originalAspectRatio1 = (double)((double)originalImage.Width / (double)originalImage.Height);
+                    double originalAspectRatio1 = (double)originalImage.Width / (double)originalImage.Height;
                     numericUpDownWidth.Value = (int)((double)numericUpDownHeight.Value * originalAspectRatio1);
                 }
 

@@ -212,8 +212,7 @@ namespace TalsaNix
             try
             {
                 // Pressing Enter in an empty box is ignored and the key is processed normally.
-                bool flag = e.KeyCode == Keys.Return && !string.IsNullOrEmpty(textBoxURL.Text);
-                if (flag)
+                if (e.KeyCode == Keys.Return && !string.IsNullOrEmpty(textBoxURL.Text))
                 {
                     // Stops the text box from handling the Return key itself once it has been used
                     // to navigate.
@@ -249,8 +248,7 @@ namespace TalsaNix
                 // DocumentCompleted fires once per frame. Only when the browser is no longer busy
                 // is the whole page done, so the address and the Refresh button update once per
                 // load.
-                bool flag = !webBrowser.IsBusy;
-                if (flag)
+                if (!webBrowser.IsBusy)
                 {
                     textBoxURL.Text = webBrowser.Url.AbsoluteUri;
                     StopButtonView = false;

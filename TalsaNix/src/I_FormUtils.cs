@@ -947,7 +947,6 @@ namespace TalsaNix
             {
                 case (Program.AfterStartState.BadConnection):
                     {
-                        bool tmpVal = false;
                         string databaseName = "";
                         try
                         {
@@ -958,14 +957,13 @@ namespace TalsaNix
                         catch { }
 
                         C_Exception.ShowException(new Exception(Resources.DatabaseConnectNotWork, new Exception("Database: " + databaseName)), true);
-                        return tmpVal;
+                        return false;
                     }
 
                 case (Program.AfterStartState.BadUpgradeDatabase):
                     {
-                        bool tmpVal = false;
                         C_Exception.ShowException(new Exception(Resources.UpgradeDBFailure), true);
-                        return tmpVal;
+                        return false;
                     }
             }
             return true;

@@ -436,7 +436,7 @@ namespace TalsaNix
 
                     // UpgradeSequence catches its own errors, so the outcome normally comes back
                     // as text in Result.
-                    e.Result = UpgradeSequence(argc.ConnectionString) as string;
+                    e.Result = UpgradeSequence(argc.ConnectionString);
                 }
             }
             catch(Exception exception)
@@ -684,9 +684,7 @@ namespace TalsaNix
 
             // Integer percentage, e.g. step 3 of 4 gives 75. It can go over 100 if more steps run
             // than were counted.
-            var pom = stepCurrentNo * 100 / StepCount;
-
-            upgradeBackWorker.ReportProgress(pom);
+            upgradeBackWorker.ReportProgress(stepCurrentNo * 100 / StepCount);
         }
 
         public int StepCount
