@@ -1031,8 +1031,8 @@ AND SB.SubsB_SubscriberList_GuiN = '{0}' {1}
                 {
                     // Applying LightLight twice gives a much paler tint of the header colour for
                     // the cell background.
-                    System.Drawing.Color subscribeColor = ControlPaint.LightLight(ControlPaint.LightLight(System.Drawing.Color.FromArgb(181, 27, 68)));
-                    dataGridViewSubscriber.Rows[e.RowIndex].DefaultCellStyle.BackColor = subscribeColor;
+                    System.Drawing.Color unsubscribedColor = ControlPaint.LightLight(ControlPaint.LightLight(System.Drawing.Color.FromArgb(181, 27, 68)));
+                    dataGridViewSubscriber.Rows[e.RowIndex].DefaultCellStyle.BackColor = unsubscribedColor;
                 }
             }
             catch

@@ -468,20 +468,20 @@ namespace TalsaNix
                 //
                 CountInfo();
 
-                String sqlCommadMS = "SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY {1}) AS RowNum,* FROM Table_BlockList " + GetBlockListSQLWhere() + ") AS S1 WHERE S1.RowNum >= " + i_DBNavigator1.StartRowNoOnCurrentPage + " AND S1.RowNum <= " + i_DBNavigator1.MaxRowNoOnCurrentPage + " ORDER BY " + sqlOrder;
+                String sqlFormat = "SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY {1}) AS RowNum,* FROM Table_BlockList " + GetBlockListSQLWhere() + ") AS S1 WHERE S1.RowNum >= " + i_DBNavigator1.StartRowNoOnCurrentPage + " AND S1.RowNum <= " + i_DBNavigator1.MaxRowNoOnCurrentPage + " ORDER BY " + sqlOrder;
 
                 if (Program.DataModul.DbConnection is FirebirdSql.Data.FirebirdClient.FbConnection)
                 {
-                    sqlCommadMS = @"
+                    sqlFormat = @"
 SELECT FIRST {3} SKIP {2} rdb$get_context('USER_TRANSACTION', 'row#') as row_number,
 rdb$set_context('USER_TRANSACTION', 'row#', coalesce(cast(rdb$get_context('USER_TRANSACTION', 'row#') as integer), 0) + 1) AS pom,
 B.* FROM Table_BlockList AS B {0} ORDER BY {1}
 ";
                 }
 
-                sqlText = String.Format(sqlCommadMS, GetBlockListSQLWhere(), sqlOrder, (i_DBNavigator1.StartRowNoOnCurrentPage - 1), dataGridViewBlockList.RowsPerPage);
+                sqlText = String.Format(sqlFormat, GetBlockListSQLWhere(), sqlOrder, (i_DBNavigator1.StartRowNoOnCurrentPage - 1), dataGridViewBlockList.RowsPerPage);
 
-                Program.DataModul.Fill(Program.FormMain.c_DataSetBlockList.Tables["Table_BlockList"], sqlText, (System.Data.Common.DbTransaction)null, 0, int.MaxValue);
+                Program.DataModul.Fill(Program.FormMain.c_DataSetBlockList.Tables["Table_BlockList"], sqlText, null, 0, int.MaxValue);
             }
             catch (Exception ex)
             {

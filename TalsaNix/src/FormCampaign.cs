@@ -90,7 +90,7 @@ namespace TalsaNix
             {
                 // Keeps the group id selected before the rebuild, so it can be put back once the
                 // combo box has a new data source.
-                string x = _selectedCampaignGroupId;
+                string previousGroupId = _selectedCampaignGroupId;
                 Program.FormMain.DataModulCampaign.FillCampaignGroup(Program.DataModul.DbConnection,
                     Program.FormMain.c_DataSetCampaignGroup);
 
@@ -115,14 +115,14 @@ namespace TalsaNix
                 comboBoxCampaignGroup.DisplayMember = "Key";
                 comboBoxCampaignGroup.ValueMember = "Value";
                 comboBoxCampaignGroup.SelectedIndexChanged += new System.EventHandler(comboBoxCampaignGroup_SelectedIndexChanged);
-                // On the first bind x is null and the combo box stays on its first entry, all
+                // On the first bind previousGroupId is null and the combo box stays on its first entry, all
                 // campaigns. When the kept group was deleted, it stays there too and the list is
                 // loaded again for it.
-                if (x != null && DictionaryComboboxValue.ContainsValue(x))
+                if (previousGroupId != null && DictionaryComboboxValue.ContainsValue(previousGroupId))
                 {
-                    comboBoxCampaignGroup.SelectedValue = x;
+                    comboBoxCampaignGroup.SelectedValue = previousGroupId;
                 }
-                else if (x != null)
+                else if (previousGroupId != null)
                 {
                     BindCampaign();
                 }
@@ -564,8 +564,8 @@ namespace TalsaNix
 
         void SetFieldsMapping()
         {
-            C_FieldMapping.Apply(Program.Options.FieldsMap, dataGridViewCampaign as System.Windows.Forms.DataGridView);
-            c_FilterPanelBlock.DataGridView = dataGridViewCampaign as System.Windows.Forms.DataGridView;
+            C_FieldMapping.Apply(Program.Options.FieldsMap, dataGridViewCampaign);
+            c_FilterPanelBlock.DataGridView = dataGridViewCampaign;
         }
 
         /// <summary>

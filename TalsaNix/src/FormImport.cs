@@ -555,8 +555,7 @@ namespace TalsaNix
                 {
                     // Normalises the address to lower case without a display name; when parsing
                     // fails the raw value stays and the check below decides.
-                    String aa = (C_Functions.MailAddress(drCsv["Subs_Email"].ToString())).Address.ToLower();
-                    drCsv["Subs_Email"] = aa;
+                    drCsv["Subs_Email"] = (C_Functions.MailAddress(drCsv["Subs_Email"].ToString())).Address.ToLower();
                 }
                 catch
                 {
@@ -1886,7 +1885,7 @@ namespace TalsaNix
             int iValidCount = 0;
             try
             {
-                string destinationMail = "";
+                string cellText = "";
                 DataTable dataTableSource = LoadTableFromSource(-1);
                 if (dataTableSource == null)
                 {
@@ -1896,11 +1895,11 @@ namespace TalsaNix
                 _log = new C_Log(Program.DataModul);
                 int impCount = 0;
                 int validCount = 0;
-                string sourceMail = "";
+                string blockAddress = "";
                 string blockYesNo = "0";
                 // Throws when Block_Address has no mapping; the outer catch then ends the import
                 // with a zero count.
-                int blankField = int.Parse(htFieldsPair["Block_Address"].ToString());
+                int addressColumn = int.Parse(htFieldsPair["Block_Address"].ToString());
                 progressBarImport.Maximum = dataTableSource.Rows.Count;
                 progressBarImport.Value = 0;
                 progressBarImport.Visible = true;
@@ -1920,11 +1919,11 @@ namespace TalsaNix
 
                         try
                         {
-                            destinationMail = dataRow[blankField].ToString().Trim();
+                            cellText = dataRow[addressColumn].ToString().Trim();
 
                             try
                             {
-                                sourceMail = (C_Functions.MailAddress(destinationMail)).Address.ToLower();
+                                blockAddress = (C_Functions.MailAddress(cellText)).Address.ToLower();
                             }
                             catch (Exception)
                             {
@@ -1934,23 +1933,23 @@ namespace TalsaNix
                                     // A value that is not a full address is tried as a domain by
                                     // prefixing a dummy local part, so "example.com" yields the
                                     // host "example.com".
-                                    sourceMail = (C_Functions.MailAddress("x@" + destinationMail)).Host.ToLower();
+                                    blockAddress = (C_Functions.MailAddress("x@" + cellText)).Host.ToLower();
                                 }
                                 catch
                                 {
                                     // A value that is neither an address nor a domain becomes
                                     // empty and is skipped by the empty checks below.
-                                    sourceMail = "";
+                                    blockAddress = "";
                                 }
                             }
 
-                            sourceMail = sourceMail.ToLower();
+                            blockAddress = blockAddress.ToLower();
 
-                            if (!I_Functions.StringContainsNonAsciiChar(sourceMail))
+                            if (!I_Functions.StringContainsNonAsciiChar(blockAddress))
                             {
                                 if (insertMode)
                                 {
-                                    int validateBlockAddress = I_Functions.ValidateBlockAddress(sourceMail);
+                                    int validateBlockAddress = I_Functions.ValidateBlockAddress(blockAddress);
 
                                     switch (validateBlockAddress)
                                     {
@@ -1964,7 +1963,7 @@ namespace TalsaNix
                                             break;
                                     }
 
-                                    if (!string.IsNullOrEmpty(sourceMail))
+                                    if (!string.IsNullOrEmpty(blockAddress))
                                     {
                                         validCount++;
                                         command.Parameters.Clear();
@@ -1972,21 +1971,21 @@ namespace TalsaNix
                                         // is passed as a parameter; Block_Domain gets the literal
                                         // 0 or 1.
                                         command.CommandText = "INSERT INTO Table_BlockList (Block_Guin, Block_Address,Block_Domain) VALUES ('" + C_Functions.GetRandomId().ToString() + "', @Block_Address," + blockYesNo + ")";
-                                        AddCommandParameter(command, "@Block_Address", sourceMail);
+                                        AddCommandParameter(command, "@Block_Address", blockAddress);
                                         command.ExecuteNonQuery();
                                         iValidCount++;
                                     }
                                 }
                                 else
                                 {
-                                    if (!string.IsNullOrEmpty(sourceMail))
+                                    if (!string.IsNullOrEmpty(blockAddress))
                                     {
                                         validCount++;
                                         command.Parameters.Clear();
                                         // Delete mode removes every row whose address matches,
                                         // domain or not.
                                         command.CommandText = "DELETE FROM Table_BlockList WHERE Block_Address = @Block_Address ";
-                                        AddCommandParameter(command, "@Block_Address", sourceMail);
+                                        AddCommandParameter(command, "@Block_Address", blockAddress);
                                         command.ExecuteNonQuery();
                                         iValidCount++;
                                     }

@@ -157,7 +157,7 @@ namespace TalsaNix
                         ret = false;
                         C_Exception.ShowException(ex, true);
                     }
-                    string waitAccepted = null;
+                    string savedWaitText = null;
                     try
                     {
                         // The wait form's current text is saved so that it can be restored once
@@ -168,7 +168,7 @@ namespace TalsaNix
                             {
                                 Program.FormWait = new FormWait();
                             }
-                            waitAccepted = Program.FormWait.labelText.Text;
+                            savedWaitText = Program.FormWait.labelText.Text;
                             Program.FormWait.labelText.Text = Properties.Resources.UpgradeDBIsRunning;
                             Program.FormWait.progressBarWait.Visible = true;
                             Program.FormWait.Visible = true;
@@ -184,9 +184,9 @@ namespace TalsaNix
                     }
                     try
                     {
-                        if (!string.IsNullOrEmpty(waitAccepted))
+                        if (!string.IsNullOrEmpty(savedWaitText))
                         {
-                            Program.FormWait.labelText.Text = waitAccepted;
+                            Program.FormWait.labelText.Text = savedWaitText;
                         }
                         Program.FormWait.progressBarWait.Visible = false;
                     }
@@ -1576,8 +1576,7 @@ SELECT COUNT(*) CNT FROM Table_Log
                 newRow["Set_GroupName"] = _dataModulScript.GroupName;
                 newRow["Set_Name"] = "New script";
                 newRow["Set_Value"] = "";
-                var type = typeof(string);
-                newRow["Set_DataType"] = type.ToString();
+                newRow["Set_DataType"] = typeof(string).ToString();
                 e.NewObject = newRow;
                 bindingSourceScript.Position = bindingSourceScript.List.IndexOf(newRow);
             }
@@ -1612,8 +1611,7 @@ SELECT COUNT(*) CNT FROM Table_Log
                 newRow["Set_GroupName"] = C_DataModulEmbeddedScript.GroupName;
                 newRow["Set_Name"] = I_EmbeddedScripts.GetNewEmbeddedScriptName();
                 newRow["Set_Value"] = I_EmbeddedScripts.csScriptDefaultCode;
-                var type = typeof(string);
-                newRow["Set_DataType"] = type.ToString();
+                newRow["Set_DataType"] = typeof(string).ToString();
                 e.NewObject = newRow;
                 bindingSourceEmbeddedScript.Position = bindingSourceEmbeddedScript.List.IndexOf(newRow);
             }
@@ -2050,7 +2048,7 @@ SELECT COUNT(*) CNT FROM Table_Log
                     string sqlCommandSmtp = "Select Table_Campaign.*, table_campaigngroup.campg_smtp From Table_Campaign left join table_campaigngroup on camp_groupid = campg_id Where Camp_Guin = '" + campaignGuin + "'";
                     DataTable tabCampaign = new DataTable("Table_Campaign");
                     tabCampaign = _dataModul.Fill(tabCampaign, sqlCommandSmtp);
-                    BindingSource bindCurrentCampaign = new BindingSource((object)tabCampaign, null);
+                    BindingSource bindCurrentCampaign = new BindingSource(tabCampaign, null);
                     if (tabCampaign != null && tabCampaign.Rows.Count > 0)
                     {
                         DataRow row = tabCampaign.Rows[0];

@@ -493,18 +493,18 @@ namespace TalsaNix
                 {
                     throw new Exception(Properties.Resources.EmailToRequired + "\r\n(" + ex.Message + ")");
                 }
-                var mailGenerator = new MailMessage(mailAddressFrom, mailAddressTo);
-                mailGenerator.IsBodyHtml = false;
-                mailGenerator.Subject = Properties.Resources.TestEmailSubject;
-                mailGenerator.Body = Properties.Resources.TestMessageBody;
+                var testMessage = new MailMessage(mailAddressFrom, mailAddressTo);
+                testMessage.IsBodyHtml = false;
+                testMessage.Subject = Properties.Resources.TestEmailSubject;
+                testMessage.Body = Properties.Resources.TestMessageBody;
 
                 // The same header step that mailings use is applied here, so the test message
                 // carries the configured custom headers.
-                C_SmtpOptions.SetHeader(mailGenerator, false, null);
+                C_SmtpOptions.SetHeader(testMessage, false, null);
 
                 // The System.Net.Mail message is cast to a MimeKit message because the MailKit
                 // client sends MimeKit messages only.
-                stmpClient.Send((MimeKit.MimeMessage)mailGenerator);
+                stmpClient.Send((MimeKit.MimeMessage)testMessage);
                 I_MessageBox.Show(this, Properties.Resources.EmailSent);
             }
             catch (Exception ex)

@@ -469,12 +469,12 @@ namespace TalsaNix
 
                 // SMTP is the fallback button, so a group not listed below still outlines the SMTP
                 // button.
-                Button empBtn = buttonSMTPSetting;
+                Button outlinedButton = buttonSMTPSetting;
 
                 switch (_selectedSettingGroup)
                 {
                     case settingGroup.SMTPSetting:
-                        empBtn = buttonSMTPSetting;
+                        outlinedButton = buttonSMTPSetting;
                         c_NBTabControlSettings.SelectedTab = tabPageSMTPSetting;
                         // Processes pending messages so the tab switch is painted before
                         // SwitchToTab runs.
@@ -482,43 +482,43 @@ namespace TalsaNix
                         this.SwitchToTab();
                         break;
                     case settingGroup.PopImapSetting:
-                        empBtn = buttonPopImapSetting;
+                        outlinedButton = buttonPopImapSetting;
                         c_NBTabControlSettings.SelectedTab = tabPagePopImapSetting;
                         break;
                     case settingGroup.AutoImport:
-                        empBtn = buttonAutoImport;
+                        outlinedButton = buttonAutoImport;
                         c_NBTabControlSettings.SelectedTab = tabPageAutoImport;
                         break;
                     case settingGroup.UserSetting:
-                        empBtn = buttonUserSetting;
+                        outlinedButton = buttonUserSetting;
                         c_NBTabControlSettings.SelectedTab = tabPageUserSetting;
                         break;
                     case settingGroup.WordSetting:
-                        empBtn = buttonWordSetting;
+                        outlinedButton = buttonWordSetting;
                         c_NBTabControlSettings.SelectedTab = tabPageWordSetting;
                         break;
                     // ToolsSetting and Tools open the same tab but outline different left buttons.
                     case settingGroup.ToolsSetting:
-                        empBtn = buttonWebGenerator;
+                        outlinedButton = buttonWebGenerator;
                         c_NBTabControlSettings.SelectedTab = tabPageToolsSetting;
                         break;
 
                     case settingGroup.BasicSetting:
-                        empBtn = buttonBasicSetting;
+                        outlinedButton = buttonBasicSetting;
                         c_NBTabControlSettings.SelectedTab = tabPageBasicSetting;
                         break;
 
                     case settingGroup.BackupRestoreSetting:
-                        empBtn = buttonBackupRestoreSetting;
+                        outlinedButton = buttonBackupRestoreSetting;
                         c_NBTabControlSettings.SelectedTab = tabPageBackupRestoreSetting;
                         break;
 
                     case settingGroup.Tools:
-                        empBtn = buttonSpamControl;
+                        outlinedButton = buttonSpamControl;
                         c_NBTabControlSettings.SelectedTab = tabPageToolsSetting;
                         break;
                     case settingGroup.Licence:
-                        empBtn = buttonLicense;
+                        outlinedButton = buttonLicense;
                         c_NBTabControlSettings.SelectedTab = tabPageLicenseSetting;
                         break;
 
@@ -526,15 +526,15 @@ namespace TalsaNix
 
                 // Only buttons directly inside panelLeftButtons are outlined; other controls there
                 // are skipped.
-                foreach (Control emp in panelLeftButtons.Controls)
-                    if (emp is Button)
+                foreach (Control control in panelLeftButtons.Controls)
+                    if (control is Button)
                     {
-                        if ((emp as Button) == empBtn)
+                        if ((control as Button) == outlinedButton)
                         {
-                            ((Button)emp).FlatAppearance.BorderSize = 1;
+                            ((Button)control).FlatAppearance.BorderSize = 1;
                         }
                         else
-                            ((Button)emp).FlatAppearance.BorderSize = 0;
+                            ((Button)control).FlatAppearance.BorderSize = 0;
                     }
             }
         }

@@ -133,13 +133,13 @@ namespace TalsaNix
 						ConstructorInfo constructor = t.GetConstructor(System.Type.EmptyTypes);
 						if (constructor != null && constructor.IsPublic)
 						{
-							EmbeddedScriptInterface.EmbededScriptTypeDB type = constructor.Invoke(null) as EmbeddedScriptInterface.EmbededScriptTypeDB;
-							if (type != null)
+							EmbeddedScriptInterface.EmbededScriptTypeDB scriptInstance = constructor.Invoke(null) as EmbeddedScriptInterface.EmbededScriptTypeDB;
+							if (scriptInstance != null)
 							{
 								// DataRowCampaign, DataRowSubscriber and RunCampaign must be set
 								// for the current recipient before this call, because they are
 								// read here, not passed in.
-								type.RunScript(DataRowCampaign, DataRowSubscriber, RunCampaign, out resultMessage);
+								scriptInstance.RunScript(DataRowCampaign, DataRowSubscriber, RunCampaign, out resultMessage);
 								resultCode = resultMessage;
 							}
 						}

@@ -110,9 +110,9 @@ namespace TalsaNix
                     // The page number is read before PagePrevious. The cursor moves to the last
                     // row only if an earlier page existed, so PgUp on page 1 keeps the current
                     // row.
-                    int loc_RowCount = _DBNavigator.PageCurrent;
+                    int loc_PageBefore = _DBNavigator.PageCurrent;
                     _DBNavigator.PagePrevious();
-                    if (loc_RowCount > 1) PositionLastRow();//v7.1004
+                    if (loc_PageBefore > 1) PositionLastRow();//v7.1004
                     RefreshColumnIndex();
                     e.Handled = true;
                 }
@@ -125,9 +125,9 @@ namespace TalsaNix
                         {
                             // As with PgUp, Up on the first row goes back a page only when the
                             // current page is after the first.
-                            int loc_RowCount = _DBNavigator.PageCurrent;
+                            int loc_PageBefore = _DBNavigator.PageCurrent;
                             _DBNavigator.PagePrevious();
-                            if (loc_RowCount > 1)
+                            if (loc_PageBefore > 1)
                             {
                                 try
                                 {
