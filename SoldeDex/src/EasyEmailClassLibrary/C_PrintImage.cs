@@ -12,11 +12,6 @@ namespace EasyEmailClassLibrary
     { 
         private Image img;
         private System.ComponentModel.IContainer components;
-        /// <summary>
-        /// Never aborts; GetThumbnailImage needs a callback even when it is not used.
-        /// </summary>
-        private Image.GetThumbnailImageAbort thumbnail_callback = new Image.GetThumbnailImageAbort(ThumbnailAbort);
-
         public C_PrintImage()
         {
             InitializeComponent();
@@ -27,9 +22,6 @@ namespace EasyEmailClassLibrary
             container.Add(this);
             InitializeComponent();
         }
-
-
-        private static bool ThumbnailAbort() { return false; }
 
 
         // This print handler is used for a printing single image files.
