@@ -1166,7 +1166,8 @@ select SENTM_Email AS Subs_Email FROM table_sentmessage Where SENTM_SubscriberGu
                 }
                 try
                 {
-                    // The worker's connection is closed after each run and disposed when the reader is destroyed.
+                    // The worker's connection is closed after each run and disposed when the
+                    // reader is destroyed.
                     _dbConnection.Close();
                 }
                 catch

@@ -18,8 +18,8 @@ namespace TalsaNix
                 if (dbConnection.State != ConnectionState.Open) {
                     dbConnection.Open();
                 }
-                // Keeps the rows whose date equals the newest date of their own duplicated e-mail group,
-                // so tied newest dates leave several rows.
+                // Keeps the rows whose date equals the newest date of their own duplicated e-mail
+                // group, so tied newest dates leave several rows.
                 string mySQL = "Delete From Table_Subscriber Where subs_email in\r\n(\r\n  select subs_email from Table_Subscriber\r\n  \r\n  group by subs_email\r\n  having count(*) > 1\r\n)\r\nAND Subs_DateAdded NOT IN\r\n(\r\n   select Max(T2.Subs_DateAdded) from Table_Subscriber T2\r\n  \r\n  where T2.subs_email = Table_Subscriber.subs_email\r\n)\r\n";
                 using (DbCommand myCommand = C_DataModul.CreateDbCommand(mySQL, dbConnection)) {
                     try { myCommand.ExecuteNonQuery(); } catch (Exception) {

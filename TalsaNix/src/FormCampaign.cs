@@ -115,9 +115,9 @@ namespace TalsaNix
                 comboBoxCampaignGroup.DisplayMember = "Key";
                 comboBoxCampaignGroup.ValueMember = "Value";
                 comboBoxCampaignGroup.SelectedIndexChanged += new System.EventHandler(comboBoxCampaignGroup_SelectedIndexChanged);
-                // On the first bind previousGroupId is null and the combo box stays on its first entry, all
-                // campaigns. When the kept group was deleted, it stays there too and the list is
-                // loaded again for it.
+                // On the first bind previousGroupId is null and the combo box stays on its first
+                // entry, all campaigns. When the kept group was deleted, it stays there too and the
+                // list is loaded again for it.
                 if (previousGroupId != null && DictionaryComboboxValue.ContainsValue(previousGroupId))
                 {
                     comboBoxCampaignGroup.SelectedValue = previousGroupId;

@@ -18,7 +18,6 @@ namespace EasyEmailClassLibrary
         /// </summary>
         public static void Save(this MailMessage Message, string FileName)
         {
-
             Type _mailWriter = typeof(SmtpClient).Assembly.GetType("System.Net.Mail.MailWriter");
 
             using (FileStream _fileStream = new FileStream(FileName, FileMode.Create))
@@ -104,7 +103,6 @@ namespace EasyEmailClassLibrary
                     }
                     catch { }
                 }
-
 
                 Type _mailWriter = typeof(SmtpClient).Assembly.GetType("System.Net.Mail.MailWriter");
                 if (_mailWriter == null) // Mono has no MailWriter

@@ -921,10 +921,10 @@ namespace EasyEmailClient
                     mmTemp = moveMessage;
                 }
                 // Groups consecutive queue entries into one server call while server, login,
-                // command, source folder and target folder stay the same. A change in any of these flushes the UIDs collected so
-                // far, using the previous entry's source and target folders. The first operator is
-                // a non-short-circuit OR, so both sides are always evaluated. The result is the
-                // same as with ||.
+                // command, source folder and target folder stay the same. A change in any of these
+                // flushes the UIDs collected so far, using the previous entry's source and target
+                // folders. The first operator is a non-short-circuit OR, so both sides are always
+                // evaluated. The result is the same as with ||.
                 if (mmTemp.Folder.Account.ServerIncomingToLower != moveMessage.Folder.Account.ServerIncomingToLower |
                     mmTemp.Folder.Account.LoginNameToLower != moveMessage.Folder.Account.LoginNameToLower ||
                     mmTemp.MessageCommand != moveMessage.MessageCommand ||

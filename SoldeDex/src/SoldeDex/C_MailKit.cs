@@ -385,7 +385,6 @@ namespace SoldeDex
 
         /// <summary>
         /// Same flow as OAuthAsyncMicrosoftSmtp, applied to an IMAP client; it requests the IMAP scope.
-        /// name; it requests the IMAP scope.
         /// </summary>
         private static async Task OAuthAsyncMicrosoftImap(ImapClient imapClient, string userName)
         {

@@ -144,7 +144,7 @@ namespace SoldeDex
                             if(!string.IsNullOrEmpty(cid))
                             {
                                 bool used = false;
-                                // In this flag, "deleted" means the cid was found, so the part is
+                                // "used" means the cid was found, so the part is
                                 // kept. The match is a plain substring test, so one cid contained
                                 // in another also counts as used.
                                 if (htmlBody?.IndexOf(cid, StringComparison.CurrentCultureIgnoreCase) >= 0)

@@ -673,8 +673,8 @@ namespace UsEmailDesigner
         }
 
         /// <summary>
-        /// Repeats until no match is left or a match has no end. Each pass cuts from "id=" up to, but not including, the
-        /// first space, CR, LF, '&lt;' or '&gt;'.
+        /// Repeats until no match is left or a match has no end. Each pass cuts from "id=" up to,
+        /// but not including, the first space, CR, LF, '&lt;' or '&gt;'.
         /// </summary>
         public static string RemoveId(string source, string idMask)
         {
