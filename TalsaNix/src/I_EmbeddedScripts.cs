@@ -164,9 +164,6 @@ namespace TalsaNix
 			parms.ReferencedAssemblies.Add("System.Data.dll");
 			parms.ReferencedAssemblies.Add("System.Xml.dll");
 
-			// This doubles every backslash in the whole generated source, so an escape such as \n
-			// in a user's string literal compiles as a backslash followed by n, not as a newline.
-			code = code.Replace("\\", "\\\\");
 			CompilerResults results = provider.CompileAssemblyFromSource(parms, code);
 
 			//Correcting of script ERROR line

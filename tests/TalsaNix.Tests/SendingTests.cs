@@ -198,8 +198,8 @@ namespace TalsaNix.Tests
             return sent.Rows.Cast<DataRow>().Select(r => r[0] + " " + r[1] + " " + (r[2] == DBNull.Value ? "ok" : r[2].ToString())).ToList();
         }
 
-        // What each message's body goes through before it is sent: a placeholder is filled by its whole name, and the
-        // designer's ids are taken out, also where a text only mentions one.
+        // What each message's body goes through before it is sent: a placeholder is filled by its whole name, a script's
+        // by its result, and the designer's ids are taken out, also where a text only mentions one.
         [Fact]
         public void Message_bodies_fill_each_placeholder_by_its_whole_name_and_lose_the_designers_ids()
         {
@@ -207,6 +207,14 @@ namespace TalsaNix.Tests
             run.SetVariable("Date", "D");
             run.SetVariable("DateTime", "DT");
             Assert.Equal("DT D", run.InsertVariables("[[DateTime]] [[Date]]"));
+            // A script's result fills its placeholder; its escapes and a backslash keep their meaning.
+            DataTable scripts = new DataTable();
+            scripts.Columns.Add("Set_Name");
+            scripts.Columns.Add("Set_Value");
+            scripts.Rows.Add("cs:Path", "result = @\"C:\\mail\" + '\\\\' + \"a\\tb\";");
+            Assert.Empty(I_EmbeddedScripts.EmbeddedScriptsPrepare(new List<string> { "cs:Path" }, scripts));
+            I_EmbeddedScripts.RunCampaign = run;
+            Assert.Equal("C:\\mail\\a\tb", run.InsertEmbeddedSriptsResults("[[cs:Path]]").stringResult);
 
             string body = null;
             Assert.True(System.Threading.Tasks.Task.Run(() => body = UsEmailDesigner.C_HtmlStyles.RemoveId("<p id=\"Design_1\">Hi</p>id=Design_2", "Design_")).Wait(5000));
