@@ -94,18 +94,18 @@ namespace TalsaNix
                 Program.FormMain.DataModulCampaign.FillCampaignGroup(Program.DataModul.DbConnection,
                     Program.FormMain.c_DataSetCampaignGroup);
 
-                Dictionary<string, string> DictionaryComboboxValue = new Dictionary<string, string>();
+                List<KeyValuePair<string, string>> comboboxValues = new List<KeyValuePair<string, string>>();
                 // "*" selects all campaigns and "" selects campaigns with no group; real group ids
-                // come after these two entries. The dictionary is keyed by name, so the group edit
-                // window refuses a CampG_Name that another group has.
-                DictionaryComboboxValue.Add(Properties.Resources.AllCampaigns, "*");
-                DictionaryComboboxValue.Add(Properties.Resources.AllUnassignedCampaigns, "");
+                // come after these two entries. A list, as a group name may equal another's or an
+                // entry's label.
+                comboboxValues.Add(new KeyValuePair<string, string>(Properties.Resources.AllCampaigns, "*"));
+                comboboxValues.Add(new KeyValuePair<string, string>(Properties.Resources.AllUnassignedCampaigns, ""));
 
                 foreach (DataRowView dr in Program.FormMain.bindingSourceCampaignGroup)
                 {
-                    DictionaryComboboxValue.Add(C_Functions.GetFieldValueString(dr, "CampG_Name"), C_Functions.GetFieldValueString(dr, "CampG_ID"));
+                    comboboxValues.Add(new KeyValuePair<string, string>(C_Functions.GetFieldValueString(dr, "CampG_Name"), C_Functions.GetFieldValueString(dr, "CampG_ID")));
                 }
-                BindingSource bs = new BindingSource(DictionaryComboboxValue, null);
+                BindingSource bs = new BindingSource(comboboxValues, null);
 
                 // The handler is taken off while DataSource and members are set, because assigning
                 // a data source changes the selection and would otherwise start a reload for each
@@ -118,7 +118,7 @@ namespace TalsaNix
                 // On the first bind previousGroupId is null and the combo box stays on its first
                 // entry, all campaigns. When the kept group was deleted, it stays there too and the
                 // list is loaded again for it.
-                if (previousGroupId != null && DictionaryComboboxValue.ContainsValue(previousGroupId))
+                if (previousGroupId != null && comboboxValues.Exists(group => group.Value == previousGroupId))
                 {
                     comboBoxCampaignGroup.SelectedValue = previousGroupId;
                 }
@@ -426,6 +426,9 @@ namespace TalsaNix
                                 }
                             }
                             catch { }
+                            // The unsaved copy leaves the data set, and the error is shown below.
+                            Program.FormMain.c_DataSetCampaign.Clear();
+                            throw;
                         }
                         finally
                         {
@@ -498,7 +501,7 @@ namespace TalsaNix
 
         /// <summary>
         /// Updates both the field and FormMain, so other forms see the same group. SelectedItem
-        /// must be a KeyValuePair, which holds only after BindCampaignGroup has set the dictionary
+        /// must be a KeyValuePair, which holds only after BindCampaignGroup has set the list
         /// source.
         /// </summary>
         void GetSelectedCampaignGroup()

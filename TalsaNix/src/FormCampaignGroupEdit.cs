@@ -54,7 +54,7 @@ namespace TalsaNix
                 I_MessageBox.Show(Resources.CampaignGroupNameIsEmpty, "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
-            // The campaign list keys its group box by name, so a name may stand only once.
+            // A name may stand only once, so the groups can be told apart in the campaign list.
             DataRowView current = Program.FormMain.bindingSourceCampaignGroup.Current as DataRowView;
             foreach (DataRowView other in Program.FormMain.bindingSourceCampaignGroup)
             {

@@ -104,8 +104,8 @@ namespace TalsaNix.Tests
         }
 
         /// <summary>
-        /// A second group with an existing name is refused by the group window's Save (the campaign list keys its
-        /// group box by name); the refusal's message box, with no caption, is answered.
+        /// A second group with an existing name is refused by the group window's Save; the refusal's message box, with
+        /// no caption, is answered. A group named as the campaign list's first entry is still listed in its group box.
         /// </summary>
         [Fact]
         public void CampaignGroup_RepeatedName_IsRefused()
@@ -128,6 +128,12 @@ namespace TalsaNix.Tests
                 NewRowTests.Click(edit, "buttonSave");
 
                 Assert.Equal(1, Program.DataModul.Fill(new DataTable(), "Select CampG_ID From Table_CampaignGroup").Rows.Count);
+
+                name.Text = Properties.Resources.AllCampaigns;
+                NewRowTests.Click(edit, "buttonSave");
+                FormCampaign campaigns = new FormCampaign();
+                typeof(FormCampaign).GetMethod("FormCampaign_Activated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(campaigns, new object[] { campaigns, EventArgs.Empty });
+                Assert.Equal(4, ((ComboBox)campaigns.Controls.Find("comboBoxCampaignGroup", true)[0]).Items.Count);
             });
         }
 
