@@ -254,7 +254,7 @@ namespace TalsaNix
         /// <summary>
         /// Returns the affected row count as text, for example "2" when two rows matched.
         /// </summary>
-        public string DeleteValue(long userGuin, long campaignGuin, string groupName, string name)
+        public string DeleteValue(long userGuin, long campaignGuin, string groupName, string name, DbTransaction dbTransaction = null)
         {
             string retValue = null;
 
@@ -263,7 +263,7 @@ namespace TalsaNix
                 string sql = "Delete From Table_Setting Where " + BuildWhere(userGuin, campaignGuin, groupName, name);
 
                 Open();
-                using (DbCommand dbCommand = C_DataModul.CreateDbCommand(sql, DbConnection))
+                using (DbCommand dbCommand = C_DataModul.CreateDbCommand(sql, DbConnection, dbTransaction))
                 {
                     SetParameters(dbCommand, userGuin, campaignGuin, groupName, name);
 
@@ -386,7 +386,7 @@ namespace TalsaNix
                     }
 
                     // The delete matches by user, campaign, group and name, not by Set_Guin.
-                    string deletedCountText = DeleteValue(userGuin, campaignGuin, Global_FunLib.GetFieldValueString(row, "Set_GroupName"), Global_FunLib.GetFieldValueString(row, "Set_Name"));
+                    string deletedCountText = DeleteValue(userGuin, campaignGuin, Global_FunLib.GetFieldValueString(row, "Set_GroupName"), Global_FunLib.GetFieldValueString(row, "Set_Name"), dbTransaction);
 
                     int deletedCount = 0;
                     // A count that cannot be parsed results in 0.
@@ -427,7 +427,7 @@ namespace TalsaNix
 
                     // Added rows go through the upsert, so an existing row with the same key is
                     // updated rather than duplicated.
-                    return SetValue(userGuin, campaignGuin, Global_FunLib.GetFieldValueString(row, "Set_GroupName"), Global_FunLib.GetFieldValueString(row, "Set_Name"), row["Set_Value"], orderIndex);
+                    return SetValue(userGuin, campaignGuin, Global_FunLib.GetFieldValueString(row, "Set_GroupName"), Global_FunLib.GetFieldValueString(row, "Set_Name"), row["Set_Value"], orderIndex, dbTransaction);
                 }
 
                 int orderIndex1 = 0;
@@ -508,16 +508,16 @@ namespace TalsaNix
         }
 
         /// <summary>
-        /// Inserts or updates a setting inside its own transaction. Returns the affected row count,
-        /// or -1 for an empty name without touching the database.
+        /// Inserts or updates a setting inside the caller's transaction, or else its own. Returns the
+        /// affected row count, or -1 for an empty name without touching the database.
         /// </summary>
-        public int SetValue(long userGuin, long campaignGuin, string groupName, string name, object value, int orderIndex = 0)
+        public int SetValue(long userGuin, long campaignGuin, string groupName, string name, object value, int orderIndex = 0, DbTransaction dbTransaction = null)
         {
             int retValue = -1;
 
             if (string.IsNullOrEmpty(name)) return -1;
 
-            DbTransaction transaction = null;
+            DbTransaction transaction = dbTransaction;
             try
             {
                 bool inserting = true;
@@ -529,7 +529,7 @@ namespace TalsaNix
                     // A SqlException while starting the transaction is taken as a stale
                     // connection, so the connection is closed, reopened and the transaction
                     // started once more.
-                    transaction = DbConnection.BeginTransaction();
+                    if (transaction == null) transaction = DbConnection.BeginTransaction();
                 }
                 catch (SqlException)
                 {
@@ -667,15 +667,16 @@ namespace TalsaNix
 
                     }
 
-                    // Commit happens only after the statement or its single retry has succeeded.
-                    transaction.Commit();
+                    // Its own transaction is committed only after the statement or its single retry
+                    // has succeeded; a caller's is left to the caller.
+                    if (transaction != dbTransaction) transaction.Commit();
 
                 }
             }
             catch
             {
-                // Rollback runs only while the transaction still has a connection.
-                if ((transaction != null) && (transaction.Connection != null)) transaction.Rollback();
+                // Only its own transaction is rolled back, while it still has a connection.
+                if ((transaction != null) && (transaction != dbTransaction) && (transaction.Connection != null)) transaction.Rollback();
 
                 throw;
             }

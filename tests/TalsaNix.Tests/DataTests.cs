@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -149,6 +150,18 @@ namespace TalsaNix.Tests
                 DataRow row = Assert.Single(dataModulScript.GetScript().Rows.Cast<DataRow>());
                 Assert.Equal("Signature", row["Set_Name"]);
                 Assert.Equal("Ann Smith", row["Set_Value"]);
+
+                // A script added inside the caller's transaction is saved in it.
+                scripts = dataModulScript.GetScript();
+                DataRow added = scripts.Rows.Add();
+                added["Set_GroupName"] = "Script";
+                added["Set_Name"] = "Footer";
+                using (DbTransaction transaction = settings.DbConnection.BeginTransaction())
+                {
+                    settings.SetValue(added, transaction);
+                    transaction.Commit();
+                }
+                Assert.Equal(2, dataModulScript.GetScript().Rows.Count);
             }
             finally
             {
