@@ -135,13 +135,13 @@ namespace EasyEmailClassLibrary
                     }
                     else
                     {
+                        // The writer is closed first, so the message's last part is in the stream.
+                        _mailWriterConstructorResult.GetType().GetMethod("Close", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_mailWriterConstructorResult, BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { }, null);
                         if (sendIsCalled && _memoryStream != null)
                         {
                             result = _memoryStream.ToArray();
                         }
                     }
-
-                    _mailWriterConstructorResult.GetType().GetMethod("Close", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_mailWriterConstructorResult, BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { }, null);
                 }
             }
             catch (Exception e)
